@@ -1,0 +1,6 @@
+using UnityEngine;
+
+
+public class ak_DebugInfo : MonoBehaviour {
+	private GUIStyle style;
+}

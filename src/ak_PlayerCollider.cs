@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ak_PlayerCollider : MonoBehaviour {
+
+    public ak_Player Player;
+
+}
