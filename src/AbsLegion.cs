@@ -1,5 +1,5 @@
-using yX;
-using yX.Cs;
+using jalriNor;
+using jalriNor.Cs;
 
 public abstract class AbsLegion<T> : Singleton<T> where T : AbsLegion<T>
 {

@@ -1,9 +1,9 @@
 using UnityEngine;
-using yX;
-using yX.Unity;
-using yX.Unity.GameObjects;
+using jalriNor;
+using jalriNor.Unity;
+using jalriNor.Unity.GameObjects;
 using System;
-using yX.Cs;
+using jalriNor.Cs;
 using jalriNor.Excel;
 using System.Collections.Generic;
 

@@ -5,7 +5,7 @@ using System.Reflection;
 
 using UnityEngine;
 
-using yX.Cs;
+using jalriNor.Cs;
 
 public class GameContext : Singleton<GameContext>
 {

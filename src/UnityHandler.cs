@@ -1,7 +1,7 @@
 using UnityEngine;
-using yX;
+using jalriNor;
 using System;
-using yX.Unity.GameObjects;
+using jalriNor.Unity.GameObjects;
 
 public class UnityHandler : MonoBehaviour
 {

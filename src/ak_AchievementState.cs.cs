@@ -3,9 +3,9 @@ using System.Collections;
 using UnityEngine;
 using System.Collections.Generic;
 using jalriNor.Excel;
-using yX.UI;
-using yX.Unity;
-using yX.Cs;
+using jalriNor.UI;
+using jalriNor.Unity;
+using jalriNor.Cs;
 
 public class ak_AchievementState : ak_NGUIPanelState
 {
@@ -468,7 +468,7 @@ public class ak_CollectionDialog : ak_NGUIDialogState
         }
 
         GameObject go = ak_ResourcesProvider.Instantiate<GameObject>("Prefabs/Effects/collectEffect");
-        ak_NGUIResHelper.PlayParticleAt(icon.gameObject, go);
+        ak_NGUIResHelper.PlayParticleAt(icon.gameObject, go, null);
         DoodlePlatform.ShowFeatureviewRect(DoodlePlatform.LAND_BOTTOM);
 
     }

@@ -2,11 +2,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using yX.Async;
-using yX.Cs;
+using jalriNor.Async;
+using jalriNor.Cs;
 using jalriNor.Excel;
-using yX.Unity;
-using yX.Unity.Scenes;
+using jalriNor.Unity;
+using jalriNor.Unity.Scenes;
 
 public class ak_CompleteState : ak_NGUIPanelState
 {
@@ -126,7 +126,7 @@ public class ak_CompleteState : ak_NGUIPanelState
 	/// The base push-in coroutine is drained first so the rating check runs only once the panel is
 	/// fully in.
 	/// </summary>
-	public override IEnumerator PushIn(yX.UI.IUIState state, params object[] messages)
+	public override IEnumerator PushIn(jalriNor.UI.IUIState state, params object[] messages)
 	{
 		IEnumerator coroutine = base.PushIn(state, messages);
 		while (coroutine.MoveNext())
@@ -556,7 +556,7 @@ public class ak_CompleteState : ak_NGUIPanelState
 	/// Returns null so this panel gives no previous state to go back to; the setter still passes
 	/// the value to the base.
 	/// </summary>
-	public override yX.UI.IUIState LastState
+	public override jalriNor.UI.IUIState LastState
 	{
 		get
 		{

@@ -2,9 +2,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using yX.Cs;
+using jalriNor.Cs;
 using jalriNor.Excel;
-using yX.Unity;
+using jalriNor.Unity;
 
 public class ak_DailyState : ak_NGUIDialogState
 {
@@ -76,12 +76,12 @@ public class ak_DailyState : ak_NGUIDialogState
 		}
 	}
 
-	public override IEnumerator PushOut(yX.UI.IUIState state, params object[] messages)
+	public override IEnumerator PushOut(jalriNor.UI.IUIState state, params object[] messages)
 	{
 		DoodlePlatform.HideFeatureview();
 		return base.PushOut(state, messages);
 	}
-	public override IEnumerator PopOut(yX.UI.IUIState state, params object[] messages)
+	public override IEnumerator PopOut(jalriNor.UI.IUIState state, params object[] messages)
 	{
 		// When the dialog was opened automatically, closing it goes on to the LTO display in the
 		// menu.

@@ -5,7 +5,6 @@ using UnityEngine;
 using LitJson;
 using jalriNor.Excel;
 using jalriNor.Cs;
-using DG.Tweening;
 using jalriNor;
 using jalriNor.Unity;
 

@@ -2,10 +2,10 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using yX.Cs;
-using yX.Unity;
+using jalriNor.Cs;
+using jalriNor.Unity;
 using jalriNor.Excel;
-using yX.Unity.Scenes;
+using jalriNor.Unity.Scenes;
 
 public enum ak_PlayingStateEnum
 {
@@ -14,6 +14,7 @@ public enum ak_PlayingStateEnum
     Paused,
     Completed,
     Failed,
+    LastShootEffecting,
 }
 
 
@@ -141,7 +142,7 @@ public class ak_InGameManager : SingletonScript<ak_InGameManager>  {
         EnemyPropertys = ak_GameData.Instance.GetEnemyParament(enemyPropertyId);
 
         BowUpgrade = ak_GameData.Instance.GetEquipedBowUpgrade();
-        GameObject bow = ak_WeaponUpgradeState.SetBowTex(ak_GameData.Instance.GetEquipedBowInfo(), player.GetComponent<ak_Player>().BowCamera.BowController.transform);
+        ak_WeaponUpgradeState.SetBowTex(ak_GameData.Instance.GetEquipedBowInfo(), player.GetComponent<ak_Player>().BowCamera.BowController.transform);
         // The state stays Waiting until the first wave's start callback calls SetPlaying, so input
         // checks reject play before then.
         WaitingForPlay();

@@ -1,5 +1,5 @@
 using UnityEngine;
-using yX.Unity;
+using jalriNor.Unity;
 
 
 public class ak_Missile : ak_BallisticObject

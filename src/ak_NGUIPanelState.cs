@@ -1,7 +1,7 @@
 using System.Collections;
 using UnityEngine;
-using yX.Cs;
-using yX.UI;
+using jalriNor.Cs;
+using jalriNor.UI;
 
 public class ak_NGUIPanelState:ak_NGUIState{
 	protected ak_NGUIPanelState()

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
-using yX.Unity;
-using yX.Unity.GameObjects;
+using jalriNor.Unity;
+using jalriNor.Unity.GameObjects;
 
 public class ak_NGUIResHelper
 {

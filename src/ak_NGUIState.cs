@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using yX.UI;
+using jalriNor.UI;
 
 
 [System.Serializable]

@@ -1,8 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
-using yX.UI;
-using yX.Unity;
-using yX.Cs;
+using jalriNor.UI;
+using jalriNor.Unity;
+using jalriNor.Cs;
 using jalriNor.Excel;
 
 public class ak_OptionState : ak_NGUIDialogState

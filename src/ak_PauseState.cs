@@ -1,9 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using yX.UI;
-using yX.Unity;
-using yX.Cs;
+using jalriNor.UI;
+using jalriNor.Unity;
+using jalriNor.Cs;
 using jalriNor.Excel;
 
 public class ak_PauseState : ak_NGUIDialogState

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using yX.UI;
-using yX.Unity;
-using yX.Cs;
+using jalriNor.UI;
+using jalriNor.Unity;
+using jalriNor.Cs;
 
 /// <summary>
 /// Gameplay overlay. Init must run while ak_InGameManager already holds the current skill and arrow

@@ -1,8 +1,8 @@
 using System;
 using UnityEngine.Serialization;
 using UnityEngine;
-using yX.Cs;
-using yX.Unity;
+using jalriNor.Cs;
+using jalriNor.Unity;
 using Object = UnityEngine.Object;
 
 public class ak_RateState:ak_NGUIDialogState{

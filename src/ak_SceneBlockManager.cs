@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using System.Linq;
 using System.Collections.Generic;
-using yX.Unity;
+using jalriNor.Unity;
 
 /// <summary>
 /// Load scene blocks

@@ -1,8 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
-using yX.UI;
+using jalriNor.UI;
 using jalriNor.Excel;
-using yX.Unity;
+using jalriNor.Unity;
 
 /// <summary>
 /// Shop with two tabs, premium bucks and gold, sharing one set of item slots.

@@ -205,7 +205,7 @@ public class ak_WaveManager : MonoBehaviour
         {
             // Non-static points can spawn more enemies, so 999 acts as "unknown, many" rather than
             // a real count.
-            if (current.SpawnPoints[i].Mode != ak_EnemySpawnPoint.EnemySpawnPointMode.Static)
+            if (current.SpawnPoints[i].Mode != SpawnMode.Default)
             {
                 return 999;
             }
@@ -233,7 +233,7 @@ public class ak_WaveManager : MonoBehaviour
 
         for (int i = 0; i < current.SpawnPoints.Length; ++i)
         {
-            if (current.SpawnPoints[i].Mode != ak_EnemySpawnPoint.EnemySpawnPointMode.Static)
+            if (current.SpawnPoints[i].Mode != SpawnMode.Default)
             {
                 // If any point is non-static, friends are assumed alive because they cannot be
                 // counted.
@@ -263,7 +263,7 @@ public class ak_WaveManager : MonoBehaviour
 
         for (int i = 0; i < current.SpawnPoints.Length; ++i)
         {
-            if (current.SpawnPoints[i].Mode != ak_EnemySpawnPoint.EnemySpawnPointMode.Static)
+            if (current.SpawnPoints[i].Mode != SpawnMode.Default)
             {
                 return 999;
             }
@@ -435,7 +435,7 @@ public class ak_WaveManager : MonoBehaviour
         {
             // Only SpawnOnContact points count as places to turn to, so a Twoway wave with 2 such
             // points shows the turn button.
-            if (Waves[index].SpawnPoints[i].SpawnType == ak_EnemySpawnPoint.EnemySpawnType.SpawnOnContact)
+            if (Waves[index].SpawnPoints[i].SpawnType == SpawnType.SpawnOnContact)
                 ++realPointCount;
         }
         bool isShowTurnBtn = Waves[index].Mode == WaveMode.Twoway && realPointCount > 1;

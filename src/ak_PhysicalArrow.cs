@@ -1,0 +1,21 @@
+using UnityEngine;
+
+/// <summary>
+/// Ballistic flight of an arrow: whatever its ray strikes is handed to the arrow's OnTriggerEnter,
+/// as the engine does for a trigger contact.
+/// </summary>
+public class ak_PhysicalArrow : ak_BallisticObject
+{
+	/// <summary>
+	/// True from AddForce until the arrow hits or is stopped.
+	/// </summary>
+	public bool Flying
+	{
+		get { return isActive; }
+	}
+
+	protected override void onRaycastHit(Collider other)
+	{
+		SendMessage("OnTriggerEnter", other);
+	}
+}

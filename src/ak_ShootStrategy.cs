@@ -1,0 +1,476 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using jalriNor.Unity;
+using jalriNor.Excel;
+
+/// <summary>
+/// One bow under the bow camera, shooting one arrow type. The shoot button draws it (DrawBow),
+/// powers it up every frame it is held (PowerUpBow) and lets go (ReleaseBow). A shot flies at the
+/// point under the reticle, faster the longer the bow was drawn and scattered less; a Split bow
+/// shoots one arrow at each of up to div_num targets in view. After a shot the bow reloads
+/// (Preparing); a special bow then cools down for CoolDown seconds and hands over to the normal
+/// arrow.
+/// </summary>
+public class ak_ShootStrategy : MonoBehaviour
+{
+	public ak_UIReticle reticle;
+	public ak_PlayerHand Hand;
+	/// <summary>
+	/// Where the nocked arrow sits on the string.
+	/// </summary>
+	public Transform StringAnchor;
+	/// <summary>
+	/// The arrow model shown on the bow or in the hand.
+	/// </summary>
+	public GameObject ArrowModel;
+
+	/// <summary>
+	/// Seconds to a full draw, times the bow's convergent.
+	/// </summary>
+	public float DrawTime = 0.7f;
+	/// <summary>
+	/// Seconds to nock the next arrow.
+	/// </summary>
+	public float PrepareTime = 0.4f;
+	/// <summary>
+	/// Seconds before a special arrow can be shot again.
+	/// </summary>
+	public float CoolDown = 10f;
+	/// <summary>
+	/// Arrow speed without and with a full draw, times the bow's speed.
+	/// </summary>
+	public float MinSpeed = 40f;
+	public float MaxSpeed = 80f;
+	/// <summary>
+	/// Scatter in degrees of a shot with no draw at all; a full draw has none.
+	/// </summary>
+	public float Spread = 3f;
+	public float AimRange = 300f;
+	public int DefaultSplitNum = 3;
+
+	public string DrawClip = "draw";
+	public string ShootClip = "shoot";
+	public string ReloadClip = "reload";
+
+	private bool preparing;
+	private bool drawing;
+	private float drawElapsed;
+	private float power;
+	private ArrowType arrowType;
+	private float readyTime = -1f;
+
+	private ak_BaseGameEntity aimedEntity;
+	private Collider aimedCollider;
+
+	public bool Preparing
+	{
+		get { return preparing; }
+		set { preparing = value; }
+	}
+
+	/// <summary>
+	/// True while the bow is drawn.
+	/// </summary>
+	public bool IsAiming
+	{
+		get { return drawing; }
+	}
+
+	/// <summary>
+	/// False while the bow's arrow type is cooling down.
+	/// </summary>
+	public bool IsReady
+	{
+		get { return Time.time >= readyTime; }
+	}
+
+	void Awake()
+	{
+		if (Hand == null)
+		{
+			Hand = GetComponentInChildren<ak_PlayerHand>();
+		}
+	}
+
+	/// <summary>
+	/// Makes the bow the current one: it takes the current arrow type and starts undrawn.
+	/// </summary>
+	public void Init()
+	{
+		ak_InGameManager manager = SingletonScript<ak_InGameManager>.Instance;
+		arrowType = manager.CurrentArrowType;
+		if (reticle == null)
+		{
+			ak_PlayingUIManager ui = Object.FindObjectOfType(typeof(ak_PlayingUIManager)) as ak_PlayingUIManager;
+			if (ui != null)
+			{
+				reticle = ui.Reticle;
+			}
+		}
+		drawing = false;
+		drawElapsed = 0;
+		power = 0;
+	}
+
+	public void SetRecticleActive(bool active)
+	{
+		if (reticle != null)
+		{
+			reticle.SetActive(active);
+		}
+	}
+
+	#region arrow model
+	public void BindArrowToHand()
+	{
+		if (Hand != null && Hand.ArrowAnchor != null)
+		{
+			bindArrowTo(Hand.ArrowAnchor);
+		}
+	}
+
+	public void BindArrowToString()
+	{
+		if (StringAnchor != null)
+		{
+			bindArrowTo(StringAnchor);
+		}
+	}
+
+	private void bindArrowTo(Transform anchor)
+	{
+		if (ArrowModel == null)
+		{
+			return;
+		}
+		ArrowModel.transform.parent = anchor;
+		ArrowModel.transform.localPosition = Vector3.zero;
+		ArrowModel.transform.localRotation = Quaternion.identity;
+		ArrowModel.SetActiveRecursively(true);
+	}
+	#endregion
+
+	#region prepare
+	/// <summary>
+	/// Nocks the next arrow: the hand takes it, and PrepareTime later it is on the string and the
+	/// bow can shoot again.
+	/// </summary>
+	public void Prepare()
+	{
+		preparing = true;
+		StopCoroutine("prepareC");
+		StartCoroutine("prepareC");
+	}
+
+	public void StopPrepare()
+	{
+		StopCoroutine("prepareC");
+		preparing = false;
+	}
+
+	IEnumerator prepareC()
+	{
+		BindArrowToHand();
+		playHand(ReloadClip);
+		yield return new WaitForSeconds(PrepareTime);
+		BindArrowToString();
+		preparing = false;
+	}
+	#endregion
+
+	#region draw and release
+	public void DrawBow()
+	{
+		if (drawing)
+		{
+			return;
+		}
+		drawing = true;
+		drawElapsed = 0;
+		power = 0;
+		if (reticle != null)
+		{
+			reticle.EnterDraw();
+		}
+		playHand(DrawClip);
+		ak_CameraController cameraController = getCameraController();
+		if (cameraController != null)
+		{
+			cameraController.StartSway();
+		}
+	}
+
+	/// <summary>
+	/// Called every frame the button is held: the draw grows to full over the draw time, the
+	/// reticle closes in, and what the reticle is on is reported.
+	/// </summary>
+	public void PowerUpBow()
+	{
+		if (!drawing)
+		{
+			return;
+		}
+		drawElapsed += Time.deltaTime;
+		power = Mathf.Clamp01(drawElapsed / drawTime());
+		if (reticle != null)
+		{
+			reticle.Drawing(power);
+		}
+		reportAim();
+	}
+
+	public void ReleaseBow()
+	{
+		if (!drawing)
+		{
+			return;
+		}
+		ArrowType shotType = arrowType;
+		shoot();
+		endDraw();
+		ak_EventManager.Instance.Post<ak_AfterShootEvent>(new ak_AfterShootEvent(shotType, true));
+
+		ak_InGameManager manager = SingletonScript<ak_InGameManager>.Instance;
+		if (shotType != ArrowType.NormalShot)
+		{
+			manager.UseSpecialArrow = true;
+			startCoolDown(shotType);
+			// The switch waits a frame, so the shoot button still counts this arrow against its
+			// own type; meanwhile the spent bow cannot draw.
+			preparing = true;
+			manager.StartCoroutine(switchToNormalC());
+		}
+		else
+		{
+			Prepare();
+		}
+	}
+
+	/// <summary>
+	/// Ends a held draw: with launch the arrow is shot as on a release, otherwise the draw is
+	/// cancelled and the arrow stays on the string.
+	/// </summary>
+	public void ForceRelease(bool launch = true)
+	{
+		if (!drawing)
+		{
+			return;
+		}
+		if (launch)
+		{
+			ReleaseBow();
+			return;
+		}
+		endDraw();
+		ak_EventManager.Instance.Post<ak_AfterShootEvent>(new ak_AfterShootEvent(arrowType, false));
+	}
+
+	private void endDraw()
+	{
+		drawing = false;
+		drawElapsed = 0;
+		if (reticle != null)
+		{
+			reticle.ExitDraw();
+		}
+		ak_CameraController cameraController = getCameraController();
+		if (cameraController != null)
+		{
+			cameraController.StopSway();
+		}
+		if (aimedEntity != null)
+		{
+			aimedEntity = null;
+			aimedCollider = null;
+			ak_EventManager.Instance.Post<ak_AimAtEntityEvent>(null);
+		}
+	}
+
+	private float drawTime()
+	{
+		UpgradeConfig bow = SingletonScript<ak_InGameManager>.Instance.BowUpgrade;
+		float convergent = (bow != null && bow.convergent > 0) ? bow.convergent : 1f;
+		return Mathf.Max(0.01f, DrawTime * convergent);
+	}
+
+	/// <summary>
+	/// Posts ak_AimAtEntityEvent when the entity under the reticle changes (null for none).
+	/// </summary>
+	private void reportAim()
+	{
+		Camera cam = SingletonScript<ak_InGameManager>.Instance.GetMainCamera();
+		if (cam == null)
+		{
+			return;
+		}
+		RaycastHit hit;
+		ak_BaseGameEntity entity = null;
+		Collider collider = null;
+		if (Physics.Raycast(new Ray(cam.transform.position, cam.transform.forward), out hit, AimRange, aimMask()))
+		{
+			collider = hit.collider;
+			entity = ak_BaseGameEntity.GetRealEntity(collider.gameObject);
+		}
+		if (entity == aimedEntity && collider == aimedCollider)
+		{
+			return;
+		}
+		aimedEntity = entity;
+		aimedCollider = collider;
+		ak_EventManager.Instance.Post<ak_AimAtEntityEvent>(entity != null ? new ak_AimAtEntityEvent(entity, collider) : null);
+	}
+	#endregion
+
+	#region shooting
+	private void shoot()
+	{
+		ak_InGameManager manager = SingletonScript<ak_InGameManager>.Instance;
+		Camera cam = manager.GetMainCamera();
+		if (cam == null)
+		{
+			return;
+		}
+		Vector3 eye = cam.transform.position;
+		Vector3 forward = cam.transform.forward;
+
+		RaycastHit hit;
+		Vector3 aimPoint = eye + forward * AimRange;
+		Collider aimCollider = null;
+		if (Physics.Raycast(new Ray(eye, forward), out hit, AimRange, aimMask()))
+		{
+			aimPoint = hit.point;
+			aimCollider = hit.collider;
+		}
+
+		UpgradeConfig bowUpgrade = manager.BowUpgrade;
+		UpgradeConfig arrowUpgrade = null;
+		if (manager.ArrowUpgrades != null)
+		{
+			manager.ArrowUpgrades.TryGetValue(arrowType, out arrowUpgrade);
+		}
+		float speed = Mathf.Lerp(MinSpeed, MaxSpeed, power);
+		if (bowUpgrade != null && bowUpgrade.speed > 0)
+		{
+			speed *= bowUpgrade.speed;
+		}
+		// The arrow leaves a little ahead of the eye, clear of the player's own colliders.
+		Vector3 start = eye + forward * 1f;
+
+		manager.AddShootCount();
+		playHand(ShootClip);
+
+		if (arrowType == ArrowType.SplitShot)
+		{
+			int num = (arrowUpgrade != null && arrowUpgrade.div_num > 0) ? (int)arrowUpgrade.div_num : DefaultSplitNum;
+			List<GameObject> targets = manager.GetTargets(num);
+			for (int i = 0; i < targets.Count; i++)
+			{
+				ak_Enemy enemy = targets[i].GetComponent<ak_Enemy>();
+				Vector3 point = (enemy != null && enemy.AimPoint != null) ? enemy.AimPoint.position : targets[i].transform.position;
+				launch(start, point, speed, 0, bowUpgrade, arrowUpgrade);
+			}
+			if (targets.Count > 0)
+			{
+				return;
+			}
+		}
+
+		ak_PlayerArrow arrow = launch(start, aimPoint, speed, (1f - power) * Spread, bowUpgrade, arrowUpgrade);
+
+		// A shot that will kill the stage's last target plays the last-shot effect.
+		if (aimCollider != null && manager.WaveManager != null)
+		{
+			ak_Enemy target = ak_BaseGameEntity.GetRealEntity(aimCollider.gameObject) as ak_Enemy;
+			if (target != null && target.gameObject.active && !target.IsDead() && target.SpawnItemConfig != null
+				&& target.CanKill(arrow, aimCollider) && manager.WaveManager.IsLastShot(target))
+			{
+				SingletonScript<ak_ArrowFactory>.Instance.PlayLastShootEffect(arrow);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Launches one arrow from start so that it drops onto target, scattered by up to scatter
+	/// degrees.
+	/// </summary>
+	private ak_PlayerArrow launch(Vector3 start, Vector3 target, float speed, float scatter, UpgradeConfig bowUpgrade, UpgradeConfig arrowUpgrade)
+	{
+		Vector3 aim = TrajectoryHelper.CalcAimPoint(start, target, speed, ak_PhysicalArrow.Gravity, AimRange, 1);
+		Vector3 dir = aim - start;
+		// Out of reach, or straight up or down: shoot straight at the target.
+		if (float.IsNaN(dir.x) || float.IsNaN(dir.y) || float.IsNaN(dir.z) || dir.sqrMagnitude < 0.0001f)
+		{
+			dir = target - start;
+		}
+		if (dir.sqrMagnitude < 0.0001f)
+		{
+			dir = Vector3.forward;
+		}
+		if (scatter > 0)
+		{
+			dir = Quaternion.Euler(Random.Range(-scatter, scatter), Random.Range(-scatter, scatter), 0) * dir;
+		}
+		dir = dir.normalized;
+
+		ak_PlayerArrow arrow = SingletonScript<ak_ArrowFactory>.Instance.NewArrow(arrowType, start, Quaternion.LookRotation(dir));
+		arrow.BowUpgrade = bowUpgrade;
+		arrow.ArrowUpgrade = arrowUpgrade;
+		arrow.Launch(dir * speed);
+		return arrow;
+	}
+	#endregion
+
+	IEnumerator switchToNormalC()
+	{
+		yield return null;
+		preparing = false;
+		SingletonScript<ak_InGameManager>.Instance.ForceSwitchArrow();
+	}
+
+	#region cool down
+	/// <summary>
+	/// The type cannot be shot again for CoolDown seconds; its button is told how far along the
+	/// cool-down is every frame. It runs on ak_InGameManager, as this bow is put away meanwhile.
+	/// </summary>
+	private void startCoolDown(ArrowType type)
+	{
+		readyTime = Time.time + CoolDown;
+		SingletonScript<ak_InGameManager>.Instance.StartCoroutine(coolDownC(type));
+	}
+
+	IEnumerator coolDownC(ArrowType type)
+	{
+		float elapsed = 0;
+		while (elapsed < CoolDown)
+		{
+			ak_EventManager.Instance.Post<ak_SkillCDUpdate>(new ak_SkillCDUpdate(type, elapsed / CoolDown));
+			yield return null;
+			elapsed += Time.deltaTime;
+		}
+		ak_EventManager.Instance.Post<ak_SkillCDUpdate>(new ak_SkillCDUpdate(type, 1f));
+	}
+	#endregion
+
+	/// <summary>
+	/// Aim rays pass through arrows in flight.
+	/// </summary>
+	private static int aimMask()
+	{
+		return Physics.DefaultRaycastLayers & ~(1 << LayerMask.NameToLayer("Arrow"));
+	}
+
+	private ak_CameraController getCameraController()
+	{
+		Camera cam = SingletonScript<ak_InGameManager>.Instance.GetMainCamera();
+		return cam != null ? cam.GetComponent<ak_CameraController>() : null;
+	}
+
+	private void playHand(string clip)
+	{
+		if (Hand != null && Hand.GetComponent<Animation>() != null)
+		{
+			Hand.PlayAnimation(clip, true);
+		}
+	}
+}

@@ -1,0 +1,191 @@
+// Stand-in for the NGUI toolkit's tweens: each moves its value over its duration on the frame loop, then fires its finish callbacks.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class EventDelegate
+{
+	public delegate void Callback();
+
+	Callback mCallback;
+
+	public EventDelegate(Callback call) { mCallback = call; }
+
+	public void Execute() { if (mCallback != null) mCallback(); }
+}
+
+// Not abstract here so that a blank prefab can still hand out a plain tweener (it moves nothing).
+public class UITweener : MonoBehaviour
+{
+	public enum Method { Linear, EaseIn, EaseOut, EaseInOut }
+	public enum Style { Once, Loop, PingPong }
+
+	public Method method = Method.Linear;
+	public Style style = Style.Once;
+	public bool ignoreTimeScale = true;
+	public float delay = 0f;
+	public float duration = 1f;
+	public List<EventDelegate> onFinished = new List<EventDelegate>();
+	public GameObject eventReceiver;
+	public string callWhenFinished;
+
+	bool mStarted;
+	float mStartTime;
+	float mFactor;
+	float mAmountPerDelta = 1f;
+
+	public float tweenFactor { get { return mFactor; } }
+
+	float amountPerDelta
+	{
+		get
+		{
+			float apd = duration > 0f ? 1f / duration : 1000f;
+			return mAmountPerDelta < 0f ? -apd : apd;
+		}
+	}
+
+	protected void Update()
+	{
+		float delta = ignoreTimeScale ? RealTime.deltaTime : Time.deltaTime;
+		float time = ignoreTimeScale ? Time.realtimeSinceStartup : Time.time;
+		if (!mStarted)
+		{
+			mStarted = true;
+			mStartTime = time + delay;
+		}
+		if (time < mStartTime) return;
+
+		mFactor += amountPerDelta * delta;
+		if (style == Style.Loop)
+		{
+			if (mFactor > 1f) mFactor -= Mathf.Floor(mFactor);
+		}
+		else if (style == Style.PingPong)
+		{
+			if (mFactor > 1f) { mFactor = 1f - (mFactor - Mathf.Floor(mFactor)); mAmountPerDelta = -mAmountPerDelta; }
+			else if (mFactor < 0f) { mFactor = -mFactor; mFactor -= Mathf.Floor(mFactor); mAmountPerDelta = -mAmountPerDelta; }
+		}
+
+		if (style == Style.Once && (duration == 0f || mFactor > 1f || mFactor < 0f))
+		{
+			mFactor = Mathf.Clamp01(mFactor);
+			Sample(mFactor, true);
+			enabled = false;
+			foreach (EventDelegate ed in new List<EventDelegate>(onFinished)) if (ed != null) ed.Execute();
+			if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
+				eventReceiver.SendMessage(callWhenFinished, this);
+		}
+		else Sample(mFactor, false);
+	}
+
+	public void Sample(float factor, bool isFinished)
+	{
+		float val = Mathf.Clamp01(factor);
+		if (method == Method.EaseIn) val = 1f - Mathf.Sin(0.5f * Mathf.PI * (1f - val));
+		else if (method == Method.EaseOut) val = Mathf.Sin(0.5f * Mathf.PI * val);
+		else if (method == Method.EaseInOut) val = val - Mathf.Sin(val * 2f * Mathf.PI) / (2f * Mathf.PI);
+		OnUpdate(val, isFinished);
+	}
+
+	/// <summary>Applies the tweened value; factor runs 0 (from) to 1 (to).</summary>
+	protected virtual void OnUpdate(float factor, bool isFinished) { }
+
+	public void Play(bool forward)
+	{
+		mAmountPerDelta = forward ? 1f : -1f;
+		enabled = true;
+	}
+
+	public void PlayForward() { Play(true); }
+
+	public void PlayReverse() { Play(false); }
+
+	public void ResetToBeginning()
+	{
+		mStarted = false;
+		mFactor = mAmountPerDelta < 0f ? 1f : 0f;
+		Sample(mFactor, false);
+	}
+
+	/// <summary>Gets or adds the tween on the object and restarts it forward, once, over the duration.</summary>
+	public static T Begin<T>(GameObject go, float duration) where T : UITweener
+	{
+		T comp = go.GetComponent<T>();
+		if (comp == null) comp = go.AddComponent<T>();
+		comp.mStarted = false;
+		comp.duration = duration;
+		comp.mFactor = 0f;
+		comp.mAmountPerDelta = 1f;
+		comp.style = Style.Once;
+		comp.eventReceiver = null;
+		comp.callWhenFinished = null;
+		comp.onFinished.Clear();
+		comp.enabled = true;
+		return comp;
+	}
+}
+
+/// <summary>Tweens the alpha of the object's widget.</summary>
+public class TweenAlpha : UITweener
+{
+	public float from = 1f;
+	public float to = 1f;
+
+	protected override void OnUpdate(float factor, bool isFinished)
+	{
+		UIWidget w = GetComponent<UIWidget>();
+		if (w == null) return;
+		Color c = w.color;
+		w.color = new Color(c.r, c.g, c.b, Mathf.Lerp(from, to, factor));
+	}
+}
+
+/// <summary>Tweens the local position.</summary>
+public class TweenPosition : UITweener
+{
+	public Vector3 from;
+	public Vector3 to;
+
+	protected override void OnUpdate(float factor, bool isFinished)
+	{
+		transform.localPosition = Vector3.Lerp(from, to, factor);
+	}
+}
+
+/// <summary>Tweens the local scale.</summary>
+public class TweenScale : UITweener
+{
+	public Vector3 from = Vector3.one;
+	public Vector3 to = Vector3.one;
+
+	protected override void OnUpdate(float factor, bool isFinished)
+	{
+		transform.localScale = Vector3.Lerp(from, to, factor);
+	}
+
+	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
+	{
+		TweenScale comp = UITweener.Begin<TweenScale>(go, duration);
+		comp.from = go.transform.localScale;
+		comp.to = scale;
+		if (duration <= 0f)
+		{
+			comp.Sample(1f, true);
+			comp.enabled = false;
+		}
+		return comp;
+	}
+}
+
+/// <summary>Tweens the relative offset of the object's UIAnchor.</summary>
+public class TweenAnchor : UITweener
+{
+	public Vector2 from;
+	public Vector2 to;
+
+	protected override void OnUpdate(float factor, bool isFinished)
+	{
+		UIAnchor anchor = GetComponent<UIAnchor>();
+		if (anchor != null) anchor.relativeOffset = Vector2.Lerp(from, to, factor);
+	}
+}

@@ -1,0 +1,192 @@
+// Stand-in for the engine's physics: Physics.Raycast against colliders' world boxes, Ray, RaycastHit, Collider, Bounds, Rigidbody (holds values), ForceMode, LayerMask.
+using System;
+
+namespace UnityEngine
+{
+	public enum ForceMode
+	{
+		Force = 0,
+		Impulse = 1,
+		VelocityChange = 2,
+		Acceleration = 5,
+	}
+
+	public struct LayerMask
+	{
+		static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Arrow", "Bow", "UIEffect" };
+
+		int m_Mask;
+
+		public int value
+		{
+			get { return m_Mask; }
+			set { m_Mask = value; }
+		}
+
+		public static int NameToLayer(string layerName)
+		{
+			return Array.IndexOf(s_Names, layerName);
+		}
+
+		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
+
+		public static implicit operator LayerMask(int intVal)
+		{
+			LayerMask m;
+			m.m_Mask = intVal;
+			return m;
+		}
+	}
+
+	public struct Bounds
+	{
+		public Vector3 center;
+		public Vector3 size;
+
+		public Bounds(Vector3 center, Vector3 size)
+		{
+			this.center = center;
+			this.size = size;
+		}
+
+		public Vector3 extents { get { return size * 0.5f; } }
+		public Vector3 min { get { return center - extents; } }
+		public Vector3 max { get { return center + extents; } }
+	}
+
+	public struct Ray
+	{
+		Vector3 m_Origin;
+		Vector3 m_Direction;
+
+		public Ray(Vector3 origin, Vector3 direction)
+		{
+			m_Origin = origin;
+			m_Direction = direction.normalized;
+		}
+
+		public Vector3 origin { get { return m_Origin; } }
+		public Vector3 direction { get { return m_Direction; } }
+		public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
+	}
+
+	public struct RaycastHit
+	{
+		public Vector3 point { get; internal set; }
+		public float distance { get; internal set; }
+		public Collider collider { get; internal set; }
+		public Transform transform { get { return collider is null ? null : collider.transform; } }
+	}
+
+	/// <summary>A box: `center` and `size` in the object's space (a unit box by default); bounds is its world box.</summary>
+	public class Collider : Component
+	{
+		internal bool m_Enabled = true;
+		public Vector3 center;
+		public Vector3 size = Vector3.one;
+
+		public bool enabled
+		{
+			get { return m_Enabled; }
+			set { m_Enabled = value; }
+		}
+
+		public Bounds bounds
+		{
+			get
+			{
+				Vector3 s = transform.lossyScale;
+				return new Bounds(transform.TransformPoint(center),
+					new Vector3(Math.Abs(s.x * size.x), Math.Abs(s.y * size.y), Math.Abs(s.z * size.z)));
+			}
+		}
+	}
+
+	/// <summary>Holds its values; nothing is simulated.</summary>
+	public class Rigidbody : Component
+	{
+		public Vector3 velocity { get; set; }
+		public Vector3 angularVelocity { get; set; }
+		public bool useGravity { get; set; } = true;
+		public bool isKinematic { get; set; }
+		public float mass { get; set; } = 1f;
+
+		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+		{
+			switch (mode)
+			{
+				case ForceMode.Force: velocity = velocity + force * (Time.deltaTime / mass); break;
+				case ForceMode.Acceleration: velocity = velocity + force * Time.deltaTime; break;
+				case ForceMode.Impulse: velocity = velocity + force * (1f / mass); break;
+				default: velocity = velocity + force; break;
+			}
+		}
+	}
+
+	public class Physics
+	{
+		public const int DefaultRaycastLayers = ~(1 << 2);
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		{
+			return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
+		}
+
+		/// <summary>The nearest enabled collider of an active object on a layer in the mask whose world box the ray enters.</summary>
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		{
+			hitInfo = default(RaycastHit);
+			Vector3 d = direction.normalized;
+			if (d.x == 0f && d.y == 0f && d.z == 0f)
+				return false;
+			float best = maxDistance;
+			Collider hit = null;
+			foreach (Object o in EngineHost.FindAll(typeof(Collider)))
+			{
+				Collider c = (Collider)o;
+				if (!c.m_Enabled || (layerMask & (1 << c.gameObject.layer)) == 0)
+					continue;
+				Bounds b = c.bounds;
+				float t;
+				if (Enter(origin, d, b.min, b.max, out t) && t <= best)
+				{
+					best = t;
+					hit = c;
+				}
+			}
+			if (hit is null)
+				return false;
+			hitInfo.collider = hit;
+			hitInfo.distance = best;
+			hitInfo.point = origin + d * best;
+			return true;
+		}
+
+		// Slab test: the distance at which the ray enters the box (a ray starting inside does not hit it).
+		static bool Enter(Vector3 o, Vector3 d, Vector3 min, Vector3 max, out float t)
+		{
+			float near = 0f, far = float.PositiveInfinity;
+			t = 0f;
+			float[] os = { o.x, o.y, o.z }, ds = { d.x, d.y, d.z }, mins = { min.x, min.y, min.z }, maxs = { max.x, max.y, max.z };
+			bool inside = true;
+			for (int i = 0; i < 3; i++)
+			{
+				if (os[i] < mins[i] || os[i] > maxs[i])
+					inside = false;
+				if (ds[i] == 0f)
+				{
+					if (os[i] < mins[i] || os[i] > maxs[i])
+						return false;
+					continue;
+				}
+				float t1 = (mins[i] - os[i]) / ds[i], t2 = (maxs[i] - os[i]) / ds[i];
+				near = Math.Max(near, Math.Min(t1, t2));
+				far = Math.Min(far, Math.Max(t1, t2));
+				if (near > far)
+					return false;
+			}
+			t = near;
+			return !inside;
+		}
+	}
+}
