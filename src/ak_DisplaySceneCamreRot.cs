@@ -10,18 +10,6 @@ public class ak_DisplaySceneCamreRot : SingletonScript<ak_DisplaySceneCamreRot>
 	public bool rotate;
 	public float Speed = 5f;
 
-	public override void Awake()
-	{
-		base.Awake();
-		if (GetComponentInChildren<SimpleBlurEffect>() == null)
-		{
-			GameObject blur = new GameObject("BlurCamera");
-			blur.transform.parent = transform;
-			blur.AddComponent<Camera>();
-			blur.AddComponent<SimpleBlurEffect>();
-		}
-	}
-
 	void Update()
 	{
 		if (rotate)

@@ -14,59 +14,21 @@ public class EventDelegate
 }
 
 // Not abstract here so that a blank prefab can still hand out a plain tweener (it moves nothing).
+// Tweens run on unscaled time, so they play while the game is paused.
 public class UITweener : MonoBehaviour
 {
-	public enum Method { Linear, EaseIn, EaseOut, EaseInOut }
-	public enum Style { Once, Loop, PingPong }
-
-	public Method method = Method.Linear;
-	public Style style = Style.Once;
-	public bool ignoreTimeScale = true;
-	public float delay = 0f;
 	public float duration = 1f;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 	public GameObject eventReceiver;
 	public string callWhenFinished;
 
-	bool mStarted;
-	float mStartTime;
 	float mFactor;
-	float mAmountPerDelta = 1f;
-
-	public float tweenFactor { get { return mFactor; } }
-
-	float amountPerDelta
-	{
-		get
-		{
-			float apd = duration > 0f ? 1f / duration : 1000f;
-			return mAmountPerDelta < 0f ? -apd : apd;
-		}
-	}
+	float mDirection = 1f;
 
 	protected void Update()
 	{
-		float delta = ignoreTimeScale ? RealTime.deltaTime : Time.deltaTime;
-		float time = ignoreTimeScale ? Time.realtimeSinceStartup : Time.time;
-		if (!mStarted)
-		{
-			mStarted = true;
-			mStartTime = time + delay;
-		}
-		if (time < mStartTime) return;
-
-		mFactor += amountPerDelta * delta;
-		if (style == Style.Loop)
-		{
-			if (mFactor > 1f) mFactor -= Mathf.Floor(mFactor);
-		}
-		else if (style == Style.PingPong)
-		{
-			if (mFactor > 1f) { mFactor = 1f - (mFactor - Mathf.Floor(mFactor)); mAmountPerDelta = -mAmountPerDelta; }
-			else if (mFactor < 0f) { mFactor = -mFactor; mFactor -= Mathf.Floor(mFactor); mAmountPerDelta = -mAmountPerDelta; }
-		}
-
-		if (style == Style.Once && (duration == 0f || mFactor > 1f || mFactor < 0f))
+		mFactor += (duration > 0f ? RealTime.deltaTime / duration : 1f) * mDirection;
+		if (mDirection > 0f ? mFactor >= 1f : mFactor <= 0f)
 		{
 			mFactor = Mathf.Clamp01(mFactor);
 			Sample(mFactor, true);
@@ -78,21 +40,17 @@ public class UITweener : MonoBehaviour
 		else Sample(mFactor, false);
 	}
 
-	public void Sample(float factor, bool isFinished)
+	/// <summary>Applies the tweened value; factor runs 0 (from) to 1 (to).</summary>
+	protected void Sample(float factor, bool isFinished)
 	{
-		float val = Mathf.Clamp01(factor);
-		if (method == Method.EaseIn) val = 1f - Mathf.Sin(0.5f * Mathf.PI * (1f - val));
-		else if (method == Method.EaseOut) val = Mathf.Sin(0.5f * Mathf.PI * val);
-		else if (method == Method.EaseInOut) val = val - Mathf.Sin(val * 2f * Mathf.PI) / (2f * Mathf.PI);
-		OnUpdate(val, isFinished);
+		OnUpdate(Mathf.Clamp01(factor), isFinished);
 	}
 
-	/// <summary>Applies the tweened value; factor runs 0 (from) to 1 (to).</summary>
 	protected virtual void OnUpdate(float factor, bool isFinished) { }
 
 	public void Play(bool forward)
 	{
-		mAmountPerDelta = forward ? 1f : -1f;
+		mDirection = forward ? 1f : -1f;
 		enabled = true;
 	}
 
@@ -102,8 +60,7 @@ public class UITweener : MonoBehaviour
 
 	public void ResetToBeginning()
 	{
-		mStarted = false;
-		mFactor = mAmountPerDelta < 0f ? 1f : 0f;
+		mFactor = mDirection < 0f ? 1f : 0f;
 		Sample(mFactor, false);
 	}
 
@@ -112,11 +69,9 @@ public class UITweener : MonoBehaviour
 	{
 		T comp = go.GetComponent<T>();
 		if (comp == null) comp = go.AddComponent<T>();
-		comp.mStarted = false;
 		comp.duration = duration;
 		comp.mFactor = 0f;
-		comp.mAmountPerDelta = 1f;
-		comp.style = Style.Once;
+		comp.mDirection = 1f;
 		comp.eventReceiver = null;
 		comp.callWhenFinished = null;
 		comp.onFinished.Clear();

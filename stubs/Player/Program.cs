@@ -1,0 +1,92 @@
+// Stand-in for the engine's player executable: opens the game the way the engine opens its first
+// scene, runs the frame loop, and reads typed commands from standard input, one a line.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using jalriNor.Cs;
+using jalriNor.UI;
+using jalriNor.Unity;
+using UnityEngine;
+
+public static class Program
+{
+	const float STEP = 1f / 30f;
+
+	public static int Main(string[] args)
+	{
+		string dir = Environment.GetEnvironmentVariable("ARCHERY_DATA");
+		if (string.IsNullOrEmpty(dir))
+		{
+			dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "archery");
+		}
+		EngineHost.Reset(Path.GetFullPath(dir));
+		Console.WriteLine("saved data: " + Application.persistentDataPath);
+		EngineHost.SceneLoaded += Scenes.Build;
+
+		Scenes.Boot();
+		EngineHost.Frame(STEP);
+		Singleton<DoodleLegion>.Instance.SceneLoadAsync("Main", "LoadingScene");
+		EngineHost.Run(1f, STEP);
+
+		string line;
+		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
+		{
+			string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0 || words[0].StartsWith("#"))
+			{
+				continue;
+			}
+			Console.WriteLine("> " + line.Trim());
+			try
+			{
+				if (!Run(words))
+				{
+					break;
+				}
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine("error: " + e.Message);
+			}
+		}
+		return 0;
+	}
+
+	static bool Run(string[] words)
+	{
+		switch (words[0])
+		{
+		case "quit":
+			return false;
+		case "wait":
+			EngineHost.Run(float.Parse(words[1], CultureInfo.InvariantCulture), STEP);
+			break;
+		case "back":
+			EngineHost.KeyUp(KeyCode.Escape);
+			EngineHost.Frame(STEP);
+			break;
+		case "tap":
+			Touch.Tap(words[1]);
+			break;
+		case "press":
+			UICamera.Press(Touch.Find(words[1]), true);
+			break;
+		case "release":
+			UICamera.Press(Touch.Find(words[1]), false);
+			break;
+		case "drag":
+			UICamera.Drag(Touch.Find(words[1]), new Vector2(float.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture)));
+			break;
+		case "show":
+			Show.Print();
+			break;
+		default:
+			Console.WriteLine("commands: tap PATH, press PATH, release PATH, drag PATH DX DY, back, wait N, show, quit");
+			break;
+		}
+		EngineHost.Frame(STEP);
+		return true;
+	}
+}

@@ -1,0 +1,73 @@
+// Part of the start (stand-in for the engine's player): creates what each scene holds and the
+// scripts look for, with the project's own components only; no art and no scene files.
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class Scenes
+{
+	/// <summary>
+	/// The first scene: the native message target and the UI manager, kept across scenes.
+	/// </summary>
+	public static void Boot()
+	{
+		GameObject handler = new GameObject("UnityHandler");
+		handler.SetActive(false);
+		handler.AddComponent<UnityHandler>().IsDontDestroy = true;
+		handler.AddComponent<ArcheryUnityHandler>();
+		handler.SetActive(true);
+
+		GameObject ui = new GameObject("ak_NGUIManager");
+		ui.SetActive(false);
+		ui.AddComponent<ak_NGUIManager>().UIPrefabs = new List<GameObject>();
+		ui.SetActive(true);
+	}
+
+	public static void Build(string scene)
+	{
+		switch (scene)
+		{
+		case "Main":
+			MainScene();
+			break;
+		}
+	}
+
+	/// <summary>
+	/// The menu scene: the backdrop's camera rig with its blur, the weapon screen's models and the
+	/// camera that renders them, and the cameras of the Bow and UIEffect layers.
+	/// </summary>
+	static void MainScene()
+	{
+		GameObject rig = make("DisplayScene", null, typeof(ak_DisplaySceneCamreRot));
+		make("BlurCamera", rig, typeof(Camera), typeof(SimpleBlurEffect));
+
+		GameObject models = make("DisplayModels", null, typeof(ak_DisplayModels));
+		ak_DisplayModels display = models.GetComponent<ak_DisplayModels>();
+		display.BowModel = make("BowModel", models).transform;
+		make("gongjian-zhuti", display.BowModel.gameObject);
+		display.ArrowModelsRoot = make("ArrowModelsRoot", models).transform;
+		display.ArrowModels = new Transform[4];
+		for (int i = 0; i < display.ArrowModels.Length; i++)
+		{
+			display.ArrowModels[i] = make("ArrowModel" + i, display.ArrowModelsRoot.gameObject).transform;
+		}
+
+		GameObject bowCamera = make("BowArrowCamera", null, typeof(Camera), typeof(ak_BowArrowCamera));
+		ak_BowArrowCamera bowArrow = bowCamera.GetComponent<ak_BowArrowCamera>();
+		bowArrow.target = make("target", make("BowPivot", null)).transform;
+		bowArrow.trans = bowCamera.transform;
+		bowCamera.GetComponent<Camera>().cullingMask = 1 << LayerMask.NameToLayer("Bow");
+
+		make("UIEffectCamera", null, typeof(Camera)).GetComponent<Camera>().cullingMask = 1 << LayerMask.NameToLayer("UIEffect");
+	}
+
+	static GameObject make(string name, GameObject parent, params System.Type[] components)
+	{
+		GameObject go = new GameObject(name, components);
+		if (parent != null)
+		{
+			go.transform.parent = parent.transform;
+		}
+		return go;
+	}
+}
