@@ -13,7 +13,7 @@ public class UIWidget : MonoBehaviour
 
 public class UISprite : UIWidget
 {
-	public string spriteName;
+	public string spriteName = "";
 	public UIAtlas atlas;
 	public float fillAmount = 1f;
 
@@ -159,6 +159,18 @@ public class UISlider : MonoBehaviour
 
 	public float value;
 	public OnDragFinished onDragFinished;
+
+	// A drag moves the value by the dragged share of the slider's width; letting go finishes it.
+	void OnDrag(Vector2 delta)
+	{
+		UIWidget widget = GetComponent<UIWidget>();
+		value = Mathf.Clamp01(value + delta.x / (widget != null ? widget.width : 100));
+	}
+
+	void OnDragEnd()
+	{
+		if (onDragFinished != null) onDragFinished();
+	}
 }
 
 /// <summary>Moves the panel's local position toward the target a little each frame, then stops.</summary>

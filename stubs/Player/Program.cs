@@ -21,14 +21,7 @@ public static class Program
 		{
 			dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "archery");
 		}
-		EngineHost.Reset(Path.GetFullPath(dir));
-		Console.WriteLine("saved data: " + Application.persistentDataPath);
-		EngineHost.SceneLoaded += Scenes.Build;
-
-		Scenes.Boot();
-		EngineHost.Frame(STEP);
-		Singleton<DoodleLegion>.Instance.SceneLoadAsync("Main", "LoadingScene");
-		EngineHost.Run(1f, STEP);
+		Open(dir);
 
 		string line;
 		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
@@ -54,7 +47,26 @@ public static class Program
 		return 0;
 	}
 
-	static bool Run(string[] words)
+	/// <summary>
+	/// Opens the game on the saved-data folder the way the engine opens its first scene and runs
+	/// it to the menu (Main, and in-process tests; once per process).
+	/// </summary>
+	public static void Open(string dir)
+	{
+		EngineHost.Reset(Path.GetFullPath(dir));
+		Console.WriteLine("saved data: " + Application.persistentDataPath);
+		EngineHost.SceneLoaded += Scenes.Build;
+
+		Scenes.Boot();
+		EngineHost.Frame(STEP);
+		Singleton<DoodleLegion>.Instance.SceneLoadAsync("Main", "LoadingScene");
+		EngineHost.Run(1f, STEP);
+	}
+
+	/// <summary>
+	/// Runs one typed command, split into words, then one frame; false on quit.
+	/// </summary>
+	public static bool Run(params string[] words)
 	{
 		switch (words[0])
 		{
@@ -80,10 +92,17 @@ public static class Program
 			UICamera.Drag(Touch.Find(words[1]), new Vector2(float.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture)));
 			break;
 		case "show":
-			Show.Print();
+			if (words.Length > 1)
+			{
+				Show.Print(words[1]);
+			}
+			else
+			{
+				Show.Print();
+			}
 			break;
 		default:
-			Console.WriteLine("commands: tap PATH, press PATH, release PATH, drag PATH DX DY, back, wait N, show, quit");
+			Console.WriteLine("commands: tap PATH, press PATH, release PATH, drag PATH DX DY, back, wait N, show, show PATH, quit");
 			break;
 		}
 		EngineHost.Frame(STEP);

@@ -20,6 +20,22 @@ public static class Scenes
 		ui.SetActive(false);
 		ui.AddComponent<ak_NGUIManager>().UIPrefabs = new List<GameObject>();
 		ui.SetActive(true);
+
+		PrefabSlots();
+	}
+
+	/// <summary>
+	/// Slots a screen counts among a prefab's children instead of finding them by name: the blank
+	/// prefab is given them as the prefab holds them (the shop's six item slots, one per Bucks and
+	/// Golds row).
+	/// </summary>
+	static void PrefabSlots()
+	{
+		Transform shop = ((GameObject)Resources.Load("Prefabs/UI/ShopPanel")).transform;
+		for (int i = 1; i <= 6; i++)
+		{
+			shop.Find("shop_items/shop_items/shop_item" + i + "/shop_di");
+		}
 	}
 
 	public static void Build(string scene)
@@ -29,6 +45,7 @@ public static class Scenes
 		case "Main":
 			MainScene();
 			break;
+		case "PlayingScene": PlayingScene.Build(); break;
 		}
 	}
 

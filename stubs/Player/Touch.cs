@@ -3,6 +3,7 @@
 using System;
 using System.Linq;
 using jalriNor.Cs;
+using jalriNor.Unity;
 using UnityEngine;
 
 public static class Touch
@@ -13,14 +14,24 @@ public static class Touch
 	}
 
 	/// <summary>
-	/// The active object whose name and parents' names end with the path: under the shown screen
-	/// first, then anywhere. A path a blank prefab does not hold is made under the screen's first
-	/// holder, as the prefab would have held it.
+	/// The active object whose name and parents' names end with the path: on the tutorial panel
+	/// while a tutorial shows it (the copies of its buttons), then under the shown screen, then
+	/// anywhere. A path a blank prefab does not hold is made under the screen's first holder, as
+	/// the prefab would have held it; one that starts with the name of the button a tutorial
+	/// copied (main_mission/main_yellow) is made under that copy.
 	/// </summary>
 	public static GameObject Find(string path)
 	{
+		Transform panel = tutorialPanel();
+		GameObject go = panel != null ? under(panel.gameObject, path) : null;
+		Transform copied = panel != null ? tutorialCopy(panel) : null;
+		int slash = path.IndexOf('/');
+		if (go == null && copied != null && slash > 0 && path.Substring(0, slash) == copied.name)
+		{
+			go = copied.Find(path.Substring(slash + 1)).gameObject;
+		}
 		ak_NGUIState state = Shown();
-		GameObject go = state != null ? under(state.go, path) : null;
+		go = go ?? (state != null ? under(state.go, path) : null);
 		foreach (GameObject root in EngineHost.Roots())
 		{
 			go = go ?? under(root, path);
@@ -39,14 +50,21 @@ public static class Touch
 
 	/// <summary>
 	/// A button wired by the screen (a listener or a click relay) gets the toolkit's tap; one the
-	/// blank prefab did not hold gets what it would have reached: the shown screen's OnClick and
-	/// its holders' OnClick.
+	/// blank prefab did not hold gets what it would have reached: on the tutorial panel the
+	/// tutorial's OnClick (the relay a copy is given), elsewhere the shown screen's OnClick and its
+	/// holders' OnClick.
 	/// </summary>
 	public static void Tap(string path)
 	{
 		GameObject go = Find(path);
 		bool wired = own<UIEventListener>(go) || own<NGUIClick>(go);
 		UICamera.Tap(go);
+		Transform panel = tutorialPanel();
+		if (!wired && panel != null && inside(go.transform, panel))
+		{
+			SingletonScript<AkTutorialManager>.Instance.OnClick(go, null);
+			return;
+		}
 		ak_NGUIState state = Shown();
 		if (!wired && state != null && inside(go.transform, state.go.transform))
 		{
@@ -56,6 +74,33 @@ public static class Touch
 				holder.OnClick(go);
 			}
 		}
+	}
+
+	/// <summary>
+	/// The tutorial panel (a clone of the prefab) while a tutorial shows it, otherwise null.
+	/// </summary>
+	static Transform tutorialPanel()
+	{
+		return EngineHost.Roots()
+			.SelectMany(root => root.GetComponentsInChildren<Transform>())
+			.FirstOrDefault(t => t.name.Replace("(Clone)", string.Empty) == AkTutorialManager.PANEL_NAME);
+	}
+
+	/// <summary>
+	/// The button the running tutorial copied onto the panel last (the panel's own parts are the
+	/// mask, the guide arrow and the dialog).
+	/// </summary>
+	static Transform tutorialCopy(Transform panel)
+	{
+		for (int i = panel.childCount - 1; i >= 0; i--)
+		{
+			Transform child = panel.GetChild(i);
+			if (child.gameObject.activeSelf && child.name != AkTutorialManager.MASK_PATH && child.name != AkTutorialManager.ARROW_PATH && child.name != AkTutorialManager.DIALOG_PATH)
+			{
+				return child;
+			}
+		}
+		return null;
 	}
 
 	static bool own<T>(GameObject go) where T : Component

@@ -23,6 +23,8 @@ namespace UnityEngine
 	///   SetAxis(name, value)       Input.GetAxis(name) reads value from now on.
 	///   Roots()                    the root objects of the scene (active or not; no templates).
 	///   Errors                     exceptions thrown by scripts called from the loop (also printed).
+	///   AddPrefab(path, go)        the host's stand-in for a prefab shipped under Resources: go (built inactive) becomes an
+	///                              active template outside the scene that Resources.Load(path) returns.
 	/// To build a scene the way the engine loads one, create its objects inactive, then activate them.
 	/// </summary>
 	public static class EngineHost
@@ -126,6 +128,13 @@ namespace UnityEngine
 				Frame(dt);
 				left -= dt;
 			}
+		}
+
+		public static void AddPrefab(string path, GameObject prefab)
+		{
+			prefab.m_Asset = true;
+			prefab.m_ActiveSelf = true;
+			Resources.Add(path, prefab);
 		}
 
 		public static void KeyUp(KeyCode key)

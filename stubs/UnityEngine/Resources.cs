@@ -95,6 +95,11 @@ namespace UnityEngine
 			return parts.Length == 0 ? null : dir;
 		}
 
+		internal static void Add(string path, GameObject prefab)
+		{
+			s_Cache[typeof(GameObject).FullName + "|" + path.ToLowerInvariant()] = prefab;
+		}
+
 		internal static void Clear()
 		{
 			s_Cache.Clear();
