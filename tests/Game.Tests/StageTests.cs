@@ -1,0 +1,172 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Microsoft.Data.Sqlite;
+using Xunit;
+
+/// <summary>
+/// Stage jobs played in the start by typed input: stage1 (two guards 20 m ahead, e1 left and e2
+/// right, a 60 s countdown) and stage2 (a guard ahead and one behind, then a gunner further on).
+/// The drags are the ones `show` prints for each enemy's body and head.
+/// </summary>
+public class StageTests
+{
+	static readonly string[] Stage1 = { "tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3" };
+	static readonly string[] Shoot = { "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 1" };
+	static readonly string[] HeadE1 = { "drag gaming_drag -3.569 2.422" };
+	static readonly string[] HeadE2From1 = { "drag gaming_drag 7.138 0" };
+	static readonly string[] BodyE1 = { "drag gaming_drag -3.569 -0.285" };
+	// Clears stage1 with two head shots, leaves the complete screen for the map (stage2 selected)
+	// and starts stage2.
+	static readonly string[] Stage2 = Stage1.Concat(HeadE1).Concat(Shoot).Concat(HeadE2From1).Concat(Shoot)
+		.Concat(new[] { "wait 2", "tap tanchuang_yellowbutton", "wait 12", "tap win_yellowbutton", "wait 3", "tap level_yellow", "wait 3" }).ToArray();
+
+	static string[] cmds(params IEnumerable<string>[] parts)
+	{
+		return parts.SelectMany(p => p).ToArray();
+	}
+
+	/// <summary>The `show` blocks printed, in order.</summary>
+	static string[] shows(string output)
+	{
+		return output.Split("> show").Skip(1).ToArray();
+	}
+
+	static string enemy(string show, string id)
+	{
+		return Regex.Match(show, "enemy " + id + " [^\n]*").Value;
+	}
+
+	static long scalar(Play play, string sql)
+	{
+		using (var db = new SqliteConnection("Data Source=" + Path.Combine(play.Dir, "game.db") + ";Pooling=False"))
+		{
+			db.Open();
+			using (SqliteCommand command = db.CreateCommand())
+			{
+				command.CommandText = sql;
+				return (long)command.ExecuteScalar();
+			}
+		}
+	}
+
+	[Fact]
+	public void G1_StartingAStageBuildsItsLevelAndOpensThePlayingHud()
+	{
+		var play = new Play();
+		string show = shows(play.Run(cmds(Stage1, new[] { "show" })))[0];
+		Assert.Contains("scene: PlayingScene", show);
+		Assert.Contains("screen: ak_PlayingState", show);
+		Assert.Contains("gaming_mission: Take out both guards", show);
+		Assert.Contains("play: Playing, wave 0, hp 100/100, arrow NormalShot", show);
+		Assert.Contains("hp 20/20, up", enemy(show, "e1"));
+		Assert.Contains("hp 20/20, up", enemy(show, "e2"));
+		Assert.Equal(9, scalar(play, "select count from ItemConfig where id = 'item04'"));
+	}
+
+	[Fact]
+	public void G3_EnemiesSpawnWithTheirWaveOnly()
+	{
+		string output = new Play().Run(cmds(Stage2, new[] { "show" }));
+		string show = shows(output).Last();
+		Assert.Contains("hp 30/30, up", enemy(show, "e3"));
+		Assert.Contains("hp 30/30, up", enemy(show, "e4"));
+		Assert.Contains(", out", enemy(show, "e5"));
+	}
+
+	[Fact]
+	public void G4_DraggingAimsTheReticleAtTheEnemy()
+	{
+		string[] s = shows(new Play().Run(cmds(Stage1, new[] { "show" }, BodyE1, new[] { "wait 0.1", "show" })));
+		Assert.DoesNotContain("<- reticle", enemy(s[0], "e1"));
+		Assert.Contains("<- reticle", enemy(s[1], "e1"));
+		Assert.DoesNotContain("<- reticle", enemy(s[1], "e2"));
+	}
+
+	[Fact]
+	public void G5_G7_ABodyHitHurtsAndAHeadHitKillsAndCounts()
+	{
+		var play = new Play();
+		string[] s = shows(play.Run(cmds(Stage1, BodyE1, Shoot, new[] { "show" }, HeadE2From1, new[] { "drag gaming_drag 0 2.707" }, Shoot, new[] { "show" })));
+		Assert.Contains("hp 10/20, up", enemy(s[0], "e1"));
+		Assert.Contains("shots 1, hits 100%", s[0]);
+		Assert.Contains("hp 0/20, dead", enemy(s[1], "e2"));
+		Assert.Contains("shots 2, hits 100%", s[1]);
+		string prefs = File.ReadAllText(Path.Combine(play.Dir, "PlayerPrefs.json"));
+		Assert.Contains("\"achv_killed_total\":[\"i\",\"1\"]", prefs);
+		Assert.Contains("\"achv_headshot_total\":[\"i\",\"1\"]", prefs);
+	}
+
+	[Fact]
+	public void G6_ASpecialArrowShootsOnceThenCoolsDown()
+	{
+		string output = new Play().Run(cmds(Stage1, new[] { "tap gaming_specialArrow_icon/gaming_di2", "show" }, BodyE1, Shoot,
+			new[] { "show", "tap gaming_specialArrow_icon/gaming_di2", "show" }));
+		string[] s = shows(output);
+		Assert.Contains("arrow ExplosiveShot", s[0]);
+		Assert.Contains("hp 10/20", enemy(s[1], "e1"));
+		Assert.Contains("arrow NormalShot", s[1]);
+		Assert.Contains("ExplosiveShotBowis not ready", output);
+		Assert.Contains("arrow NormalShot", s[2]);
+	}
+
+	[Fact]
+	public void G8_DefendCrouchesAndBlocksShooting()
+	{
+		string[] s = shows(new Play().Run(cmds(Stage1, new[] { "tap gaming_ack_icon", "wait 0.5", "press gaming_act", "wait 0.5", "release gaming_act", "show", "wait 4", "show" })));
+		Assert.Contains(", defending", s[0]);
+		Assert.Contains("shots 0", s[0]);
+		Assert.DoesNotContain(", defending", s[1]);
+	}
+
+	[Fact]
+	public void G8_SlowMotionUsesACharge()
+	{
+		string[] s = shows(new Play().Run(cmds(Stage2, new[] { "show", "tap gaming_ack_icon", "wait 0.1", "show" })));
+		Assert.Contains("gaming_ack_num: x2", s[^2]);
+		Assert.Contains("gaming_ack_num: x1", s[^1]);
+	}
+
+	[Fact]
+	public void G9_G2_TurningToTheSecondPointThenTheNextWave()
+	{
+		string output = new Play().Run(cmds(Stage2, new[] { "show", "drag gaming_drag 0 2.434" }, Shoot, Shoot,
+			new[] { "tap TurnButton", "wait 2", "show" }, Shoot, Shoot, new[] { "wait 4", "show", "wait 20", "show" }));
+		string[] s = shows(output).Skip(shows(output).Length - 4).ToArray();
+		Assert.Contains("turn button (red)", s[0]);
+		Assert.Contains("dead", enemy(s[1], "e3"));
+		Assert.Contains("<- reticle", enemy(s[1], "e4"));
+		Assert.Contains("play: Playing, wave 1", s[2]);
+		Assert.Contains("gaming_mission: Take out the gunner", s[2]);
+		Assert.Matches("gaming_time: 2\\d:\\d\\d s", s[2]);
+		Assert.Contains("hp 30/30, up", enemy(s[2], "e5"));
+		// The gunner's attack events hurt the player.
+		Assert.DoesNotContain("hp 100/100", s[3].Split('\n').First(l => l.StartsWith("play:")));
+	}
+
+	[Fact]
+	public void G18_ClearingAStageSavesStarsAndPaysRewards()
+	{
+		var play = new Play();
+		string[] s = shows(play.Run(cmds(Stage1, HeadE1, Shoot, HeadE2From1, Shoot, new[] { "wait 2", "show" })));
+		Assert.Contains("screen: ak_LevelUpDialog < ak_CompleteState", s[0]);
+		Assert.Contains("play: Completed", s[0]);
+		Assert.Contains("level_moeynumber: 600", s[0]);
+		Assert.Equal(15, scalar(play, "select star_completed from StageConfig where id = 'stage1'"));
+		Assert.Equal(115, scalar(play, "select count from ItemConfig where id = 'item02'"));
+	}
+
+	[Fact]
+	public void G19_RunningOutOfTimeFailsAndRetryPaysEnergy()
+	{
+		var play = new Play();
+		string[] s = shows(play.Run(cmds(Stage1, new[] { "wait 60", "show", "tap win_yellowbutton", "wait 3", "show" })));
+		Assert.Contains("screen: ak_FailedState", s[0]);
+		Assert.Contains("win_word: Time's Up!", s[0]);
+		Assert.Contains("play: Failed", s[0]);
+		Assert.Contains("play: Playing, wave 0", s[1]);
+		Assert.Equal(8, scalar(play, "select count from ItemConfig where id = 'item04'"));
+		Assert.Equal(0, scalar(play, "select star_completed from StageConfig where id = 'stage1'"));
+	}
+}
