@@ -1,26 +1,12 @@
-// Stand-in for the NGUI toolkit's tweens: each moves its value over its duration on the frame loop, then fires its finish callbacks.
+// Stand-in for the NGUI toolkit's tweens: each moves its value over its duration on the frame loop, then stops.
 using System.Collections.Generic;
 using UnityEngine;
-
-public class EventDelegate
-{
-	public delegate void Callback();
-
-	Callback mCallback;
-
-	public EventDelegate(Callback call) { mCallback = call; }
-
-	public void Execute() { if (mCallback != null) mCallback(); }
-}
 
 // Not abstract here so that a blank prefab can still hand out a plain tweener (it moves nothing).
 // Tweens run on unscaled time, so they play while the game is paused.
 public class UITweener : MonoBehaviour
 {
 	public float duration = 1f;
-	public List<EventDelegate> onFinished = new List<EventDelegate>();
-	public GameObject eventReceiver;
-	public string callWhenFinished;
 
 	float mFactor;
 	float mDirection = 1f;
@@ -33,9 +19,6 @@ public class UITweener : MonoBehaviour
 			mFactor = Mathf.Clamp01(mFactor);
 			Sample(mFactor, true);
 			enabled = false;
-			foreach (EventDelegate ed in new List<EventDelegate>(onFinished)) if (ed != null) ed.Execute();
-			if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
-				eventReceiver.SendMessage(callWhenFinished, this);
 		}
 		else Sample(mFactor, false);
 	}
@@ -72,9 +55,6 @@ public class UITweener : MonoBehaviour
 		comp.duration = duration;
 		comp.mFactor = 0f;
 		comp.mDirection = 1f;
-		comp.eventReceiver = null;
-		comp.callWhenFinished = null;
-		comp.onFinished.Clear();
 		comp.enabled = true;
 		return comp;
 	}

@@ -127,30 +127,10 @@ public class UIFollowTarget : MonoBehaviour
 
 public class UIImageButton : MonoBehaviour
 {
-	public UISprite target;
 	public string normalSprite;
 	public string hoverSprite;
 	public string pressedSprite;
 	public string disabledSprite;
-
-	bool mEnabled = true;
-
-	public bool isEnabled
-	{
-		get { return mEnabled; }
-		set { mEnabled = value; SetSprite(value ? normalSprite : disabledSprite); }
-	}
-
-	void OnPress(bool pressed)
-	{
-		if (mEnabled) SetSprite(pressed ? pressedSprite : normalSprite);
-	}
-
-	void SetSprite(string name)
-	{
-		if (target == null) target = GetComponentInChildren<UISprite>();
-		if (target != null && !string.IsNullOrEmpty(name)) target.spriteName = name;
-	}
 }
 
 public class UISlider : MonoBehaviour

@@ -45,6 +45,13 @@ public static class Show
 			waves != null ? waves.CurrentWaveIndex() : -1, player.playerHealth.currentHealth, player.playerHealth.StartingHealth, game.CurrentArrowType,
 			game.GetTotalShootCount(), game.GetHitRate(), player.IsDefending() ? ", defending" : "",
 			turn(SingletonScript<ak_PlayingUIManager>.Instance.TurnButton)));
+		// The per-stage kill counters of each enemy group (GameContext group_N_killed).
+		var groups = new List<string>();
+		for (int i = 1; i <= 10; i++)
+		{
+			groups.Add(i + ":" + GameContext.Instance.GetKv<int>("group_" + i + "_killed"));
+		}
+		Console.WriteLine("group kills: " + string.Join(" ", groups));
 		if (game.enemies == null)
 		{
 			return;

@@ -52,8 +52,6 @@ public class PlatformTests
 		finally
 		{
 			DoodlePlatform.Paid = false;
-			// GameContextTests, in this same process, needs a GameContext made on its own folder.
-			typeof(jalriNor.Cs.Singleton<GameContext>).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		}
 	}
 
