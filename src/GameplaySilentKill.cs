@@ -38,7 +38,7 @@ public class GameplaySilentKill : AkTutorial
             {
                 TutorialEnd();
             },
-            4f);
+            4f, true);
     }
 
     protected override void onEnd()

@@ -795,7 +795,7 @@ public class ak_InGameManager : SingletonScript<ak_InGameManager>  {
 
     public bool CanShoot()
     {
-        if (playingState == ak_PlayingStateEnum.Waiting)
+        if (playingState == ak_PlayingStateEnum.Waiting || playingState == ak_PlayingStateEnum.Paused)
         {
             if (SingletonScript<AkTutorialManager>.Instance.IsRunning())
             {

@@ -52,6 +52,22 @@ public static class Show
 			groups.Add(i + ":" + GameContext.Instance.GetKv<int>("group_" + i + "_killed"));
 		}
 		Console.WriteLine("group kills: " + string.Join(" ", groups));
+		// The state each enemy's AI machine is in.
+		if (game.enemies != null)
+		{
+			var states = new List<string>();
+			foreach (ak_Enemy enemy in game.enemies)
+			{
+				foreach (MonoBehaviour ai in enemy.GetComponentsInChildren<MonoBehaviour>(true))
+				{
+					if (ai is ak_AIControllerBase<CharacterStateEnum> && ai.gameObject == enemy.gameObject)
+					{
+						states.Add(enemy.SpawnItemConfig.id + " " + ((ak_AIControllerBase<CharacterStateEnum>)ai).currentEnum);
+					}
+				}
+			}
+			Console.WriteLine("ai: " + string.Join(", ", states));
+		}
 		if (game.enemies == null)
 		{
 			return;

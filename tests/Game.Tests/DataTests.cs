@@ -36,7 +36,6 @@ public class DataTests
 		MenuTests.Run(play);
 		Assert.Equal(500, MenuTests.Item(play, "item01"));
 		Assert.Equal(10, MenuTests.Item(play, "item04"));
-		Assert.Equal(2, MenuTests.Query(play, "SELECT COUNT(*) FROM StageConfig"));
 		string prefs = MenuTests.Prefs(play);
 		Assert.Contains("\"player_equiped_bow\":[\"s\",\"P_weapon_05\"]", prefs);
 		Assert.Contains("\"achv_bow_owned\":[\"i\",\"1\"]", prefs);

@@ -70,4 +70,120 @@ public class TutorialTests
 		Assert.DoesNotContain("Tutorial start", second);
 		Assert.DoesNotContain("TutorialPanel", second);
 	}
+
+	[Fact]
+	public void T3_ShootingBasicsDragThenHoldAndShootThenKillTheOthersAndAreSkippedNextTime()
+	{
+		var play = new Play();
+		play.Run("quit");
+		clearBefore(play, "stage3");
+		string first = play.Run("tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3", "show",
+			"drag gaming_drag -3.569 2.422", "wait 1.5", "press gaming_act", "show", "show TutorialPanel(Clone)/gaming_act",
+			"release PlayingPanel/gaming_act", "wait 1", "show", "wait 4");
+		string[] s = first.Split("> show");
+		// The wave waits while the drag hint is up; only the drag turns the camera.
+		Assert.Contains("tutorial_dialog_label: [ff0000]Drag[-] to look around", s[1]);
+		Assert.Contains("play: Waiting, wave 0", s[1]);
+		// Drawing at a guard pauses play and copies the shoot button onto the tutorial panel.
+		Assert.Contains("Tutorial end: T_GameplayDrag", s[1]);
+		Assert.Contains("tutorial_dialog_label: [ff0000]Hold[-] to aim", s[2]);
+		Assert.Contains("play: Paused, wave 0", s[2]);
+		Assert.Contains("TutorialPanel(Clone)/gaming_act: active", s[3]);
+		// The release shoots while paused; the shot resumes play and the last hint follows.
+		Assert.Contains("Tutorial end: T_GameplayShoot", s[3]);
+		Assert.Contains("play: Playing, wave 0, hp 100/100, arrow NormalShot, shots 1", s[4]);
+		Assert.Contains("tutorial_dialog_label: Now kill the [ff0000]other enemies[-]", s[4]);
+		Assert.Contains("Tutorial end: T_GameplayKillOthers", s[4]);
+		Assert.Equal("1", PlatformTests.Pref(play.Dir, "T_GameplayKillOthers"));
+
+		string second = play.Run("tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3", "show");
+		Assert.DoesNotContain("Tutorial start: T_Gameplay", second);
+		Assert.Contains("play: Playing, wave 0", second);
+	}
+
+	[Fact]
+	public void T4_TheRpgHintPausesTheThirdWaveUntilTheDefendButtonIsTapped()
+	{
+		var play = new Play();
+		play.Run("quit");
+		clearBefore(play, "stage3");
+		string prefs = Path.Combine(play.Dir, "PlayerPrefs.json");
+		File.WriteAllText(prefs, "{\"T_GameplayDrag\":[\"i\",\"1\"],\"T_GameplayShoot\":[\"i\",\"1\"],\"T_GameplayKillOthers\":[\"i\",\"1\"]," + File.ReadAllText(prefs).Substring(1));
+		// A head shot for each guard of waves 0 and 1.
+		string output = play.Run("tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3",
+			"drag gaming_drag -3.569 2.422", "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 1",
+			"drag gaming_drag 7.138 0", "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 4",
+			"drag gaming_drag 0 2.434", "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 4",
+			"show", "tap gaming_ack_icon", "wait 0.5", "show");
+		string[] s = output.Split("> show");
+		Assert.Contains("Tutorial start: T_GameplayRpg", s[0]);
+		Assert.Contains("tutorial_dialog_label: [ff0000]Tap[-] to avoid RPG damage", s[1]);
+		Assert.Contains("TutorialPanel(Clone)/gaming_ack/gaming_ack_num", s[1]);
+		Assert.Contains("play: Paused, wave 2", s[1]);
+		// The tap ends the hint, resumes play and reaches the defend skill.
+		Assert.Contains("Tutorial end: T_GameplayRpg", s[1]);
+		Assert.Contains("play: Playing, wave 2", s[2]);
+		Assert.Contains(", defending", s[2]);
+		Assert.DoesNotContain("TutorialPanel", s[2]);
+		Assert.Equal("1", PlatformTests.Pref(play.Dir, "T_GameplayRpg"));
+	}
+
+	[Fact]
+	public void T5_TheExplosiveArrowSlowMotionAndSilentHintsPointAtTheirButtonsAndAreSkippedNextTime()
+	{
+		var play = new Play();
+		play.Run("quit");
+		clearBefore(play, "stage4");
+		string explo = play.Run("tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3", "show",
+			"tap gaming_specialArrow_icon/gaming_di2", "show", "press gaming_act", "wait 1", "release gaming_act", "wait 1", "show");
+		string[] s = explo.Split("> show");
+		Assert.Contains("tutorial_dialog_label: [ff0000]Tap[-] to pick the explosive arrow", s[1]);
+		Assert.Contains("play: Paused", s[1]);
+		// The copied arrow button picks the explosive arrow; the next hint waits for its shot.
+		Assert.Contains("Tutorial start: T_GameplayExploShoot", s[1]);
+		Assert.Contains("tutorial_dialog_label: [ff0000]Hold[-] to aim, release to fire", s[2]);
+		Assert.Contains("play: Waiting, wave 0, hp 100/100, arrow ExplosiveShot", s[2]);
+		Assert.Contains("Tutorial end: T_GameplayExploShoot", s[2]);
+		Assert.Contains("play: Playing, wave 0, hp 100/100, arrow NormalShot, shots 1", s[3]);
+
+		clearBefore(play, "stage5");
+		s = play.Run("tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3", "show", "tap gaming_ack_icon", "wait 0.1", "show").Split("> show");
+		Assert.Contains("tutorial_dialog_label: [ff0000]Tap[-] to hold your breath and slow down time", s[1]);
+		Assert.Contains("TutorialPanel(Clone)/gaming_ack/gaming_ack_num: x2", s[1]);
+		Assert.Contains("play: Paused", s[1]);
+		Assert.Contains("Tutorial end: T_GameplayBreathing", s[1]);
+		Assert.Contains("PlayingPanel/gaming_ack/gaming_ack_num: x1", s[2]);
+		Assert.Contains("play: Playing", s[2]);
+
+		clearBefore(play, "stage6");
+		s = play.Run("tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3", "show", "show silentTips(Clone)", "wait 4", "show").Split("> show");
+		Assert.Contains("tutorial_dialog_label: Take down All Enemies [ff0000]Undetected[-]!", s[1]);
+		Assert.Contains("play: Paused", s[1]);
+		Assert.Contains("TutorialPanel(Clone)/silentTips(Clone): active", s[2]);
+		// Four seconds on, though play is paused, the hint goes and play resumes.
+		Assert.Contains("Tutorial end: T_GameplaySilentKill", s[2]);
+		Assert.Contains("play: Playing", s[3]);
+		Assert.DoesNotContain("TutorialPanel", s[3]);
+
+		string again = play.Run("tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3", "show");
+		Assert.DoesNotContain("Tutorial start: T_GameplaySilentKill", again);
+		Assert.Contains("play: Playing", again);
+	}
+
+	/// <summary>
+	/// Clears every stage row before the given one, so the stage map opens on it and it can start.
+	/// </summary>
+	static void clearBefore(Play play, string stage)
+	{
+		using (var db = new SqliteConnection("Data Source=" + Path.Combine(play.Dir, "game.db") + ";Pooling=False"))
+		{
+			db.Open();
+			using (SqliteCommand command = db.CreateCommand())
+			{
+				command.CommandText = "UPDATE StageConfig SET star_completed = 8 WHERE rowid < (SELECT rowid FROM StageConfig WHERE id = $id)";
+				command.Parameters.AddWithValue("$id", stage);
+				command.ExecuteNonQuery();
+			}
+		}
+	}
 }
