@@ -12,8 +12,15 @@ public abstract class AbsNGUITweenState : ak_NGUIState
 	private const float TWEEN_DURATION = 0.2f;
 	private const float TWEEN_MIN_SCALE = 0.8f;
 
+	/// <summary>
+	/// What the dialog was last shown with: a dialog uncovered again with nothing new is shown as
+	/// it was.
+	/// </summary>
+	private object[] shownWith = new object[0];
+
 	public override IEnumerator PushIn(IUIState state, params object[] messages)
 	{
+		shownWith = messages;
 		return tweenIn(messages);
 	}
 
@@ -24,7 +31,11 @@ public abstract class AbsNGUITweenState : ak_NGUIState
 
 	public override IEnumerator PopIn(IUIState state, params object[] messages)
 	{
-		return tweenIn(messages);
+		if (messages.Length > 0)
+		{
+			shownWith = messages;
+		}
+		return tweenIn(shownWith);
 	}
 
 	public override IEnumerator PopOut(IUIState state, params object[] messages)

@@ -153,7 +153,7 @@ public class ak_CompleteState : ak_NGUIPanelState
 			GameContext.SHOW_ADS = true;
 			Handler.Instance.HandleDelay((msg) => { 
 				DoodleLegion.Instance.UINext<ak_RateState>(); 
-			}, 0.3f);
+			}, 0.3f, true);
 			rateShowed = true;
 		}
 	}

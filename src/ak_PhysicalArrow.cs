@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Ballistic flight of an arrow: whatever its ray strikes is handed to the arrow's OnTriggerEnter,
-/// as the engine does for a trigger contact.
+/// as the engine does for a trigger contact, with the arrow at the point struck.
 /// </summary>
 public class ak_PhysicalArrow : ak_BallisticObject
 {
@@ -16,6 +16,8 @@ public class ak_PhysicalArrow : ak_BallisticObject
 
 	protected override void onRaycastHit(Collider other)
 	{
+		// The contact happens where the ray struck.
+		transform.position = nextPos;
 		SendMessage("OnTriggerEnter", other);
 	}
 }

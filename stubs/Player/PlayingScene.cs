@@ -5,7 +5,7 @@ using System;
 using System.Reflection;
 using UnityEngine;
 
-public static class PlayingScene
+public static partial class PlayingScene
 {
 	/// <summary>
 	/// The scene: the player rig with its cameras and bows, the in-game manager, the light loader,
@@ -169,6 +169,7 @@ public static class PlayingScene
 		EngineHost.AddPrefab("Prefabs/criticalIndicator", criticalPrefab());
 		EngineHost.AddPrefab("Prefabs/ArrowFactory", script("ArrowFactory", typeof(ak_ArrowFactory)));
 		EngineHost.AddPrefab("Prefabs/ObjectPool", script("ObjectPool", typeof(ak_ObjectPool)));
+		FoePrefabs();
 	}
 
 	/// <summary>

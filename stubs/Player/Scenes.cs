@@ -1,6 +1,7 @@
 // Part of the start (stand-in for the engine's player): creates what each scene holds and the
 // scripts look for, with the project's own components only; no art and no scene files.
 using System.Collections.Generic;
+using jalriNor.Cs;
 using UnityEngine;
 
 public static class Scenes
@@ -10,6 +11,9 @@ public static class Scenes
 	/// </summary>
 	public static void Boot()
 	{
+		// The launch readies the session's context (its ads flag from the saved rate flag), as the
+		// boot scene does; no script calls GameContext.Prepare.
+		Singleton<GameContext>.Instance.Prepare();
 		GameObject handler = new GameObject("UnityHandler");
 		handler.SetActive(false);
 		handler.AddComponent<UnityHandler>().IsDontDestroy = true;

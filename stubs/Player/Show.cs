@@ -80,7 +80,7 @@ public static class Show
 			string line = string.Format(CultureInfo.InvariantCulture, "  enemy {0} {1}: hp {2}/{3}, {4}", enemy.SpawnItemConfig.id, enemy.name,
 				enemy.health.currentHealth, enemy.health.StartingHealth, state);
 			Collider body = enemy.GetComponent<Collider>();
-			Transform head = enemy.transform.Find("Bip001 Head");
+			Transform head = enemy.transform.Find("Bip001 Head") ?? enemy.transform.Find("Bip002 Head");
 			if (body != null && control != null)
 			{
 				line += ", body: " + drag(cam, body.bounds.center, control);
@@ -89,6 +89,7 @@ public static class Show
 			{
 				line += ", head: " + drag(cam, head.GetComponent<Collider>().bounds.center, control);
 			}
+			line += PlayingScene.FoeState(enemy);
 			if (game.CurrentEnemy == enemy)
 			{
 				line += "  <- reticle";

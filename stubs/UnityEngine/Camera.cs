@@ -36,6 +36,21 @@ namespace UnityEngine
 			return new Vector3(0.5f + 0.5f * local.x / (h * aspect), 0.5f + 0.5f * local.y / h, local.z);
 		}
 
+		// Whether an enabled camera on an active object that renders the layer has the point in its view.
+		internal static bool Sees(Vector3 position, int layer)
+		{
+			foreach (Object o in EngineHost.FindAll(typeof(Camera)))
+			{
+				Camera c = (Camera)o;
+				if (!c.enabled || (c.cullingMask & (1 << layer)) == 0)
+					continue;
+				Vector3 v = c.WorldToViewportPoint(position);
+				if (v.z > 0f && v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f)
+					return true;
+			}
+			return false;
+		}
+
 		// x and y in pixels from the bottom left, z the distance in front of the camera.
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{

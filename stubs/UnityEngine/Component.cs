@@ -124,15 +124,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in EngineHost.s_Coroutines)
-			{
-				if (ReferenceEquals(c.m_Owner, this) && ReferenceEquals(c.m_Routine, routine))
-					c.m_Done = true;
-			}
-		}
-
 		public void StopAllCoroutines()
 		{
 			EngineHost.StopCoroutines(this);

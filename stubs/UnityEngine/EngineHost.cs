@@ -12,7 +12,8 @@ namespace UnityEngine
 	///   Reset(persistentDataPath)  destroys every object (no script calls), resets Time, Input, the loaded level
 	///                              name, QuitRequested and Errors, points PlayerPrefs at that folder and loads it.
 	///   Frame(dt)                  one frame: Start of new scripts, FixedUpdate, Update, coroutines, NavMeshAgents,
-	///                              LateUpdate, destroys, end-of-frame coroutines, pending level loads.
+	///                              LateUpdate, renderers' OnBecameVisible/OnBecameInvisible, destroys, end-of-frame
+	///                              coroutines, pending level loads.
 	///                              Time.time advances by dt * timeScale, realtimeSinceStartup by dt.
 	///   Run(seconds, step)         frames of `step` until `seconds` have passed (stops early on Application.Quit).
 	///   SceneLoaded                fired by Application.LoadLevel/LoadLevelAsync after the old scene is unloaded and
@@ -106,6 +107,16 @@ namespace UnityEngine
 				}
 			}
 			CallAll(all, "LateUpdate");
+			foreach (Object o in FindAll(typeof(Renderer)))
+			{
+				Renderer r = (Renderer)o;
+				bool seen = r.isVisible;
+				if (seen != r.m_WasVisible)
+				{
+					r.m_WasVisible = seen;
+					r.gameObject.SendMessage(seen ? "OnBecameVisible" : "OnBecameInvisible", SendMessageOptions.DontRequireReceiver);
+				}
+			}
 			FlushDestroys();
 			RunCoroutines(true);
 			FlushDestroys();

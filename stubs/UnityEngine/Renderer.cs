@@ -30,8 +30,12 @@ namespace UnityEngine
 			set { sharedMaterial = value; }
 		}
 
-		// Nothing is culled: an enabled renderer on an active object counts as seen.
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+		// Seen when enabled on an active object whose position is inside the view of an enabled
+		// camera that renders its layer.
+		public bool isVisible { get { return enabled && gameObject.activeInHierarchy && Camera.Sees(transform.position, gameObject.layer); } }
+
+		// What the frame loop last told the object (OnBecameVisible / OnBecameInvisible).
+		[System.NonSerialized] internal bool m_WasVisible;
 	}
 
 	public class TrailRenderer : Renderer

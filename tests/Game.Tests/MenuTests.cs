@@ -77,7 +77,7 @@ public class MenuTests
 		output = Run(play, "tap main_yellow", "wait 1", "tap level_yellow", "wait 2",
 			"drag gaming_drag -3.569 2.422", "press gaming_act", "wait 1", "release gaming_act", "wait 2",
 			"drag gaming_drag 7.138 0", "press gaming_act", "wait 1", "release gaming_act", "wait 30",
-			"tap tanchuang_yellowbutton", "wait 30", "tap win_yellowbutton", "wait 2", "show");
+			"tap rate_laterbutton", "wait 1", "tap tanchuang_yellowbutton", "wait 30", "tap win_yellowbutton", "wait 2", "show");
 		Assert.Contains("scene: Main\nscreen: ak_StageMapState\n", After(output, "show"));
 	}
 

@@ -16,7 +16,7 @@ public class ResultTests
 		"tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3",
 		"drag gaming_drag -3.569 2.422", "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 1",
 		"drag gaming_drag 7.138 0", "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 1",
-		"wait 2",
+		"wait 2", "tap rate_laterbutton", "wait 1",
 	};
 
 	/// <summary>

@@ -86,7 +86,7 @@ public class RewardTests
 		"tap main_yellow", "wait 1", "tap level_bg", "tap level_start/level_yellow", "wait 2",
 		"drag gaming_drag -3.569 2.422", "press gaming_act", "wait 1", "release gaming_act", "wait 2",
 		"drag gaming_drag 7.138 0", "press gaming_act", "wait 1", "release gaming_act", "wait 30",
-		"tap tanchuang_yellowbutton", "wait 30", "tap win_bluebutton", "wait 2",
+		"tap rate_laterbutton", "wait 1", "tap tanchuang_yellowbutton", "wait 30", "tap win_bluebutton", "wait 2",
 	};
 
 	[Fact]

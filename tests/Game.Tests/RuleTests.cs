@@ -17,7 +17,7 @@ public class RuleTests
 	static readonly string[] BodyE1 = { "drag gaming_drag -3.569 -0.285" };
 	// Stage 2 needs stage 1 cleared; its first enemy e3 is under the reticle at the start.
 	static readonly string[] Stage2 = cmds(Stage1, HeadE1, Shoot, HeadE2From1, Shoot,
-		new[] { "wait 2", "tap tanchuang_yellowbutton", "wait 12", "tap win_yellowbutton", "wait 3", "tap level_yellow", "wait 3" });
+		new[] { "wait 2", "tap rate_laterbutton", "wait 1", "tap tanchuang_yellowbutton", "wait 12", "tap win_yellowbutton", "wait 3", "tap level_yellow", "wait 3" });
 	static readonly string[] HeadE3 = { "drag gaming_drag 0 2.434" };
 	static readonly string[] TurnToE4 = { "tap TurnButton", "wait 2" };
 

@@ -20,7 +20,7 @@ public class StageTests
 	// Clears stage1 with two head shots, leaves the complete screen for the map (stage2 selected)
 	// and starts stage2.
 	static readonly string[] Stage2 = Stage1.Concat(HeadE1).Concat(Shoot).Concat(HeadE2From1).Concat(Shoot)
-		.Concat(new[] { "wait 2", "tap tanchuang_yellowbutton", "wait 12", "tap win_yellowbutton", "wait 3", "tap level_yellow", "wait 3" }).ToArray();
+		.Concat(new[] { "wait 2", "tap rate_laterbutton", "wait 1", "tap tanchuang_yellowbutton", "wait 12", "tap win_yellowbutton", "wait 3", "tap level_yellow", "wait 3" }).ToArray();
 
 	static string[] cmds(params IEnumerable<string>[] parts)
 	{
@@ -149,7 +149,7 @@ public class StageTests
 	public void G18_ClearingAStageSavesStarsAndPaysRewards()
 	{
 		var play = new Play();
-		string[] s = shows(play.Run(cmds(Stage1, HeadE1, Shoot, HeadE2From1, Shoot, new[] { "wait 2", "show" })));
+		string[] s = shows(play.Run(cmds(Stage1, HeadE1, Shoot, HeadE2From1, Shoot, new[] { "wait 2", "tap rate_laterbutton", "wait 1", "show" })));
 		Assert.Contains("screen: ak_LevelUpDialog < ak_CompleteState", s[0]);
 		Assert.Contains("play: Completed", s[0]);
 		Assert.Contains("level_moeynumber: 600", s[0]);

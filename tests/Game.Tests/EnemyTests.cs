@@ -1,0 +1,191 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Microsoft.Data.Sqlite;
+using Xunit;
+
+/// <summary>
+/// Enemy kinds played in the start by typed input, each in its own stage of the seed (stage7
+/// shielder, stage8 RPG soldier, stage9 archer, stage10 jeep and driver, stage11 two silent-kill
+/// targets, stage12 a guard ahead and a VIP off to the right). The stages before are marked
+/// cleared in the saved game, so the stage map opens on the one played. The drags are the ones
+/// `show` prints for each enemy's body and head.
+/// </summary>
+public class EnemyTests
+{
+	static readonly string[] Start = { "tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3" };
+	static readonly string[] Shoot = { "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 1" };
+	static readonly string[] Explosive = { "tap gaming_specialArrow_icon/gaming_di2" };
+
+	/// <summary>
+	/// Plays stage n from the map: a first launch makes the saved game, stages 1..n-1 are marked
+	/// cleared, then the stage is started and the commands run.
+	/// </summary>
+	internal static string Stage(Play play, int n, params IEnumerable<string>[] commands)
+	{
+		play.Run("quit");
+		Sql(play, "update StageConfig set star_completed = 8 where cast(substr(id, 6) as integer) < " + n);
+		return play.Run(Start.Concat(commands.SelectMany(c => c)).ToArray());
+	}
+
+	internal static void Sql(Play play, string sql)
+	{
+		using (var db = new SqliteConnection("Data Source=" + Path.Combine(play.Dir, "game.db") + ";Pooling=False"))
+		{
+			db.Open();
+			using (SqliteCommand command = db.CreateCommand())
+			{
+				command.CommandText = sql;
+				command.ExecuteNonQuery();
+			}
+		}
+	}
+
+	static string[] cmd(params string[] c)
+	{
+		return c;
+	}
+
+	static string[] shows(string output)
+	{
+		return output.Split("> show").Skip(1).ToArray();
+	}
+
+	static string enemy(string show, string id)
+	{
+		return Regex.Match(show, "enemy " + id + " [^\n]*").Value;
+	}
+
+	static string ai(string show)
+	{
+		return Regex.Match(show, "\nai: [^\n]*").Value;
+	}
+
+	static string hp(string show)
+	{
+		return Regex.Match(show, "play: [^\n]*hp (\\d+)/").Groups[1].Value;
+	}
+
+	[Fact]
+	public void G10_ASoldierAttacksReelsFromAHitThenStopsForGoodWhenDead()
+	{
+		string[] s = shows(Stage(new Play(), 12, cmd("show", "drag gaming_drag 0 -0.286"), Shoot.Take(4), cmd("wait 0.2", "show", "wait 1.5", "show", "drag gaming_drag 0 2.72"),
+			Shoot, cmd("show", "wait 15", "show")));
+		Assert.Contains("hp 20/20, up", enemy(s[0], "g8"));
+		Assert.Contains("g8 Attack", ai(s[0]));
+		Assert.Contains("hp 10/20, up", enemy(s[1], "g8"));
+		Assert.Contains("g8 Hit", ai(s[1]));
+		Assert.Contains("g8 Attack", ai(s[2]));
+		Assert.Contains("dead", enemy(s[3], "g8"));
+		Assert.Equal(hp(s[3]), hp(s[4]));
+	}
+
+	[Fact]
+	public void G11_TheShieldStopsNormalArrowsUntilAnExplosiveOneBreaksIt()
+	{
+		string[] s = shows(Stage(new Play(), 7, cmd("show", "drag gaming_drag 0 -0.382"), Shoot, cmd("show"), Explosive, Shoot, cmd("show"), Shoot, cmd("show")));
+		Assert.Contains("hp 20/20, up", enemy(s[0], "sh1"));
+		Assert.Contains("shield 40/40", enemy(s[0], "sh1"));
+		// A normal arrow wears the shield and leaves the body whole.
+		Assert.Contains("hp 20/20, up", enemy(s[1], "sh1"));
+		Assert.Contains("shield 30/40", enemy(s[1], "sh1"));
+		// The explosive arrow breaks it (its blast reaches the body); the next arrow hits the body.
+		Assert.Contains("hp 15/20, up", enemy(s[2], "sh1"));
+		Assert.Contains("shield broken", enemy(s[2], "sh1"));
+		Assert.Contains("hp 5/20, up", enemy(s[3], "sh1"));
+	}
+
+	[Fact]
+	public void G12_G20_TheRpgWarnsThenItsMissileHurtsThePlayer()
+	{
+		string[] s = shows(Stage(new Play(), 8, cmd("wait 2.5", "show", "wait 2.7", "show", "show PlayerHpBar/sp", "show DamageEffect")));
+		Assert.Matches("rpg warning 0\\.\\d+", enemy(s[0], "rpg1"));
+		Assert.Contains("hp 100/100", s[0]);
+		Assert.Contains("hp 75/100", s[1]);
+		Assert.DoesNotContain("rpg warning", enemy(s[1], "rpg1"));
+		// The HUD: the player's bar at 75% and the hurt flash.
+		Assert.Contains("PlayerHpBar/sp: active, sprite  on fill 0.75", s[2]);
+		Assert.Contains("DamageEffect: active, sprite  on", s[3]);
+	}
+
+	[Fact]
+	public void G12_KillingTheRpgSoldierDuringItsCountdownStopsTheShot()
+	{
+		string[] s = shows(Stage(new Play(), 8, cmd("drag gaming_drag 0 2.434", "wait 2", "press gaming_act", "wait 1", "show", "release gaming_act", "wait 1", "show", "wait 5", "show")));
+		Assert.Contains("rpg warning", enemy(s[0], "rpg1"));
+		// The kill plays out in slow motion, then the shot never comes.
+		Assert.Contains("hp 0/20, dead", enemy(s[2], "rpg1"));
+		Assert.Contains("hp 100/100", s[2]);
+	}
+
+	[Fact]
+	public void G13_TheArcherRunsShootsHidesWhenHitAndDies()
+	{
+		string output = Stage(new Play(), 9, cmd("show", "wait 3", "show", "drag gaming_drag 0 -0.286"), Shoot, cmd("show"), Shoot, cmd("wait 3", "show"));
+		string[] s = shows(output);
+		// It has run from its spawn point (3 m right) to its waypoints, then its arrows hit the player.
+		Assert.Contains("FlashMove", output.Split("> show")[0]);
+		Assert.Matches("body: drag -?0\\.\\d+ ", enemy(s[0], "ar1"));
+		Assert.DoesNotContain("hp 100/100", s[1]);
+		Assert.Contains("hp 10/20, up", enemy(s[2], "ar1"));
+		Assert.Contains("Hit   ", output);
+		Assert.Contains("hp 0/20, dead", enemy(s[3], "ar1"));
+		Assert.Contains("play: Completed", s[3]);
+	}
+
+	[Fact]
+	public void G14_OnlyExplosionsHurtTheJeepAndKillingItsDriverStopsIt()
+	{
+		string[] s = shows(Stage(new Play(), 10, cmd("show", "wait 3", "show", "drag gaming_drag 0 -0.573"), Shoot, cmd("show"), Explosive, Shoot, cmd("show", "drag gaming_drag 0 4.037"), Shoot,
+			cmd("wait 3", "show")));
+		Assert.NotEqual(Regex.Match(enemy(s[0], "car1"), "body: [^,]*").Value, Regex.Match(enemy(s[1], "car1"), "body: [^,]*").Value);
+		Assert.Contains(", in car1", enemy(s[1], "drv1"));
+		Assert.Contains("hp 20/20, up", enemy(s[2], "car1"));
+		Assert.Contains("hp 15/20, up", enemy(s[3], "car1"));
+		Assert.Contains("hp 0/20, dead", enemy(s[4], "drv1"));
+		Assert.Contains("hp 15/20, dead", enemy(s[4], "car1"));
+		Assert.Contains("play: Completed", s[4]);
+	}
+
+	[Fact]
+	public void G15_CrouchingDodgesAMissileAndMissilesKillThePlayer()
+	{
+		string[] s = shows(Stage(new Play(), 8, cmd("wait 3.5", "tap gaming_ack_icon", "wait 2.5", "show", "wait 5", "show", "wait 20", "show")));
+		Assert.Contains("hp 100/100", s[0]);
+		Assert.Contains(", defending", s[0]);
+		Assert.Contains("hp 75/100", s[1]);
+		Assert.Contains("screen: ak_FailedState", s[2]);
+		Assert.Contains("win_word: You Are Dead!", s[2]);
+		Assert.Contains("play: Failed, wave 0, hp 0/100", s[2]);
+	}
+
+	[Fact]
+	public void G16_AKillSeenByAnotherTargetFailsAndUnseenKillsCountAsAssassin()
+	{
+		string[] seen = shows(Stage(new Play(), 11, cmd("show", "drag gaming_drag -2.681 2.427"), Shoot, cmd("wait 1", "show")));
+		Assert.Contains(", seen", enemy(seen[0], "sk1"));
+		Assert.Contains(", unseen", enemy(seen[0], "sk2"));
+		Assert.Contains("screen: ak_FailedState", seen[1]);
+		Assert.Contains("win_word: Mission failed", seen[1]);
+
+		var play = new Play();
+		string[] unseen = shows(Stage(play, 11, cmd("drag gaming_drag 2.681 2.427"), Shoot, cmd("drag gaming_drag -5.362 0"), Shoot, cmd("wait 2", "show")));
+		Assert.Contains("play: Completed", unseen[0]);
+		Assert.Equal("2", PlatformTests.Pref(play.Dir, "achv_assassin_kill_total"));
+	}
+
+	[Fact]
+	public void G17_AnOffscreenVipShowsItsSideIndicatorUntilInView()
+	{
+		string[] s = shows(Stage(new Play(), 12, cmd("show", "show targetIndicator1", "drag gaming_drag 37.209 -0.29", "wait 0.5", "show targetIndicator1",
+			"drag gaming_drag -37.209 0.29", "wait 0.5", "show targetIndicator0", "show targetIndicator1", "drag gaming_drag 37.209 2.468"), Shoot, cmd("wait 2", "show")));
+		Assert.Contains(", vip", enemy(s[0], "vip1"));
+		Assert.Contains("targetIndicator1: active", s[1]);
+		Assert.Contains("targetIndicator1: inactive", s[2]);
+		Assert.Contains("targetIndicator0: inactive", s[3]);
+		Assert.Contains("targetIndicator1: active", s[4]);
+		Assert.Contains("play: Completed", s[5]);
+		Assert.Contains("hp 0/20, dead", enemy(s[5], "vip1"));
+	}
+}
