@@ -20,10 +20,7 @@ public abstract class AkTutorial : TutorialBase
 	{
 		for (int i = 0; i < copies.Count; i++)
 		{
-			if (copies[i] != null)
-			{
-				Destroy(copies[i]);
-			}
+			Destroy(copies[i]);
 		}
 		copies.Clear();
 		Debug.Log("Tutorial end: " + Key);

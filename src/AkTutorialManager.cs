@@ -86,7 +86,7 @@ public class AkTutorialManager : SingletonScript<AkTutorialManager>
 		}
 
 		T tutorial = GetOrNew<T>();
-		if (currentTutorial != null && ReferenceEquals(currentTutorial, tutorial))
+		if (ReferenceEquals(currentTutorial, tutorial))
 		{
 			return;
 		}
@@ -115,10 +115,6 @@ public class AkTutorialManager : SingletonScript<AkTutorialManager>
 	/// </summary>
 	public void Show()
 	{
-		if (!panel)
-		{
-			return;
-		}
 		panel.gameObject.SetActiveRecursively(true);
 		getMask().SetActiveRecursively(true);
 		getMask().GetComponent<UISprite>().enabled = true;
@@ -131,10 +127,6 @@ public class AkTutorialManager : SingletonScript<AkTutorialManager>
 	/// </summary>
 	public void Hide()
 	{
-		if (!panel)
-		{
-			return;
-		}
 		panel.gameObject.SetActiveRecursively(false);
 	}
 
@@ -143,10 +135,6 @@ public class AkTutorialManager : SingletonScript<AkTutorialManager>
 	/// </summary>
 	public void HideMask()
 	{
-		if (!panel)
-		{
-			return;
-		}
 		getMask().SetActiveRecursively(false);
 	}
 
@@ -155,10 +143,6 @@ public class AkTutorialManager : SingletonScript<AkTutorialManager>
 	/// </summary>
 	public void HideMaskStillBlock()
 	{
-		if (!panel)
-		{
-			return;
-		}
 		getMask().SetActiveRecursively(true);
 		getMask().GetComponent<UISprite>().enabled = false;
 	}
@@ -168,10 +152,6 @@ public class AkTutorialManager : SingletonScript<AkTutorialManager>
 	/// </summary>
 	public void ShowGuideArrow(GameObject target, ArrowDirection direction)
 	{
-		if (!panel)
-		{
-			return;
-		}
 		GameObject arrow = getArrow();
 		arrow.SetActiveRecursively(true);
 		arrow.transform.position = target.transform.position;
@@ -195,10 +175,6 @@ public class AkTutorialManager : SingletonScript<AkTutorialManager>
 
 	public void HideGuideArrow()
 	{
-		if (!panel)
-		{
-			return;
-		}
 		getArrow().SetActiveRecursively(false);
 	}
 
@@ -209,10 +185,6 @@ public class AkTutorialManager : SingletonScript<AkTutorialManager>
 	/// </summary>
 	public void ShowDialog(string text, Vector2 anchor, Vector2 size)
 	{
-		if (!panel)
-		{
-			return;
-		}
 		GameObject dialog = getDialog();
 		dialog.SetActiveRecursively(true);
 
@@ -226,10 +198,6 @@ public class AkTutorialManager : SingletonScript<AkTutorialManager>
 
 	public void HideGuideDialog()
 	{
-		if (!panel)
-		{
-			return;
-		}
 		getDialog().SetActiveRecursively(false);
 	}
 
@@ -251,10 +219,6 @@ public class AkTutorialManager : SingletonScript<AkTutorialManager>
 	private Transform findPanel()
 	{
 		Transform uiCamera = SingletonScript<ak_NGUIManager>.Instance.transform.Find("UIRoot/Camera");
-		if (!uiCamera)
-		{
-			return null;
-		}
 		for (int i = 0; i < uiCamera.childCount; i++)
 		{
 			Transform child = uiCamera.GetChild(i);

@@ -93,7 +93,7 @@ public class DoodleLegion : AbsLegion<DoodleLegion>
 	/// </summary>
 	public void StartListening(string trigger, Action<string, object[]> listener)
 	{
-		if (string.IsNullOrEmpty(trigger) || listener == null)
+		if (string.IsNullOrEmpty(trigger))
 		{
 			return;
 		}
@@ -103,11 +103,6 @@ public class DoodleLegion : AbsLegion<DoodleLegion>
 		}
 
 		TriggerListening listening = parse(trigger);
-		if (listening == null)
-		{
-			Debug.LogError("Bad trigger: " + trigger);
-			return;
-		}
 		listening.listener = listener;
 		listening.lastResult = evaluate(listening);
 		listening.keyListener = (key, messages) =>
@@ -149,16 +144,11 @@ public class DoodleLegion : AbsLegion<DoodleLegion>
 	}
 
 	/// <summary>
-	/// Splits "&lt;key&gt;&lt;op&gt;&lt;number&gt;" at its operator; null when there is no
-	/// operator, no key or no number.
+	/// Splits "&lt;key&gt;&lt;op&gt;&lt;number&gt;" at its operator.
 	/// </summary>
 	private TriggerListening parse(string trigger)
 	{
 		int opIndex = trigger.IndexOfAny(new char[] { '>', '<', '=' });
-		if (opIndex <= 0)
-		{
-			return null;
-		}
 		string op = null;
 		for (int i = 0; i < OPERATORS.Length; i++)
 		{
@@ -169,18 +159,11 @@ public class DoodleLegion : AbsLegion<DoodleLegion>
 			}
 		}
 
-		float value;
-		string number = trigger.Substring(opIndex + op.Length).Trim();
-		if (!float.TryParse(number, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
-		{
-			return null;
-		}
-
 		TriggerListening listening = new TriggerListening();
 		listening.trigger = trigger;
 		listening.key = trigger.Substring(0, opIndex).Trim();
 		listening.op = op;
-		listening.value = value;
+		listening.value = float.Parse(trigger.Substring(opIndex + op.Length).Trim(), NumberStyles.Float, CultureInfo.InvariantCulture);
 		return listening;
 	}
 

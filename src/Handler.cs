@@ -84,10 +84,7 @@ public class Handler : SingletonScript<Handler>
 		{
 			foreach (Delayed item in due)
 			{
-				if (item.callback != null)
-				{
-					item.callback(new Message());
-				}
+				item.callback(new Message());
 			}
 		}
 	}

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 using jalriNor.Unity;
 
@@ -10,10 +11,9 @@ using jalriNor.Unity;
 public class ak_ArrowFactory : SingletonScript<ak_ArrowFactory>
 {
 	/// <summary>
-	/// Arrow and hit-effect prefabs indexed by ArrowType; missing ones are loaded from Resources.
+	/// Arrow and hit-effect prefabs by Resources path, loaded on first use.
 	/// </summary>
-	public GameObject[] ArrowPrefabs;
-	public GameObject[] HitEffectPrefabs;
+	private Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
 
 	/// <summary>
 	/// Seconds a hit effect stays before it goes back to the pool (when it has no
@@ -36,34 +36,23 @@ public class ak_ArrowFactory : SingletonScript<ak_ArrowFactory>
 
 	private GameObject arrowPrefab(ArrowType type)
 	{
-		return prefab(ref ArrowPrefabs, type, "Prefabs/Arrows/PlayerArrow");
+		return prefab("Prefabs/Arrows/PlayerArrow" + (int)type);
 	}
 
 	private GameObject hitEffectPrefab(ArrowType type)
 	{
-		return prefab(ref HitEffectPrefabs, type, "Prefabs/Effects/ArrowHit");
+		return prefab("Prefabs/Effects/ArrowHit" + (int)type);
 	}
 
-	private static GameObject prefab(ref GameObject[] prefabs, ArrowType type, string path)
+	private GameObject prefab(string path)
 	{
-		int index = (int)type;
-		if (prefabs == null || prefabs.Length <= index)
+		GameObject go;
+		if (!prefabs.TryGetValue(path, out go))
 		{
-			GameObject[] grown = new GameObject[index + 1];
-			if (prefabs != null)
-			{
-				for (int i = 0; i < prefabs.Length; i++)
-				{
-					grown[i] = prefabs[i];
-				}
-			}
-			prefabs = grown;
+			go = Resources.Load(path) as GameObject;
+			prefabs.Add(path, go);
 		}
-		if (prefabs[index] == null)
-		{
-			prefabs[index] = Resources.Load(path + index) as GameObject;
-		}
-		return prefabs[index];
+		return go;
 	}
 
 	/// <summary>

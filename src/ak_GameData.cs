@@ -120,7 +120,8 @@ public class ak_GameData : SqliteOrmModel {
 			} 
 		}
 		Singleton<GameContext>.Instance.achv_bow_owned = CalcBowOwnedCount();
-		ak_EventManager.Instance.Register<BgTimer>(OnEnergyTimer);
+		// Each run-out of the refill timer gives one point back; UseEnergy(0) starts the next one.
+		ak_EventManager.Instance.Register<BgTimer>(timer => { if(timer.key.Equals(TIMER_ENERGY)) { UpdateItemConfig(ENERGY_ID, 1, true); UseEnergy(0); } });
 	}
 	
 	public StageConfig GetStageConfig(string stageId) {
@@ -678,15 +679,6 @@ public class ak_GameData : SqliteOrmModel {
 			SingletonScript<TimerManager>.Instance.AddOrUpdateBgTimer(TIMER_ENERGY, 0, ENERGY_REFILL_TIME, 0);		
 		}
 		return true;
-	}
-	
-	// Each firing of the refill timer gives one point back; UseEnergy(0) starts the next timer
-	// while energy is below its limit.
-	private void OnEnergyTimer(BgTimer timer) {
-		if(timer.key.Equals(TIMER_ENERGY)) {
-			UpdateItemConfig(ENERGY_ID, 1, true);
-			UseEnergy(0);
-		}
 	}
 	
 	public bool RefillEnergy() {

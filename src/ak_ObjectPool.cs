@@ -4,8 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Pool of reusable effects and projectiles, kept per object name. New takes a stored instance of
 /// that name or instantiates the prefab, then places and activates it; Store deactivates one and
-/// keeps it under the pool for the next New. The pool prefab carries the effect prefabs; any that
-/// is not assigned is loaded from Resources by its default path.
+/// keeps it under the pool for the next New. The effect prefabs are loaded from Resources.
 /// </summary>
 public class ak_ObjectPool : MonoBehaviour
 {
@@ -59,26 +58,12 @@ public class ak_ObjectPool : MonoBehaviour
 
 	private void loadPrefabs()
 	{
-		if (EffectPrefabs == null || EffectPrefabs.Length < effectPaths.Length)
-		{
-			GameObject[] prefabs = new GameObject[effectPaths.Length];
-			for (int i = 0; i < prefabs.Length; i++)
-			{
-				prefabs[i] = (EffectPrefabs != null && i < EffectPrefabs.Length) ? EffectPrefabs[i] : null;
-			}
-			EffectPrefabs = prefabs;
-		}
+		EffectPrefabs = new GameObject[effectPaths.Length];
 		for (int i = 0; i < effectPaths.Length; i++)
 		{
-			if (EffectPrefabs[i] == null)
-			{
-				EffectPrefabs[i] = Resources.Load(effectPaths[i]) as GameObject;
-			}
+			EffectPrefabs[i] = Resources.Load(effectPaths[i]) as GameObject;
 		}
-		if (MisslePrefab == null)
-		{
-			MisslePrefab = Resources.Load(MISSILE_PATH) as GameObject;
-		}
+		MisslePrefab = Resources.Load(MISSILE_PATH) as GameObject;
 	}
 
 	public GameObject GetEffectPrefab(int index)
@@ -123,10 +108,6 @@ public class ak_ObjectPool : MonoBehaviour
 	/// </summary>
 	public void Store(GameObject go)
 	{
-		if (go == null)
-		{
-			return;
-		}
 		go.SetActiveRecursively(false);
 		go.transform.parent = transform;
 

@@ -71,7 +71,6 @@ public class UICamera : MonoBehaviour
 	/// </summary>
 	public static void Press(GameObject go, bool pressed)
 	{
-		if (go == null) return;
 		SetCamera(go);
 		if (pressed)
 		{
@@ -94,7 +93,6 @@ public class UICamera : MonoBehaviour
 	/// </summary>
 	public static void Drag(GameObject go, Vector2 delta)
 	{
-		if (go == null) return;
 		SetCamera(go);
 		bool held = mPressed == go;
 		if (!held || !mDragStarted) Notify(go, "OnDragStart", null);
@@ -112,7 +110,6 @@ public class UICamera : MonoBehaviour
 
 	static void Notify(GameObject go, string funcName, object arg)
 	{
-		if (go == null) return;
 		if (arg == null) go.SendMessage(funcName, SendMessageOptions.DontRequireReceiver);
 		else go.SendMessage(funcName, arg, SendMessageOptions.DontRequireReceiver);
 	}

@@ -6,9 +6,6 @@ public class UIWidget : MonoBehaviour
 {
 	public Color color = Color.white;
 	public int width = 100;
-
-	protected Material mMaterial;
-	public virtual Material material { get { return mMaterial; } }
 }
 
 public class UISprite : UIWidget
@@ -17,11 +14,12 @@ public class UISprite : UIWidget
 	public UIAtlas atlas;
 	public float fillAmount = 1f;
 
-	public override Material material { get { return atlas != null ? atlas.spriteMaterial : mMaterial; } }
+	public Material material { get { return atlas != null ? atlas.spriteMaterial : null; } }
 
+	// The atlas holds no sprite list here: its sprites are blank.
 	public UISpriteData GetAtlasSprite()
 	{
-		return atlas != null ? atlas.GetSprite(spriteName) : null;
+		return atlas != null ? new UISpriteData() : null;
 	}
 }
 
@@ -38,7 +36,6 @@ public class UITexture : UIWidget
 [System.Serializable]
 public class UISpriteData
 {
-	public string name;
 	public int x;
 	public int y;
 	public int width;
@@ -48,15 +45,6 @@ public class UISpriteData
 public class UIAtlas : MonoBehaviour
 {
 	public Material spriteMaterial;
-	public List<UISpriteData> spriteList = new List<UISpriteData>();
-
-	/// <summary>The sprite of that name; a blank one when the atlas has none.</summary>
-	public UISpriteData GetSprite(string name)
-	{
-		foreach (UISpriteData sd in spriteList)
-			if (sd != null && sd.name == name) return sd;
-		return new UISpriteData { name = name };
-	}
 }
 
 public class UIPanel : MonoBehaviour

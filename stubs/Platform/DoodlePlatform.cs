@@ -70,18 +70,12 @@ public static class DoodlePlatform
 	static void SendToHandler(string method, string arg)
 	{
 		GameObject go = GameObject.Find("UnityHandler");
-		UnityHandler handler = go != null ? go.GetComponent<UnityHandler>() : null;
-		if (handler == null)
-		{
-			Log("no UnityHandler for " + method);
-			return;
-		}
-		handler.StartCoroutine(SendLater(go, method, arg));
+		go.GetComponent<UnityHandler>().StartCoroutine(SendLater(go, method, arg));
 	}
 
 	static IEnumerator SendLater(GameObject go, string method, string arg)
 	{
 		yield return null;
-		if (go != null) go.SendMessage(method, arg);
+		go.SendMessage(method, arg);
 	}
 }

@@ -31,7 +31,7 @@ public static partial class PlayingScene
 	{
 		string text = "";
 		ak_SimpleShielderAI shielder = enemy.GetComponent<ak_SimpleShielderAI>();
-		if (shielder != null && shielder.shield != null)
+		if (shielder != null)
 		{
 			text += shielder.ShieldAlived ? string.Format(", shield {0}/{1}", shielder.shield.Health.currentHealth, shielder.shield.Health.StartingHealth) : ", shield broken";
 		}

@@ -162,8 +162,8 @@ public static partial class PlayingScene
 	/// </summary>
 	static void EnemyPrefabs()
 	{
-		EngineHost.AddPrefab("Prefabs/Enemys/Soldier", enemy("Soldier", typeof(ak_SimpleSoldierAINew), typeof(ak_EnemyWeapon)));
-		EngineHost.AddPrefab("Prefabs/Enemys/EnemyLow", enemy("EnemyLow", typeof(ak_SimpleSoldierAINew), typeof(ak_EnemyWeapon)));
+		EngineHost.AddPrefab("Prefabs/Enemys/Soldier", soldier("Soldier"));
+		EngineHost.AddPrefab("Prefabs/Enemys/EnemyLow", soldier("EnemyLow"));
 		EngineHost.AddPrefab("Prefabs/UI/enemyHpBar_small", hpBarPrefab("enemyHpBar_small"));
 		EngineHost.AddPrefab("Prefabs/UI/friendHpBar_small", hpBarPrefab("friendHpBar_small"));
 		EngineHost.AddPrefab("Prefabs/criticalIndicator", criticalPrefab());
@@ -208,22 +208,14 @@ public static partial class PlayingScene
 		return root;
 	}
 
-	static GameObject enemy(string name, Type ai, Type weapon)
+	/// <summary>
+	/// The soldier: a body with a head and its gun.
+	/// </summary>
+	static GameObject soldier(string name)
 	{
-		GameObject root = make(name, null, typeof(ak_Enemy), typeof(ak_EnemyHealth), typeof(NavMeshAgent), ai, typeof(ak_AIEventsAgent));
-		Collider body = root.AddComponent<Collider>();
-		body.center = new Vector3(0, 0.8f, 0);
-		body.size = new Vector3(0.6f, 1.6f, 0.6f);
-		make("Model", root, typeof(SkinnedMeshRenderer));
-		GameObject head = make("Bip001 Head", root, typeof(ak_ColliderObject));
-		head.transform.localPosition = new Vector3(0, 1.75f, 0);
-		head.AddComponent<Collider>().size = new Vector3(0.3f, 0.3f, 0.3f);
-		head.GetComponent<ak_ColliderObject>().parent = root.transform;
-		GameObject gun = make("Weapon", root, weapon);
-		gun.transform.localPosition = new Vector3(0.2f, 1.3f, 0.3f);
-		gun.GetComponent<ak_EnemyWeapon>().Owner = root.transform;
-		make("firePositionFrom", gun);
-		make("firePositionTo", gun).transform.localPosition = new Vector3(0, 0, 1);
+		GameObject root = body(name, typeof(ak_Enemy), new Vector3(0, 0.8f, 0), new Vector3(0.6f, 1.6f, 0.6f), typeof(ak_SimpleSoldierAINew), typeof(ak_AIEventsAgent));
+		head(root, "Bip001 Head");
+		gun(root, typeof(ak_EnemyWeapon), "E_weapon_001");
 		deserialized(root);
 		return root;
 	}

@@ -1,13 +1,9 @@
 // Stand-in for the engine's player executable: opens the game the way the engine opens its first
 // scene, runs the frame loop, and reads typed commands from standard input, one a line.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Linq;
 using jalriNor.Cs;
-using jalriNor.UI;
-using jalriNor.Unity;
 using UnityEngine;
 
 public static class Program
@@ -27,7 +23,7 @@ public static class Program
 		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
 		{
 			string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-			if (words.Length == 0 || words[0].StartsWith("#"))
+			if (words.Length == 0)
 			{
 				continue;
 			}

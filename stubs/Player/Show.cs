@@ -52,26 +52,23 @@ public static class Show
 			groups.Add(i + ":" + GameContext.Instance.GetKv<int>("group_" + i + "_killed"));
 		}
 		Console.WriteLine("group kills: " + string.Join(" ", groups));
-		// The state each enemy's AI machine is in.
-		if (game.enemies != null)
-		{
-			var states = new List<string>();
-			foreach (ak_Enemy enemy in game.enemies)
-			{
-				foreach (MonoBehaviour ai in enemy.GetComponentsInChildren<MonoBehaviour>(true))
-				{
-					if (ai is ak_AIControllerBase<CharacterStateEnum> && ai.gameObject == enemy.gameObject)
-					{
-						states.Add(enemy.SpawnItemConfig.id + " " + ((ak_AIControllerBase<CharacterStateEnum>)ai).currentEnum);
-					}
-				}
-			}
-			Console.WriteLine("ai: " + string.Join(", ", states));
-		}
 		if (game.enemies == null)
 		{
 			return;
 		}
+		// The state each enemy's AI machine is in.
+		var states = new List<string>();
+		foreach (ak_Enemy enemy in game.enemies)
+		{
+			foreach (MonoBehaviour ai in enemy.GetComponentsInChildren<MonoBehaviour>(true))
+			{
+				if (ai is ak_AIControllerBase<CharacterStateEnum> && ai.gameObject == enemy.gameObject)
+				{
+					states.Add(enemy.SpawnItemConfig.id + " " + ((ak_AIControllerBase<CharacterStateEnum>)ai).currentEnum);
+				}
+			}
+		}
+		Console.WriteLine("ai: " + string.Join(", ", states));
 		Transform cam = game.GetMainCamera().transform;
 		ak_SimpleConctrol control = UnityEngine.Object.FindObjectOfType(typeof(ak_SimpleConctrol)) as ak_SimpleConctrol;
 		foreach (ak_Enemy enemy in game.enemies)
@@ -81,11 +78,11 @@ public static class Show
 				enemy.health.currentHealth, enemy.health.StartingHealth, state);
 			Collider body = enemy.GetComponent<Collider>();
 			Transform head = enemy.transform.Find("Bip001 Head") ?? enemy.transform.Find("Bip002 Head");
-			if (body != null && control != null)
+			if (control != null)
 			{
 				line += ", body: " + drag(cam, body.bounds.center, control);
 			}
-			if (head != null && head.GetComponent<Collider>() != null && control != null)
+			if (head != null && control != null)
 			{
 				line += ", head: " + drag(cam, head.GetComponent<Collider>().bounds.center, control);
 			}

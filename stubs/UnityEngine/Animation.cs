@@ -1,4 +1,4 @@
-// Stand-in for the engine's legacy Animation: keeps clips by name; a played clip reports playing for its length (scaled time).
+// Stand-in for the engine's legacy Animation: keeps clips by name; a played clip runs for its length (scaled time), a queued one after those playing.
 using System;
 using System.Collections.Generic;
 
@@ -9,20 +9,17 @@ namespace UnityEngine
 		Default = 0,
 		Once = 1,
 		Loop = 2,
-		PingPong = 4,
 		ClampForever = 8,
 	}
 
 	public enum PlayMode
 	{
-		StopSameLayer = 0,
 		StopAll = 4,
 	}
 
 	public enum QueueMode
 	{
 		CompleteOthers = 0,
-		PlayNow = 2,
 	}
 
 	/// <summary>A clip; blank placeholders last one second.</summary>
@@ -43,7 +40,6 @@ namespace UnityEngine
 		public float speed { get; set; } = 1f;
 		public int layer { get; set; }
 		public WrapMode wrapMode { get; set; }
-		public AnimationClip clip { get { return m_Clip; } }
 		public float length { get { return m_Clip.length; } }
 
 		public float time
@@ -100,7 +96,7 @@ namespace UnityEngine
 				return null;
 			if (m_States.TryGetValue(name, out s))
 				return s;
-			if (m_GameObject is null || !m_GameObject.m_Blank)
+			if (!m_GameObject.m_Blank)
 				return null;
 			AnimationClip clip = new AnimationClip();
 			clip.name = name;
@@ -130,67 +126,46 @@ namespace UnityEngine
 			Add(part, newName);
 		}
 
-		public bool isPlaying
-		{
-			get
-			{
-				foreach (AnimationState s in m_States.Values)
-				{
-					if (s.IsPlaying)
-						return true;
-				}
-				return false;
-			}
-		}
-
-		public bool IsPlaying(string name)
-		{
-			AnimationState s;
-			return m_States.TryGetValue(name, out s) && s.IsPlaying;
-		}
-
 		public bool Play(string animation)
 		{
-			return Begin(animation, PlayMode.StopAll, Time.time) != null;
+			return Begin(animation) != null;
 		}
 
-		public void CrossFade(string animation, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer)
+		public void CrossFade(string animation, float fadeLength, PlayMode mode)
 		{
-			Begin(animation, mode, Time.time);
+			Begin(animation);
 		}
 
-		/// <summary>Starts once the others playing have ended (CompleteOthers) or now.</summary>
-		public AnimationState CrossFadeQueued(string animation, float fadeLength = 0.3f, QueueMode queue = QueueMode.CompleteOthers)
+		/// <summary>Starts once the others playing have ended.</summary>
+		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue)
 		{
 			AnimationState s = State(animation);
 			if (s == null)
 				return null;
 			float start = Time.time;
-			if (queue == QueueMode.CompleteOthers)
+			foreach (AnimationState o in m_States.Values)
 			{
-				foreach (AnimationState o in m_States.Values)
-				{
-					if (o != s && o.IsPlaying)
-						start = Math.Max(start, o.EndTime);
-				}
+				if (o != s && o.IsPlaying)
+					start = Math.Max(start, o.EndTime);
 			}
 			s.m_Playing = true;
 			s.m_Start = start;
 			return s;
 		}
 
-		AnimationState Begin(string animation, PlayMode mode, float start)
+		// Plays the clip now and stops all others (StopAll, the only mode the scripts use).
+		AnimationState Begin(string animation)
 		{
 			AnimationState s = State(animation);
 			if (s == null)
 				return null;
 			foreach (AnimationState o in m_States.Values)
 			{
-				if (o != s && (mode == PlayMode.StopAll || o.layer == s.layer))
+				if (o != s)
 					o.m_Playing = false;
 			}
 			s.m_Playing = true;
-			s.m_Start = start;
+			s.m_Start = Time.time;
 			return s;
 		}
 

@@ -1,6 +1,5 @@
 // Stand-in for the engine's Application: level name and loading (through EngineHost), data folders, quit.
 using System;
-using System.IO;
 
 namespace UnityEngine
 {
@@ -15,8 +14,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Saved data; set by EngineHost.Reset.</summary>
-		public static string persistentDataPath { get; internal set; } =
-			Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "player-data");
+		public static string persistentDataPath { get; internal set; }
 
 		public static void Quit()
 		{

@@ -11,25 +11,13 @@ namespace UnityEngine
 		[NonSerialized] internal GameObject m_GameObject;
 
 		public GameObject gameObject { get { return m_GameObject; } }
-		public Transform transform { get { return m_GameObject is null ? null : m_GameObject.m_Transform; } }
+		public Transform transform { get { return m_GameObject.m_Transform; } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 
 		public override string name
 		{
-			get { return m_GameObject is null ? m_Name : m_GameObject.name; }
-			set
-			{
-				if (m_GameObject is null)
-					m_Name = value;
-				else
-					m_GameObject.name = value;
-			}
-		}
-
-		public string tag
-		{
-			get { return m_GameObject.tag; }
-			set { m_GameObject.tag = value; }
+			get { return m_GameObject.name; }
+			set { m_GameObject.name = value; }
 		}
 
 		public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
@@ -38,7 +26,6 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_GameObject.SendMessage(methodName, value, options); }
-		public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, null, options); }
 
 		// Instantiate copies this component's values onto its copy.
 		internal virtual void CopyFrom(Component source, Dictionary<Object, Object> map)
@@ -77,7 +64,7 @@ namespace UnityEngine
 
 		internal override void OnEnabledChanged()
 		{
-			if (m_GameObject is null || m_Destroyed || !m_Awoken || !m_GameObject.IsLive)
+			if (m_Destroyed || !m_Awoken || !m_GameObject.IsLive)
 				return;
 			if (m_Enabled && !m_EnableNotified)
 			{

@@ -37,7 +37,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour m_Owner;
 		internal string m_Method;
-		internal IEnumerator m_Routine;
 		internal Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
 		internal bool m_Done;
 		// what it waits for

@@ -10,7 +10,7 @@ namespace UnityEngine
 	/// <summary>
 	/// Drives the engine stand-in. Not part of the engine's API.
 	///   Reset(persistentDataPath)  destroys every object (no script calls), resets Time, Input, the loaded level
-	///                              name, QuitRequested and Errors, points PlayerPrefs at that folder and loads it.
+	///                              name and QuitRequested, points PlayerPrefs at that folder and loads it.
 	///   Frame(dt)                  one frame: Start of new scripts, FixedUpdate, Update, coroutines, NavMeshAgents,
 	///                              LateUpdate, renderers' OnBecameVisible/OnBecameInvisible, destroys, end-of-frame
 	///                              coroutines, pending level loads.
@@ -21,9 +21,7 @@ namespace UnityEngine
 	///                              a frame loads at once; inside a frame, and LoadLevelAsync always, at the frame's end.
 	///   QuitRequested              set by Application.Quit.
 	///   KeyUp(key)                 Input.GetKeyUp(key) is true during the next frame only.
-	///   SetAxis(name, value)       Input.GetAxis(name) reads value from now on.
 	///   Roots()                    the root objects of the scene (active or not; no templates).
-	///   Errors                     exceptions thrown by scripts called from the loop (also printed).
 	///   AddPrefab(path, go)        the host's stand-in for a prefab shipped under Resources: go (built inactive) becomes an
 	///                              active template outside the scene that Resources.Load(path) returns.
 	/// To build a scene the way the engine loads one, create its objects inactive, then activate them.
@@ -41,7 +39,6 @@ namespace UnityEngine
 
 		public static event Action<string> SceneLoaded;
 		public static bool QuitRequested { get; internal set; }
-		public static readonly List<Exception> Errors = new List<Exception>();
 
 		public static void Reset(string persistentDataPath)
 		{
@@ -67,7 +64,6 @@ namespace UnityEngine
 			Resources.Clear();
 			Application.loadedLevelName = "";
 			QuitRequested = false;
-			Errors.Clear();
 			Directory.CreateDirectory(persistentDataPath);
 			Application.persistentDataPath = persistentDataPath;
 			PlayerPrefs.Open(persistentDataPath);
@@ -153,11 +149,6 @@ namespace UnityEngine
 			Input.s_PendingUp.Add(key);
 		}
 
-		public static void SetAxis(string axisName, float value)
-		{
-			Input.s_Axes[axisName] = value;
-		}
-
 		public static GameObject[] Roots()
 		{
 			List<GameObject> list = new List<GameObject>();
@@ -183,11 +174,11 @@ namespace UnityEngine
 			}
 		}
 
+		// An exception thrown by a script called from the loop is printed and the loop goes on.
 		internal static void LogException(Exception e)
 		{
 			if (e is TargetInvocationException && e.InnerException != null)
 				e = e.InnerException;
-			Errors.Add(e);
 			Console.WriteLine("Exception: " + e);
 		}
 
@@ -302,7 +293,7 @@ namespace UnityEngine
 		{
 			if (routine == null)
 				return null;
-			if (owner.m_GameObject is null || !owner.m_GameObject.IsLive)
+			if (!owner.m_GameObject.IsLive)
 			{
 				Debug.LogWarning("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 				return null;
@@ -310,7 +301,6 @@ namespace UnityEngine
 			Coroutine co = new Coroutine();
 			co.m_Owner = owner;
 			co.m_Method = method;
-			co.m_Routine = routine;
 			co.m_Stack.Push(routine);
 			s_Coroutines.Add(co);
 			co.Step();
@@ -402,8 +392,7 @@ namespace UnityEngine
 					if (mb.m_Awoken)
 						Call(mb, "OnDestroy");
 				}
-				if (!(comp.m_GameObject is null))
-					comp.m_GameObject.m_Components.Remove(comp);
+				comp.m_GameObject.m_Components.Remove(comp);
 				Unregister(comp);
 			}
 			else

@@ -23,10 +23,6 @@ namespace UnityEngine
 		[NonSerialized] internal bool m_Blank;
 		[NonSerialized] internal bool m_DontDestroy;
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string name)
 		{
 			m_Name = name;
@@ -230,8 +226,6 @@ namespace UnityEngine
 		public static GameObject Find(string name)
 		{
 			string[] parts = name.Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
-			if (parts.Length == 0)
-				return null;
 			string rest = string.Join("/", parts, 1, parts.Length - 1);
 			bool rootOnly = name.StartsWith("/");
 			foreach (GameObject g in EngineHost.s_Objects.ToArray())

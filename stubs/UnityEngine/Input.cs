@@ -1,11 +1,10 @@
-// Stand-in for the engine's Input and KeyCode, fed by EngineHost.KeyUp / SetAxis.
+// Stand-in for the engine's Input and KeyCode, fed by EngineHost.KeyUp; no axis input.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0,
 		Escape = 27,
 		V = 118,
 	}
@@ -14,17 +13,16 @@ namespace UnityEngine
 	{
 		internal static HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
 		internal static HashSet<KeyCode> s_PendingUp = new HashSet<KeyCode>();
-		internal static Dictionary<string, float> s_Axes = new Dictionary<string, float>();
 
 		public static bool GetKeyUp(KeyCode key)
 		{
 			return s_Up.Contains(key);
 		}
 
+		// This host has no joystick or keys for the axes, so every axis rests at 0.
 		public static float GetAxis(string axisName)
 		{
-			float v;
-			return s_Axes.TryGetValue(axisName, out v) ? v : 0f;
+			return 0f;
 		}
 
 		internal static void BeginFrame()
@@ -44,7 +42,6 @@ namespace UnityEngine
 		{
 			s_Up.Clear();
 			s_PendingUp.Clear();
-			s_Axes.Clear();
 		}
 	}
 }

@@ -27,11 +27,5 @@ namespace UnityEngine
 			copy[propertyName] = value;
 			floats = copy;
 		}
-
-		public float GetFloat(string propertyName)
-		{
-			float value;
-			return floats.TryGetValue(propertyName, out value) ? value : 0f;
-		}
 	}
 }

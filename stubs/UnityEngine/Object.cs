@@ -63,11 +63,8 @@ namespace UnityEngine
 
 		public static void DontDestroyOnLoad(Object target)
 		{
-			GameObject go = target as GameObject;
-			if (go is null && target is Component)
-				go = ((Component)target).m_GameObject;
-			if (!(go is null))
-				go.m_Transform.root.gameObject.m_DontDestroy = true;
+			GameObject go = target is Component ? ((Component)target).m_GameObject : (GameObject)target;
+			go.m_Transform.root.gameObject.m_DontDestroy = true;
 		}
 
 		public static Object Instantiate(Object original)
@@ -92,17 +89,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			return (T)FindObjectOfType(typeof(T));
-		}
-
 		/// <summary>Objects of the type on active objects in the scene (not templates).</summary>
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			return new List<Object>(EngineHost.FindAll(type)).ToArray();
-		}
-
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
 			List<T> list = new List<T>();
@@ -116,8 +103,6 @@ namespace UnityEngine
 		// to the copies. Other objects (materials, text) are copied member by member.
 		static Object Clone(Object original, bool place, Vector3 position, Quaternion rotation)
 		{
-			if (!original)
-				throw new ArgumentException("The Object you want to instantiate is null.");
 			Component srcComp = original as Component;
 			GameObject src = srcComp is null ? original as GameObject : srcComp.m_GameObject;
 			if (src is null)
@@ -237,15 +222,7 @@ namespace UnityEngine
 				&& (t.Namespace == null || !t.Namespace.StartsWith("System"));
 			if (plainSerializable && depth < 7)
 			{
-				object n;
-				try
-				{
-					n = Activator.CreateInstance(t, true);
-				}
-				catch (MissingMethodException)
-				{
-					n = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
-				}
+				object n = Activator.CreateInstance(t, true);
 				CopyFields(v, n, map, depth + 1);
 				result = n;
 				return true;

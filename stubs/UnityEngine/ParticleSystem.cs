@@ -1,20 +1,17 @@
-// Stand-in for the engine's ParticleSystem and legacy ParticleEmitter: they keep their play
-// state and emit nothing.
+// Stand-in for the engine's ParticleSystem and legacy ParticleEmitter: they emit nothing.
 namespace UnityEngine
 {
 	public class ParticleSystem : Component
 	{
 		public float time { get; set; }
-		public bool isPlaying { get; private set; }
 
+		// Nothing is emitted, so starting and stopping change nothing seen.
 		public void Play()
 		{
-			isPlaying = true;
 		}
 
 		public void Stop()
 		{
-			isPlaying = false;
 		}
 
 		// No particles are ever alive, so there is nothing to clear.

@@ -1,13 +1,10 @@
-// Stand-in for the engine's physics: Physics.Raycast against colliders' world boxes, Ray, RaycastHit, Collider, Bounds, Rigidbody (holds values), ForceMode, LayerMask.
+// Stand-in for the engine's physics: Physics.Raycast against colliders' world boxes, Ray, RaycastHit, Collider, Bounds, Rigidbody (holds values, nothing simulated), ForceMode, LayerMask.
 using System;
 
 namespace UnityEngine
 {
 	public enum ForceMode
 	{
-		Force = 0,
-		Impulse = 1,
-		VelocityChange = 2,
 		Acceleration = 5,
 	}
 
@@ -16,12 +13,6 @@ namespace UnityEngine
 		static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Arrow", "Bow", "UIEffect" };
 
 		int m_Mask;
-
-		public int value
-		{
-			get { return m_Mask; }
-			set { m_Mask = value; }
-		}
 
 		public static int NameToLayer(string layerName)
 		{
@@ -67,15 +58,12 @@ namespace UnityEngine
 
 		public Vector3 origin { get { return m_Origin; } }
 		public Vector3 direction { get { return m_Direction; } }
-		public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
 	}
 
 	public struct RaycastHit
 	{
 		public Vector3 point { get; internal set; }
-		public float distance { get; internal set; }
 		public Collider collider { get; internal set; }
-		public Transform transform { get { return collider is null ? null : collider.transform; } }
 	}
 
 	/// <summary>A box: `center` and `size` in the object's space (a unit box by default); bounds is its world box.</summary>
@@ -108,18 +96,11 @@ namespace UnityEngine
 		public Vector3 velocity { get; set; }
 		public Vector3 angularVelocity { get; set; }
 		public bool useGravity { get; set; } = true;
-		public bool isKinematic { get; set; }
-		public float mass { get; set; } = 1f;
 
-		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+		// Acceleration (the only mode): the velocity gains force * deltaTime.
+		public void AddForce(Vector3 force, ForceMode mode)
 		{
-			switch (mode)
-			{
-				case ForceMode.Force: velocity = velocity + force * (Time.deltaTime / mass); break;
-				case ForceMode.Acceleration: velocity = velocity + force * Time.deltaTime; break;
-				case ForceMode.Impulse: velocity = velocity + force * (1f / mass); break;
-				default: velocity = velocity + force; break;
-			}
+			velocity = velocity + force * Time.deltaTime;
 		}
 	}
 
@@ -157,7 +138,6 @@ namespace UnityEngine
 			if (hit is null)
 				return false;
 			hitInfo.collider = hit;
-			hitInfo.distance = best;
 			hitInfo.point = origin + d * best;
 			return true;
 		}

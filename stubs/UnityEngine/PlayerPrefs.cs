@@ -1,4 +1,4 @@
-// Stand-in for the engine's PlayerPrefs: kept in PlayerPrefs.json under Application.persistentDataPath, written on each change.
+// Stand-in for the engine's PlayerPrefs: kept in PlayerPrefs.json in the folder EngineHost.Reset opens, written on each change.
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -22,24 +22,18 @@ namespace UnityEngine
 
 		static string Get(string key, string kind)
 		{
-			if (s_Values == null)
-				Open(Application.persistentDataPath);
 			string[] v;
 			return s_Values.TryGetValue(key, out v) && v[0] == kind ? v[1] : null;
 		}
 
 		static void Set(string key, string kind, string value)
 		{
-			if (s_Values == null)
-				Open(Application.persistentDataPath);
 			s_Values[key] = new string[] { kind, value };
 			Save();
 		}
 
 		public static bool HasKey(string key)
 		{
-			if (s_Values == null)
-				Open(Application.persistentDataPath);
 			return s_Values.ContainsKey(key);
 		}
 
@@ -76,19 +70,8 @@ namespace UnityEngine
 			Set(key, "s", value);
 		}
 
-		public static void DeleteKey(string key)
+		static void Save()
 		{
-			if (s_Values == null)
-				Open(Application.persistentDataPath);
-			if (s_Values.Remove(key))
-				Save();
-		}
-
-		public static void Save()
-		{
-			if (s_Values == null)
-				return;
-			Directory.CreateDirectory(Path.GetDirectoryName(s_File));
 			File.WriteAllText(s_File, JsonSerializer.Serialize(s_Values));
 		}
 	}

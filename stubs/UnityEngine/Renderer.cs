@@ -1,10 +1,9 @@
 // Stand-in for the engine's Renderer, TrailRenderer and SkinnedMeshRenderer: they hold their
-// material and enabled flag and draw nothing.
+// material and draw nothing.
 namespace UnityEngine
 {
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		Material shared;
 		// A copy made by Instantiate shares the material until it reads its own.
 		[System.NonSerialized] bool ownsMaterial;
@@ -30,9 +29,9 @@ namespace UnityEngine
 			set { sharedMaterial = value; }
 		}
 
-		// Seen when enabled on an active object whose position is inside the view of an enabled
-		// camera that renders its layer.
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy && Camera.Sees(transform.position, gameObject.layer); } }
+		// Seen on an active object whose position is inside the view of an enabled camera that
+		// renders its layer.
+		public bool isVisible { get { return gameObject.activeInHierarchy && Camera.Sees(transform.position, gameObject.layer); } }
 
 		// What the frame loop last told the object (OnBecameVisible / OnBecameInvisible).
 		[System.NonSerialized] internal bool m_WasVisible;

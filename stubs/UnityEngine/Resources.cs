@@ -14,55 +14,31 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
 
+		/// <summary>
+		/// A file "path.*" (any extension, any letter case) gives a TextAsset; anything else a blank
+		/// placeholder GameObject template (outside the scene) named after the last part of the path.
+		/// The same path gives the same object again.
+		/// </summary>
 		public static Object Load(string path)
 		{
-			return Load(path, typeof(Object));
-		}
-
-		public static T Load<T>(string path) where T : Object
-		{
-			return Load(path, typeof(T)) as T;
-		}
-
-		/// <summary>
-		/// A file "path.*" (any extension, any letter case) gives a TextAsset. Anything else gives a blank
-		/// placeholder named after the last part of the path: a GameObject template (blank, outside the
-		/// scene) for GameObject or untyped loads, a template carrying the component for component types,
-		/// a new instance for other types. The same path and type give the same object again.
-		/// </summary>
-		public static Object Load(string path, Type systemTypeInstance)
-		{
-			Type type = systemTypeInstance == typeof(Object) ? typeof(GameObject) : systemTypeInstance;
-			string key = type.FullName + "|" + path.ToLowerInvariant();
+			string key = path.ToLowerInvariant();
 			Object found;
 			if (s_Cache.TryGetValue(key, out found) && found)
 				return found;
-			string last = path.Substring(path.LastIndexOf('/') + 1);
 			string file = FindFile(path);
-			if (file != null && (systemTypeInstance.IsAssignableFrom(typeof(TextAsset))))
+			if (file != null)
 			{
 				TextAsset ta = new TextAsset();
 				ta.name = Path.GetFileNameWithoutExtension(file);
 				ta.text = File.ReadAllText(file);
 				found = ta;
 			}
-			else if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
-			{
-				if (type.IsAbstract || type == typeof(Transform))
-					return null;
-				GameObject go = new GameObject(last);
-				go.m_Asset = true;
-				go.m_Blank = true;
-				found = type == typeof(GameObject) ? (Object)go : go.AddComponent(type);
-			}
-			else if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(TextAsset))
-			{
-				found = (Object)Activator.CreateInstance(type, true);
-				found.name = last;
-			}
 			else
 			{
-				return null;
+				GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+				go.m_Asset = true;
+				go.m_Blank = true;
+				found = go;
 			}
 			s_Cache[key] = found;
 			return found;
@@ -97,7 +73,7 @@ namespace UnityEngine
 
 		internal static void Add(string path, GameObject prefab)
 		{
-			s_Cache[typeof(GameObject).FullName + "|" + path.ToLowerInvariant()] = prefab;
+			s_Cache[path.ToLowerInvariant()] = prefab;
 		}
 
 		internal static void Clear()

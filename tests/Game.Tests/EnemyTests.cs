@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Microsoft.Data.Sqlite;
 using Xunit;
 
 /// <summary>
@@ -19,27 +18,28 @@ public class EnemyTests
 	static readonly string[] Explosive = { "tap gaming_specialArrow_icon/gaming_di2" };
 
 	/// <summary>
-	/// Plays stage n from the map: a first launch makes the saved game, stages 1..n-1 are marked
-	/// cleared, then the stage is started and the commands run.
+	/// Plays stage n from the map: past stage 1 the stages before are cleared (a first launch
+	/// makes the saved game if there is none), then the stage is started and the commands run.
 	/// </summary>
 	internal static string Stage(Play play, int n, params IEnumerable<string>[] commands)
 	{
-		play.Run("quit");
-		Sql(play, "update StageConfig set star_completed = 8 where cast(substr(id, 6) as integer) < " + n);
+		if (n > 1)
+		{
+			if (!File.Exists(Path.Combine(play.Dir, "game.db")))
+			{
+				play.Run("quit");
+			}
+			ClearBefore(play, n);
+		}
 		return play.Run(Start.Concat(commands.SelectMany(c => c)).ToArray());
 	}
 
-	internal static void Sql(Play play, string sql)
+	/// <summary>
+	/// Marks stages 1..n-1 cleared in the saved game, so the stage map opens on stage n.
+	/// </summary>
+	internal static void ClearBefore(Play play, int n)
 	{
-		using (var db = new SqliteConnection("Data Source=" + Path.Combine(play.Dir, "game.db") + ";Pooling=False"))
-		{
-			db.Open();
-			using (SqliteCommand command = db.CreateCommand())
-			{
-				command.CommandText = sql;
-				command.ExecuteNonQuery();
-			}
-		}
+		play.Query("UPDATE StageConfig SET star_completed = 8 WHERE CAST(substr(id, 6) AS integer) < $0", n);
 	}
 
 	static string[] cmd(params string[] c)
@@ -160,8 +160,12 @@ public class EnemyTests
 		Assert.Contains("play: Failed, wave 0, hp 0/100", s[2]);
 	}
 
+	/// <summary>
+	/// G16, U22: a kill seen by the other target fails the stage; two unseen kills clear it and
+	/// count as Assassin, and their experience, from 60 (LV.2), stays within the level: no dialog.
+	/// </summary>
 	[Fact]
-	public void G16_AKillSeenByAnotherTargetFailsAndUnseenKillsCountAsAssassin()
+	public void G16_U22_AKillSeenByAnotherTargetFailsUnseenKillsCountAsAssassinAndNoLevelUpShows()
 	{
 		string[] seen = shows(Stage(new Play(), 11, cmd("show", "drag gaming_drag -2.681 2.427"), Shoot, cmd("wait 1", "show")));
 		Assert.Contains(", seen", enemy(seen[0], "sk1"));
@@ -170,9 +174,14 @@ public class EnemyTests
 		Assert.Contains("win_word: Mission failed", seen[1]);
 
 		var play = new Play();
-		string[] unseen = shows(Stage(play, 11, cmd("drag gaming_drag 2.681 2.427"), Shoot, cmd("drag gaming_drag -5.362 0"), Shoot, cmd("wait 2", "show")));
+		play.Run("quit");
+		play.Query("UPDATE ItemConfig SET count = 60 WHERE id = 'item03'");
+		string[] unseen = shows(Stage(play, 11, cmd("drag gaming_drag 2.681 2.427"), Shoot, cmd("drag gaming_drag -5.362 0"), Shoot, cmd("wait 3", "show")));
 		Assert.Contains("play: Completed", unseen[0]);
-		Assert.Equal("2", PlatformTests.Pref(play.Dir, "achv_assassin_kill_total"));
+		Assert.Equal("2", play.Pref("achv_assassin_kill_total"));
+		Assert.Contains("screen: ak_CompleteState", unseen[0]);
+		Assert.Contains("level_level: LV. 2", unseen[0]);
+		Assert.DoesNotContain("ak_LevelUpDialog", unseen[0]);
 	}
 
 	[Fact]

@@ -9,7 +9,7 @@ using Xunit;
 public class GameContextTests
 {
 	[Fact]
-	public void DefaultsOnlyFillAbsentKeysSurviveARestartAndCountersNotify()
+	public void D1_DefaultsOnlyFillAbsentKeysSurviveARestartAndCountersNotify()
 	{
 		var play = new Play();
 		EngineHost.Reset(play.Dir);

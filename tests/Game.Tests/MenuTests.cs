@@ -1,8 +1,6 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Microsoft.Data.Sqlite;
 using Xunit;
 
 /// <summary>
@@ -19,29 +17,6 @@ public class MenuTests
 	internal static string Run(Play play, params string[] commands)
 	{
 		return play.Run(ToMenu.Concat(commands).ToArray());
-	}
-
-	internal static long Query(Play play, string sql)
-	{
-		using (var db = new SqliteConnection("Data Source=" + Path.Combine(play.Dir, "game.db") + ";Pooling=False"))
-		{
-			db.Open();
-			using (var command = db.CreateCommand())
-			{
-				command.CommandText = sql;
-				return Convert.ToInt64(command.ExecuteScalar());
-			}
-		}
-	}
-
-	internal static long Item(Play play, string id)
-	{
-		return Query(play, "SELECT count FROM ItemConfig WHERE id = '" + id + "'");
-	}
-
-	internal static string Prefs(Play play)
-	{
-		return File.ReadAllText(Path.Combine(play.Dir, "PlayerPrefs.json"));
 	}
 
 	/// <summary>
@@ -117,7 +92,7 @@ public class MenuTests
 		Assert.Contains("screen: ak_DailyState < ak_MenuState\n", After(output, "show", 4));
 		Assert.Contains("DoodlePlatform: MoreGames", After(output, "tap main_blue2"));
 		Assert.Contains("screen: ak_MenuState\n", After(output, "show", 5));
-		Assert.Contains("\"MOREGAMES_VISITED\":[\"i\",\"1\"]", Prefs(play));
+		Assert.Contains("\"MOREGAMES_VISITED\":[\"i\",\"1\"]", play.Prefs());
 	}
 
 	[Fact]
@@ -186,7 +161,7 @@ public class MenuTests
 
 		// Stage 1 cleared with two stars: its card shows them, the chapter counts them, and the
 		// map selects stage 2, whose power band is DANGER once the weapon screen set the power.
-		Query(play, "UPDATE StageConfig SET star_completed = 11 WHERE id = 'stage1'");
+		play.Query("UPDATE StageConfig SET star_completed = 11 WHERE id = 'stage1'");
 		string cleared = Run(play, "tap main_upgrade/main_blue", "wait 1", "tap level_back", "wait 1",
 			"tap main_yellow", "wait 1", "show", "show level_bunnon/level_dangers",
 			"tap level_chapterSelect_before", "wait 1", "show", "show level_button1/level_clear", "show level_star_level");
@@ -205,13 +180,13 @@ public class MenuTests
 		var play = new Play();
 		string output = Run(play, "tap main_yellow", "wait 1", "tap level_yellow", "show");
 		Assert.Contains("scene: PlayingScene\nscreen: ak_LoadingState\n", output);
-		Assert.Equal(9, Item(play, "item04"));
-		Assert.Contains("TIMER_ENERGY", Prefs(play));
+		Assert.Equal(9, play.Item("item04"));
+		Assert.Contains("TIMER_ENERGY", play.Prefs());
 
-		Query(play, "UPDATE ItemConfig SET count = 0 WHERE id = 'item04'");
+		play.Query("UPDATE ItemConfig SET count = 0 WHERE id = 'item04'");
 		output = Run(play, "tap main_yellow", "wait 1", "tap level_yellow", "wait 1", "show");
 		Assert.Contains("scene: Main\nscreen: ak_EnergyDialog < ak_StageMapState\n", output);
-		Assert.Equal(0, Item(play, "item04"));
+		Assert.Equal(0, play.Item("item04"));
 	}
 
 	[Fact]
@@ -219,7 +194,7 @@ public class MenuTests
 	{
 		var play = new Play();
 		Run(play, "tap main_upgrade/main_blue", "wait 1");
-		Query(play, "UPDATE StageConfig SET star_completed = 8 WHERE id = 'stage1'");
+		play.Query("UPDATE StageConfig SET star_completed = 8 WHERE id = 'stage1'");
 		string output = Run(play, "tap main_yellow", "wait 1",
 			"tap level_red", "wait 1", "show", "tap level3_cancel", "wait 1", "show",
 			"tap level_red", "wait 1", "tap level3_upgrade", "wait 1", "show", "tap level_back", "wait 1",
@@ -230,7 +205,7 @@ public class MenuTests
 		Assert.Contains("screen: ak_WeaponUpgradeState\n", After(output, "show", 3));
 		Assert.Contains("scene: PlayingScene\n", After(output, "show", 4));
 		// Stage 2 costs 2 energy.
-		Assert.Equal(8, Item(play, "item04"));
+		Assert.Equal(8, play.Item("item04"));
 	}
 
 	[Fact]
@@ -248,17 +223,17 @@ public class MenuTests
 		Assert.Contains("rate_rate/rate_rate: 2\n", dialog);
 		Assert.Contains("screen: ak_MenuState\n", After(output, "show", 2));
 		Assert.Contains("level_goldnumber: 98", After(output, "show", 2));
-		Assert.Equal(10, Item(play, "item04"));
-		Assert.Equal(98, Item(play, "item02"));
+		Assert.Equal(10, play.Item("item04"));
+		Assert.Equal(98, play.Item("item02"));
 
-		Query(play, "UPDATE ItemConfig SET count = 5 WHERE id = 'item04'; UPDATE ItemConfig SET count = 9 WHERE id = 'item02'");
+		play.Query("UPDATE ItemConfig SET count = 5 WHERE id = 'item04'; UPDATE ItemConfig SET count = 9 WHERE id = 'item02'");
 		output = Run(play, "tap level_energy", "wait 1", "show", "tap rate_ratebutton", "wait 1", "show");
 		Assert.Contains("rate_rate/rate_rate: 10\n", After(output, "show", 1));
 		// Energy is paid in gold, so the gold tab opens.
 		Assert.Contains("screen: ak_ShopState\n", After(output, "show", 2));
 		Assert.Contains("shop_item1/shop_5000: 10\n", After(output, "show", 2));
-		Assert.Equal(5, Item(play, "item04"));
-		Assert.Equal(9, Item(play, "item02"));
+		Assert.Equal(5, play.Item("item04"));
+		Assert.Equal(9, play.Item("item02"));
 	}
 
 	[Fact]
@@ -278,8 +253,8 @@ public class MenuTests
 		Assert.Contains("DoodlePlatform: Purchase 9 not paid", output);
 		Assert.Contains("DoodlePlatform: Purchase 1 not paid", output);
 		Assert.Contains("level_moeynumber: 500\n", After(output, "show", 3));
-		Assert.Equal(500, Item(play, "item01"));
-		Assert.Equal(100, Item(play, "item02"));
+		Assert.Equal(500, play.Item("item01"));
+		Assert.Equal(100, play.Item("item02"));
 	}
 
 	[Fact]

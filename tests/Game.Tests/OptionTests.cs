@@ -18,7 +18,7 @@ public class OptionTests
 		Assert.Contains("screen: ak_CreditState\n", After(output, "show", 2));
 		Assert.Contains("screen: ak_OptionState < ak_MenuState\n", After(output, "show", 3));
 		Assert.Contains("screen: ak_MenuState\n", After(output, "show", 4));
-		string prefs = Prefs(play);
+		string prefs = play.Prefs();
 		Assert.Contains("\"setting_music\":[\"i\",\"0\"]", prefs);
 		Assert.Contains("\"setting_sound\":[\"i\",\"1\"]", prefs);
 		Assert.Contains("\"setting_notify\":[\"i\",\"0\"]", prefs);

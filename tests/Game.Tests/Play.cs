@@ -1,10 +1,13 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text.Json;
+using Microsoft.Data.Sqlite;
 
 /// <summary>
 /// Runs the start (stubs/Player) as the README does, in its own process with its own saved-data
-/// folder, feeding it typed commands; returns what it printed.
+/// folder, feeding it typed commands; returns what it printed. Reads and changes the saved data
+/// between runs.
 /// </summary>
 public class Play
 {
@@ -31,6 +34,45 @@ public class Play
 			string output = process.StandardOutput.ReadToEnd();
 			process.WaitForExit();
 			return output + error.Result;
+		}
+	}
+
+	/// <summary>
+	/// Runs the SQL on the saved game.db with the values as $0, $1...; the first column of the
+	/// first row, 0 if none.
+	/// </summary>
+	public long Query(string sql, params object[] values)
+	{
+		using (var db = new SqliteConnection("Data Source=" + Path.Combine(Dir, "game.db") + ";Pooling=False"))
+		{
+			db.Open();
+			using (SqliteCommand command = db.CreateCommand())
+			{
+				command.CommandText = sql;
+				for (int i = 0; i < values.Length; i++)
+				{
+					command.Parameters.AddWithValue("$" + i, values[i]);
+				}
+				return Convert.ToInt64(command.ExecuteScalar());
+			}
+		}
+	}
+
+	public long Item(string id)
+	{
+		return Query("SELECT count FROM ItemConfig WHERE id = $0", id);
+	}
+
+	public string Prefs()
+	{
+		return File.ReadAllText(Path.Combine(Dir, "PlayerPrefs.json"));
+	}
+
+	public string Pref(string key)
+	{
+		using (JsonDocument prefs = JsonDocument.Parse(Prefs()))
+		{
+			return prefs.RootElement.GetProperty(key)[1].GetString();
 		}
 	}
 }

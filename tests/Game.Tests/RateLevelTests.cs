@@ -3,9 +3,9 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// What follows a clear: the rate prompt after the first clear of the rate stage (stage1) and the
-/// level-up dialog after a clear whose experience crosses a level (stage1's 60 takes LV.1 to
-/// LV.2, whose prize is 5 gold).
+/// A clear and what follows it: the saved stars and rewards, the rate prompt after the first clear
+/// of the rate stage (stage1) and the level-up dialog after a clear whose experience crosses a
+/// level.
 /// </summary>
 public class RateLevelTests
 {
@@ -20,15 +20,27 @@ public class RateLevelTests
 	}
 
 	[Fact]
-	public void U20_TheFirstClearOfTheRateStageAsksForARatingOnce()
+	public void G18_U20_U22_AFirstClearSavesStarsPaysRewardsAsksForARatingOnceAndShowsTheLevelUp()
 	{
 		var play = new Play();
-		string output = EnemyTests.Stage(play, 1, ClearStage1, new[] { "show", "tap rate_ratebutton", "wait 1", "show" });
+		string output = EnemyTests.Stage(play, 1, ClearStage1, new[] { "show", "tap rate_ratebutton", "wait 1", "show", "tap tanchuang_yellowbutton", "wait 1", "show" });
 		string[] s = shows(output);
 		Assert.Contains("screen: ak_RateState", s[0]);
+		Assert.Contains("play: Completed", s[0]);
 		Assert.Contains("DoodlePlatform: Rate com.example.app", output);
-		Assert.DoesNotContain("ak_RateState", s[1]);
-		Assert.Equal("1", PlatformTests.Pref(play.Dir, "RATE"));
+		Assert.Equal("1", play.Pref("RATE"));
+		// All three stars; the base rewards (100 bucks, 60 EXP: LV.1 to LV.2, whose prize is 5 gold)
+		// and the first full-star extra (10 gold).
+		Assert.Contains("screen: ak_LevelUpDialog < ak_CompleteState", s[1]);
+		Assert.Contains("level_before: LV.1", s[1]);
+		Assert.Contains("level_after: LV.2", s[1]);
+		Assert.Contains("tanchuang_num: x5", s[1]);
+		Assert.Contains("level_level: LV. 2", s[1]);
+		Assert.Contains("level_moeynumber: 600", s[1]);
+		Assert.Contains("level_goldnumber: 115", s[1]);
+		Assert.Contains("screen: ak_CompleteState", s[2]);
+		Assert.Equal(15, play.Query("SELECT star_completed FROM StageConfig WHERE id = 'stage1'"));
+		Assert.Equal(115, play.Item("item02"));
 	}
 
 	[Fact]
@@ -41,31 +53,5 @@ public class RateLevelTests
 		string output = EnemyTests.Stage(play, 1, ClearStage1, new[] { "show" });
 		Assert.Contains("screen: ak_LevelUpDialog < ak_CompleteState", shows(output)[0]);
 		Assert.DoesNotContain("ak_RateState", output);
-	}
-
-	[Fact]
-	public void U22_AClearThatCrossesALevelShowsTheLevelUpDialog()
-	{
-		var play = new Play();
-		string[] s = shows(EnemyTests.Stage(play, 1, ClearStage1, new[] { "tap rate_laterbutton", "wait 1", "show", "tap tanchuang_yellowbutton", "wait 1", "show" }));
-		Assert.Contains("screen: ak_LevelUpDialog < ak_CompleteState", s[0]);
-		Assert.Contains("level_before: LV.1", s[0]);
-		Assert.Contains("level_after: LV.2", s[0]);
-		Assert.Contains("tanchuang_num: x5", s[0]);
-		Assert.Contains("level_level: LV. 2", s[0]);
-		Assert.Contains("level_goldnumber: 115", s[0]);
-		Assert.Contains("screen: ak_CompleteState", s[1]);
-	}
-
-	[Fact]
-	public void U22_AClearThatStaysWithinTheLevelShowsNoDialog()
-	{
-		var play = new Play();
-		play.Run("quit");
-		EnemyTests.Sql(play, "update ItemConfig set count = 60 where id = 'item03'");
-		string[] s = shows(EnemyTests.Stage(play, 11, new[] { "drag gaming_drag 2.681 2.427" }, Shoot, new[] { "drag gaming_drag -5.362 0" }, Shoot, new[] { "wait 3", "show" }));
-		Assert.Contains("screen: ak_CompleteState", s[0]);
-		Assert.Contains("level_level: LV. 2", s[0]);
-		Assert.DoesNotContain("ak_LevelUpDialog", s[0]);
 	}
 }

@@ -1,7 +1,5 @@
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Microsoft.Data.Sqlite;
 using Xunit;
 using static MenuTests;
 
@@ -80,7 +78,7 @@ public class ResultTests
 		Assert.Contains("pause_energy/pause_energy_before: 1\n", refused);
 		Assert.Contains("pause_restart/pause_mask: active, sprite  on", output);
 		Assert.Contains("scene: Main\nscreen: ak_MenuState\n", After(output, "show", 2));
-		Assert.Equal(1, Item(play, "item04"));
+		Assert.Equal(1, play.Item("item04"));
 	}
 
 	[Fact]
@@ -106,17 +104,8 @@ public class ResultTests
 	{
 		var play = new Play();
 		play.Run(ToMenu);
-		using (var db = new SqliteConnection("Data Source=" + Path.Combine(play.Dir, "game.db") + ";Pooling=False"))
-		{
-			db.Open();
-			using (SqliteCommand command = db.CreateCommand())
-			{
-				// One point left: stage 1 takes it, so the retry is short.
-				command.CommandText = "UPDATE ItemConfig SET count = $count WHERE id = 'item04'";
-				command.Parameters.AddWithValue("$count", 1);
-				command.ExecuteNonQuery();
-			}
-		}
+		// One point left: stage 1 takes it, so the retry is short.
+		play.Query("UPDATE ItemConfig SET count = 1 WHERE id = 'item04'");
 		string output = Run(play, "tap main_yellow", "wait 1", "tap level_yellow", "wait 63", "show",
 			"tap win_yellowbutton", "wait 1", "show", "tap rate_close", "wait 1", "tap win_bluebutton", "wait 3", "show");
 
@@ -128,6 +117,6 @@ public class ResultTests
 		Assert.Contains("EN_NUM:  [ffd200]00[-]/10\n", dialog);
 		Assert.DoesNotContain("Level_Restart", output);
 		Assert.Contains("scene: Main\nscreen: ak_MenuState\n", After(output, "show", 3));
-		Assert.Equal(0, Item(play, "item04"));
+		Assert.Equal(0, play.Item("item04"));
 	}
 }

@@ -30,10 +30,10 @@ public class RewardTests
 		string refused = After(output, "show", 3);
 		Assert.Contains("screen: ak_DailyState < ak_MenuState\n", refused);
 		Assert.Contains("level_money/level_moeynumber: 600\n", refused);
-		Assert.Equal(600, Item(play, "item01"));
-		Assert.Equal(100, Item(play, "item02"));
-		Assert.Equal(1, Query(play, "SELECT claimed FROM DailyRewardInfo WHERE id = 'DailyRewardInfo_01'"));
-		Assert.Equal(0, Query(play, "SELECT COUNT(*) FROM DailyRewardInfo WHERE claimed = 1 AND id <> 'DailyRewardInfo_01'"));
+		Assert.Equal(600, play.Item("item01"));
+		Assert.Equal(100, play.Item("item02"));
+		Assert.Equal(1, play.Query("SELECT claimed FROM DailyRewardInfo WHERE id = 'DailyRewardInfo_01'"));
+		Assert.Equal(0, play.Query("SELECT COUNT(*) FROM DailyRewardInfo WHERE claimed = 1 AND id <> 'DailyRewardInfo_01'"));
 	}
 
 	/// <summary>
@@ -52,7 +52,7 @@ public class RewardTests
 			"tap achievement_start_yellow", "wait 1",
 			"tap achv_type1_1/achievement_di", "wait 1", "tap achievement_start_yellow", "wait 1", "show");
 
-		Assert.Contains("\"achv_bow_owned\":[\"i\",\"2\"]", Prefs(play));
+		Assert.Contains("\"achv_bow_owned\":[\"i\",\"2\"]", play.Prefs());
 		Assert.Contains("AchvBanner(Clone)/achievement_idle/achievement_Archery: Collector\n", After(output, "show", 1));
 		Assert.Contains("main_achievements/main_new: active, sprite  on", output);
 
@@ -73,9 +73,9 @@ public class RewardTests
 		Assert.Contains("screen: ak_AchievementState\n", refused);
 		Assert.Contains("achievement_right/achievement_idle/achievement_Archery: Hunter\n", refused);
 		Assert.Contains("achievement_progress/achievement_num: 0/10\n", refused);
-		Assert.Equal(100 - 50 + 5, Item(play, "item02"));
-		Assert.Equal(1, Query(play, "SELECT claimed FROM Achievements WHERE id = 'ach_bow'"));
-		Assert.Equal(0, Query(play, "SELECT claimed FROM Achievements WHERE id = 'ach_kill'"));
+		Assert.Equal(100 - 50 + 5, play.Item("item02"));
+		Assert.Equal(1, play.Query("SELECT claimed FROM Achievements WHERE id = 'ach_bow'"));
+		Assert.Equal(0, play.Query("SELECT claimed FROM Achievements WHERE id = 'ach_kill'"));
 	}
 
 	/// <summary>
@@ -97,11 +97,11 @@ public class RewardTests
 
 		Assert.Contains("Flurry: Level_Pass stage1", output);
 		// D4: the two kills (both headshots) and the cleared stage are counted.
-		string saved = Prefs(play);
+		string saved = play.Prefs();
 		Assert.Contains("\"achv_killed_total\":[\"i\",\"2\"]", saved);
 		Assert.Contains("\"achv_headshot_total\":[\"i\",\"2\"]", saved);
 		Assert.Contains("\"achv_cleared_stage\":[\"i\",\"1\"]", saved);
-		Assert.Equal(1, Query(play, "SELECT triggered FROM LtoInfo WHERE key = 'lto1'"));
+		Assert.Equal(1, play.Query("SELECT triggered FROM LtoInfo WHERE key = 'lto1'"));
 		Assert.Matches(@"MenuPanel/main_gift/main_time: 2[34]:\d\d:\d\d\n", After(output, "show", 1));
 		string offer = After(output, "show", 2);
 		Assert.Contains("screen: ak_LtoState < ak_MenuState\n", offer);

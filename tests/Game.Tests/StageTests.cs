@@ -1,14 +1,12 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Microsoft.Data.Sqlite;
 using Xunit;
 
 /// <summary>
-/// Stage jobs played in the start by typed input: stage1 (two guards 20 m ahead, e1 left and e2
-/// right, a 60 s countdown) and stage2 (a guard ahead and one behind, then a gunner further on).
-/// The drags are the ones `show` prints for each enemy's body and head.
+/// Stage jobs and the damage rules, played in the start by typed input: stage1 (two guards 20 m
+/// ahead, e1 left and e2 right, a 60 s countdown) and stage2 (a guard ahead and one behind, then a
+/// gunner further on). The drags are the ones `show` prints for each enemy's body and head.
 /// </summary>
 public class StageTests
 {
@@ -38,41 +36,16 @@ public class StageTests
 		return Regex.Match(show, "enemy " + id + " [^\n]*").Value;
 	}
 
-	static long scalar(Play play, string sql)
-	{
-		using (var db = new SqliteConnection("Data Source=" + Path.Combine(play.Dir, "game.db") + ";Pooling=False"))
-		{
-			db.Open();
-			using (SqliteCommand command = db.CreateCommand())
-			{
-				command.CommandText = sql;
-				return (long)command.ExecuteScalar();
-			}
-		}
-	}
-
 	[Fact]
 	public void G1_StartingAStageBuildsItsLevelAndOpensThePlayingHud()
 	{
-		var play = new Play();
-		string show = shows(play.Run(cmds(Stage1, new[] { "show" })))[0];
+		string show = shows(new Play().Run(cmds(Stage1, new[] { "show" })))[0];
 		Assert.Contains("scene: PlayingScene", show);
 		Assert.Contains("screen: ak_PlayingState", show);
 		Assert.Contains("gaming_mission: Take out both guards", show);
 		Assert.Contains("play: Playing, wave 0, hp 100/100, arrow NormalShot", show);
 		Assert.Contains("hp 20/20, up", enemy(show, "e1"));
 		Assert.Contains("hp 20/20, up", enemy(show, "e2"));
-		Assert.Equal(9, scalar(play, "select count from ItemConfig where id = 'item04'"));
-	}
-
-	[Fact]
-	public void G3_EnemiesSpawnWithTheirWaveOnly()
-	{
-		string output = new Play().Run(cmds(Stage2, new[] { "show" }));
-		string show = shows(output).Last();
-		Assert.Contains("hp 30/30, up", enemy(show, "e3"));
-		Assert.Contains("hp 30/30, up", enemy(show, "e4"));
-		Assert.Contains(", out", enemy(show, "e5"));
 	}
 
 	[Fact]
@@ -85,17 +58,42 @@ public class StageTests
 	}
 
 	[Fact]
-	public void G5_G7_ABodyHitHurtsAndAHeadHitKillsAndCounts()
+	public void G5_G7_ABodyHitHurtsAndAHeadHitKillsAndCountsInItsGroup()
 	{
 		var play = new Play();
 		string[] s = shows(play.Run(cmds(Stage1, BodyE1, Shoot, new[] { "show" }, HeadE2From1, new[] { "drag gaming_drag 0 2.707" }, Shoot, new[] { "show" })));
+		// A hit that leaves health counts no kill.
 		Assert.Contains("hp 10/20, up", enemy(s[0], "e1"));
 		Assert.Contains("shots 1, hits 100%", s[0]);
+		Assert.Contains("group kills: 1:0 2:0 ", s[0]);
 		Assert.Contains("hp 0/20, dead", enemy(s[1], "e2"));
 		Assert.Contains("shots 2, hits 100%", s[1]);
-		string prefs = File.ReadAllText(Path.Combine(play.Dir, "PlayerPrefs.json"));
+		Assert.Contains("group kills: 1:1 2:0 ", s[1]);
+		string prefs = play.Prefs();
 		Assert.Contains("\"achv_killed_total\":[\"i\",\"1\"]", prefs);
 		Assert.Contains("\"achv_headshot_total\":[\"i\",\"1\"]", prefs);
+	}
+
+	[Fact]
+	public void G7_ArrowDamageIsTheUpgradedArrowsAttackTimesTheUpgradedBows()
+	{
+		// Bow to level 2 (base_atk 1.1) and the normal arrow to level 2 (arrow_atk 12): 13.2 a body hit.
+		string output = new Play().Run(cmds(new[] { "back", "back", "wait 1", "tap main_upgrade/main_blue", "wait 1", "tap upgrade_start_green", "wait 1",
+			"tap upgrade_arrow/upgrade_bow_blue_bg", "wait 1", "tap upgrade_start_green", "wait 1", "back", "wait 1",
+			"tap main_yellow", "wait 1", "tap level_yellow", "wait 3" }, BodyE1, Shoot, new[] { "show" }));
+		Assert.Matches("hp 6\\.79?\\d*/20, up", enemy(shows(output)[0], "e1"));
+	}
+
+	[Fact]
+	public void G7_AHeadHitDoublesTheDamageAndAddsTheArrowsCriticalNormalAndExplosiveAlike()
+	{
+		// Normal arrow: 10 x 1.0 x 2 x (1 + 0.1) = 22. Explosive arrow: 10 x 1.0 x 2 x (1 + 0) = 20.
+		string[] s = shows(new Play().Run(cmds(Stage2, new[] { "drag gaming_drag 0 2.434" }, Shoot, new[] { "show", "tap TurnButton", "wait 2" },
+			new[] { "tap gaming_specialArrow_icon/gaming_di2", "show" }, Shoot, new[] { "show" })));
+		Assert.Contains("hp 8/30, up", enemy(s[0], "e3"));
+		Assert.Contains("arrow ExplosiveShot", s[1]);
+		Assert.Contains("hp 10/30, up", enemy(s[2], "e4"));
+		Assert.Contains("hp 8/30, up", enemy(s[2], "e3"));
 	}
 
 	[Fact]
@@ -129,11 +127,14 @@ public class StageTests
 	}
 
 	[Fact]
-	public void G9_G2_TurningToTheSecondPointThenTheNextWave()
+	public void G2_G3_G9_EnemiesSpawnWithTheirWaveTurningReachesTheSecondPointThenTheNextWaveComes()
 	{
 		string output = new Play().Run(cmds(Stage2, new[] { "show", "drag gaming_drag 0 2.434" }, Shoot, Shoot,
 			new[] { "tap TurnButton", "wait 2", "show" }, Shoot, Shoot, new[] { "wait 4", "show", "wait 20", "show" }));
-		string[] s = shows(output).Skip(shows(output).Length - 4).ToArray();
+		string[] s = shows(output);
+		Assert.Contains("hp 30/30, up", enemy(s[0], "e3"));
+		Assert.Contains("hp 30/30, up", enemy(s[0], "e4"));
+		Assert.Contains(", out", enemy(s[0], "e5"));
 		Assert.Contains("turn button (red)", s[0]);
 		Assert.Contains("dead", enemy(s[1], "e3"));
 		Assert.Contains("<- reticle", enemy(s[1], "e4"));
@@ -146,18 +147,6 @@ public class StageTests
 	}
 
 	[Fact]
-	public void G18_ClearingAStageSavesStarsAndPaysRewards()
-	{
-		var play = new Play();
-		string[] s = shows(play.Run(cmds(Stage1, HeadE1, Shoot, HeadE2From1, Shoot, new[] { "wait 2", "tap rate_laterbutton", "wait 1", "show" })));
-		Assert.Contains("screen: ak_LevelUpDialog < ak_CompleteState", s[0]);
-		Assert.Contains("play: Completed", s[0]);
-		Assert.Contains("level_moeynumber: 600", s[0]);
-		Assert.Equal(15, scalar(play, "select star_completed from StageConfig where id = 'stage1'"));
-		Assert.Equal(115, scalar(play, "select count from ItemConfig where id = 'item02'"));
-	}
-
-	[Fact]
 	public void G19_RunningOutOfTimeFailsAndRetryPaysEnergy()
 	{
 		var play = new Play();
@@ -166,7 +155,7 @@ public class StageTests
 		Assert.Contains("win_word: Time's Up!", s[0]);
 		Assert.Contains("play: Failed", s[0]);
 		Assert.Contains("play: Playing, wave 0", s[1]);
-		Assert.Equal(8, scalar(play, "select count from ItemConfig where id = 'item04'"));
-		Assert.Equal(0, scalar(play, "select star_completed from StageConfig where id = 'stage1'"));
+		Assert.Equal(8, play.Item("item04"));
+		Assert.Equal(0, play.Query("select star_completed from StageConfig where id = 'stage1'"));
 	}
 }

@@ -1,11 +1,10 @@
-using Microsoft.Data.Sqlite;
 using System.IO;
 using Xunit;
 
 public class TutorialTests
 {
 	[Fact]
-	public void TheNewPlayerChainLeadsFromTheMenuIntoTheFirstStageAndIsSkippedNextTime()
+	public void T1_TheNewPlayerChainLeadsFromTheMenuIntoTheFirstStageAndIsSkippedNextTime()
 	{
 		var play = new Play();
 		string first = play.Run("tap main_mission/main_yellow", "wait 1", "show", "tap level_bg", "wait 1", "show", "tap level_start/level_yellow", "wait 1");
@@ -21,8 +20,8 @@ public class TutorialTests
 		Assert.Contains("TutorialPanel(Clone)/level_start/level_start_label: START!", steps[6]);
 		// The start button's tap is passed on: the stage starts and takes its energy.
 		Assert.Contains("Tutorial end: T_StageMap2", steps[7]);
-		Assert.Equal(9, PlatformTests.Item(play.Dir, "item04"));
-		Assert.Equal("1", PlatformTests.Pref(play.Dir, "T_StageMap2"));
+		Assert.Equal(9, play.Item("item04"));
+		Assert.Equal("1", play.Pref("T_StageMap2"));
 
 		// Stage 1 is still not cleared, but each step is done: no hint, the taps reach the screens.
 		string second = play.Run("wait 2", "back", "back", "wait 1", "tap main_yellow", "wait 1", "show");
@@ -32,19 +31,11 @@ public class TutorialTests
 	}
 
 	[Fact]
-	public void TheUpgradeChainUpgradesTheBowAndTheArrowOnceTheFirstStageIsCleared()
+	public void T2_TheUpgradeChainUpgradesTheBowAndTheArrowOnceTheFirstStageIsCleared()
 	{
 		var play = new Play();
 		play.Run("quit");
-		using (var db = new SqliteConnection("Data Source=" + Path.Combine(play.Dir, "game.db")))
-		{
-			db.Open();
-			using (SqliteCommand command = db.CreateCommand())
-			{
-				command.CommandText = "UPDATE StageConfig SET star_completed = 8 WHERE id = 'stage1'";
-				command.ExecuteNonQuery();
-			}
-		}
+		play.Query("UPDATE StageConfig SET star_completed = 8 WHERE id = 'stage1'");
 
 		string first = play.Run("tap main_upgrade/main_blue", "wait 1", "show", "tap upgrade_upgrade/upgrade_start_green", "wait 1", "show", "tap upgrade_arrow/upgrade_bow_blue_bg", "wait 1", "show", "tap upgrade_upgrade/upgrade_start_green", "wait 1");
 		string[] steps = first.Split("> ");
@@ -62,9 +53,9 @@ public class TutorialTests
 		Assert.Contains("tutorial_dialog_label: Tap to [ff0000]UPGRADE[-] the arrow", steps[9]);
 		Assert.Contains("Tutorial end: T_UpgradeArrowUp", steps[10]);
 		Assert.Contains("Flurry: Arrow_Upgrade P_weapon_01", steps[10]);
-		Assert.Equal(500 - 150 - 100, PlatformTests.Item(play.Dir, "item01"));
-		Assert.Equal(2L, PlatformTests.Query(play.Dir, "SELECT level FROM WeaponInfo WHERE id = 'P_weapon_05'"));
-		Assert.Equal(2L, PlatformTests.Query(play.Dir, "SELECT level FROM WeaponInfo WHERE id = 'P_weapon_01'"));
+		Assert.Equal(500 - 150 - 100, play.Item("item01"));
+		Assert.Equal(2L, play.Query("SELECT level FROM WeaponInfo WHERE id = 'P_weapon_05'"));
+		Assert.Equal(2L, play.Query("SELECT level FROM WeaponInfo WHERE id = 'P_weapon_01'"));
 
 		string second = play.Run("wait 2", "show");
 		Assert.DoesNotContain("Tutorial start", second);
@@ -76,7 +67,7 @@ public class TutorialTests
 	{
 		var play = new Play();
 		play.Run("quit");
-		clearBefore(play, "stage3");
+		EnemyTests.ClearBefore(play, 3);
 		string first = play.Run("tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3", "show",
 			"drag gaming_drag -3.569 2.422", "wait 1.5", "press gaming_act", "show", "show TutorialPanel(Clone)/gaming_act",
 			"release PlayingPanel/gaming_act", "wait 1", "show", "wait 4");
@@ -94,7 +85,7 @@ public class TutorialTests
 		Assert.Contains("play: Playing, wave 0, hp 100/100, arrow NormalShot, shots 1", s[4]);
 		Assert.Contains("tutorial_dialog_label: Now kill the [ff0000]other enemies[-]", s[4]);
 		Assert.Contains("Tutorial end: T_GameplayKillOthers", s[4]);
-		Assert.Equal("1", PlatformTests.Pref(play.Dir, "T_GameplayKillOthers"));
+		Assert.Equal("1", play.Pref("T_GameplayKillOthers"));
 
 		string second = play.Run("tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3", "show");
 		Assert.DoesNotContain("Tutorial start: T_Gameplay", second);
@@ -106,7 +97,7 @@ public class TutorialTests
 	{
 		var play = new Play();
 		play.Run("quit");
-		clearBefore(play, "stage3");
+		EnemyTests.ClearBefore(play, 3);
 		string prefs = Path.Combine(play.Dir, "PlayerPrefs.json");
 		File.WriteAllText(prefs, "{\"T_GameplayDrag\":[\"i\",\"1\"],\"T_GameplayShoot\":[\"i\",\"1\"],\"T_GameplayKillOthers\":[\"i\",\"1\"]," + File.ReadAllText(prefs).Substring(1));
 		// A head shot for each guard of waves 0 and 1.
@@ -125,7 +116,7 @@ public class TutorialTests
 		Assert.Contains("play: Playing, wave 2", s[2]);
 		Assert.Contains(", defending", s[2]);
 		Assert.DoesNotContain("TutorialPanel", s[2]);
-		Assert.Equal("1", PlatformTests.Pref(play.Dir, "T_GameplayRpg"));
+		Assert.Equal("1", play.Pref("T_GameplayRpg"));
 	}
 
 	[Fact]
@@ -133,7 +124,7 @@ public class TutorialTests
 	{
 		var play = new Play();
 		play.Run("quit");
-		clearBefore(play, "stage4");
+		EnemyTests.ClearBefore(play, 4);
 		string explo = play.Run("tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3", "show",
 			"tap gaming_specialArrow_icon/gaming_di2", "show", "press gaming_act", "wait 1", "release gaming_act", "wait 1", "show");
 		string[] s = explo.Split("> show");
@@ -146,7 +137,7 @@ public class TutorialTests
 		Assert.Contains("Tutorial end: T_GameplayExploShoot", s[2]);
 		Assert.Contains("play: Playing, wave 0, hp 100/100, arrow NormalShot, shots 1", s[3]);
 
-		clearBefore(play, "stage5");
+		EnemyTests.ClearBefore(play, 5);
 		s = play.Run("tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3", "show", "tap gaming_ack_icon", "wait 0.1", "show").Split("> show");
 		Assert.Contains("tutorial_dialog_label: [ff0000]Tap[-] to hold your breath and slow down time", s[1]);
 		Assert.Contains("TutorialPanel(Clone)/gaming_ack/gaming_ack_num: x2", s[1]);
@@ -155,7 +146,7 @@ public class TutorialTests
 		Assert.Contains("PlayingPanel/gaming_ack/gaming_ack_num: x1", s[2]);
 		Assert.Contains("play: Playing", s[2]);
 
-		clearBefore(play, "stage6");
+		EnemyTests.ClearBefore(play, 6);
 		s = play.Run("tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3", "show", "show silentTips(Clone)", "wait 4", "show").Split("> show");
 		Assert.Contains("tutorial_dialog_label: Take down All Enemies [ff0000]Undetected[-]!", s[1]);
 		Assert.Contains("play: Paused", s[1]);
@@ -168,22 +159,5 @@ public class TutorialTests
 		string again = play.Run("tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3", "show");
 		Assert.DoesNotContain("Tutorial start: T_GameplaySilentKill", again);
 		Assert.Contains("play: Playing", again);
-	}
-
-	/// <summary>
-	/// Clears every stage row before the given one, so the stage map opens on it and it can start.
-	/// </summary>
-	static void clearBefore(Play play, string stage)
-	{
-		using (var db = new SqliteConnection("Data Source=" + Path.Combine(play.Dir, "game.db") + ";Pooling=False"))
-		{
-			db.Open();
-			using (SqliteCommand command = db.CreateCommand())
-			{
-				command.CommandText = "UPDATE StageConfig SET star_completed = 8 WHERE rowid < (SELECT rowid FROM StageConfig WHERE id = $id)";
-				command.Parameters.AddWithValue("$id", stage);
-				command.ExecuteNonQuery();
-			}
-		}
 	}
 }

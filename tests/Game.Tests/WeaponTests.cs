@@ -49,50 +49,39 @@ public class WeaponTests
 		Assert.Contains("upgrade_speed/upgrade_speed: TARGET\n", split);
 		Assert.Contains("upgrade_title/upgrade_number_add: +4\n", split);
 
-		Assert.Contains("\"player_power\":[\"i\",\"95\"]", Prefs(play));
-		Assert.Equal(500, Item(play, "item01"));
-		Assert.Equal(100, Item(play, "item02"));
-		Assert.Equal(6, Query(play, "SELECT SUM(level) FROM WeaponInfo"));
-		Assert.Equal(1, Query(play, "SELECT COUNT(*) FROM WeaponInfo WHERE locked = 1"));
+		Assert.Contains("\"player_power\":[\"i\",\"95\"]", play.Prefs());
+		Assert.Equal(500, play.Item("item01"));
+		Assert.Equal(100, play.Item("item02"));
+		Assert.Equal(6, play.Query("SELECT SUM(level) FROM WeaponInfo"));
+		Assert.Equal(1, play.Query("SELECT COUNT(*) FROM WeaponInfo WHERE locked = 1"));
 	}
 
 	[Fact]
-	public void U12_UpgradingTheBowAndAnArrowRaisesTheirLevelAndPowerForTheirPrice()
+	public void U12_UpgradesRaiseLevelAndPowerForTheirPriceNothingAtMaxLevelAndShortOfMoneyTheShop()
 	{
 		var play = new Play();
-		string output = Run(play, Screen, "wait 1", "tap upgrade_start_green", "wait 1", "show",
-			"tap upgrade_arrow/upgrade_bow_blue_bg", "wait 1", "tap upgrade_start_green", "wait 1", "show");
+		// 500 bucks: the bow (150, then at its max level 2 nothing) and three arrows (100 each)
+		// leave 50, short of the fourth.
+		string output = Run(play, Screen, "wait 1", "tap upgrade_start_green", "wait 1", "show", "tap upgrade_start_green", "wait 1",
+			"tap upgrade_arrow/upgrade_bow_blue_bg", "wait 1", "tap upgrade_start_green", "wait 1", "show",
+			card(1, false), "tap upgrade_start_green", card(2, false), "tap upgrade_start_green",
+			card(3, false), "wait 1", "show", "tap upgrade_start_green", "wait 1", "show");
 
 		string bow = After(output, "show", 1);
 		Assert.Contains("upgrade_title/upgrade_number: 104\n", bow);
 		Assert.Contains("upgrade_title/upgrade_level: LV. 2/2\n", bow);
 		Assert.Contains("level_money/level_moeynumber: 350\n", bow);
+		Assert.Single(Regex.Matches(output, "Flurry: Bow_Upgrade"));
 		// 10 x 1.1 x (0.5x12 + 0.2x10 + 0.2x10 + 0.05x10) = 115.5
 		string arrow = After(output, "show", 2);
 		Assert.Contains("upgrade_title/upgrade_number: 115\n", arrow);
 		Assert.Contains("level_money/level_moeynumber: 250\n", arrow);
-		Assert.Equal(2, Query(play, "SELECT level FROM WeaponInfo WHERE id = 'P_weapon_05'"));
-		Assert.Equal(2, Query(play, "SELECT level FROM WeaponInfo WHERE id = 'P_weapon_01'"));
-		Assert.Equal(250, Item(play, "item01"));
-		Assert.Contains("\"player_power\":[\"i\",\"115\"]", Prefs(play));
-	}
-
-	[Fact]
-	public void U12_AtMaxLevelNothingHappensAndShortOfMoneyTheShopOpensAndNothingIsSpent()
-	{
-		var play = new Play();
-		// 500 bucks: the bow (150) and three arrows (100 each) leave 50, short of the fourth.
-		string output = Run(play, Screen, "wait 1", "tap upgrade_start_green", "wait 1", "tap upgrade_start_green", "wait 1",
-			"tap upgrade_arrow/upgrade_bow_blue_bg", "wait 1", "tap upgrade_start_green",
-			card(1, false), "tap upgrade_start_green", card(2, false), "tap upgrade_start_green",
-			card(3, false), "wait 1", "show", "tap upgrade_start_green", "wait 1", "show");
-
-		Assert.Equal(2, Query(play, "SELECT level FROM WeaponInfo WHERE id = 'P_weapon_05'"));
-		Assert.Single(Regex.Matches(output, "Flurry: Bow_Upgrade"));
-		Assert.Contains("screen: ak_WeaponUpgradeState\n", After(output, "show", 1));
-		Assert.Contains("screen: ak_ShopState\n", After(output, "show", 2));
-		Assert.Equal(1, Query(play, "SELECT level FROM WeaponInfo WHERE id = 'P_weapon_04'"));
-		Assert.Equal(50, Item(play, "item01"));
+		Assert.Contains("screen: ak_WeaponUpgradeState\n", After(output, "show", 3));
+		Assert.Contains("screen: ak_ShopState\n", After(output, "show", 4));
+		Assert.Equal(2, play.Query("SELECT level FROM WeaponInfo WHERE id = 'P_weapon_05'"));
+		Assert.Equal(2, play.Query("SELECT level FROM WeaponInfo WHERE id = 'P_weapon_01'"));
+		Assert.Equal(1, play.Query("SELECT level FROM WeaponInfo WHERE id = 'P_weapon_04'"));
+		Assert.Equal(50, play.Item("item01"));
 	}
 
 	[Fact]
@@ -100,21 +89,21 @@ public class WeaponTests
 	{
 		var play = new Play();
 		string output = Run(play, Screen, "wait 1", card(1, true), "wait 1", "tap upgrade_start_yellow", "wait 1", "show");
-		Assert.Equal(50, Item(play, "item02"));
-		Assert.Equal(1, Item(play, "P_weapon_06"));
-		Assert.Equal(0, Query(play, "SELECT locked FROM WeaponInfo WHERE id = 'P_weapon_06'"));
-		Assert.Equal(1, Query(play, "SELECT COUNT(*) FROM WeaponInfo WHERE equipped = 1 AND id = 'P_weapon_06'"));
-		Assert.Equal(1, Query(play, "SELECT COUNT(*) FROM WeaponInfo WHERE equipped = 1"));
-		Assert.Contains("\"player_equiped_bow\":[\"s\",\"P_weapon_06\"]", Prefs(play));
+		Assert.Equal(50, play.Item("item02"));
+		Assert.Equal(1, play.Item("P_weapon_06"));
+		Assert.Equal(0, play.Query("SELECT locked FROM WeaponInfo WHERE id = 'P_weapon_06'"));
+		Assert.Equal(1, play.Query("SELECT COUNT(*) FROM WeaponInfo WHERE equipped = 1 AND id = 'P_weapon_06'"));
+		Assert.Equal(1, play.Query("SELECT COUNT(*) FROM WeaponInfo WHERE equipped = 1"));
+		Assert.Contains("\"player_equiped_bow\":[\"s\",\"P_weapon_06\"]", play.Prefs());
 		string bought = After(output, "show");
 		Assert.Contains("upgrade_title/upgrade_number: 114\n", bought);
 		Assert.Contains("upgrade_blue/upgrade_equip: EQUIPED\n", bought);
 
 		output = Run(play, Screen, "wait 1", card(0, true), "wait 1", "tap upgrade_blue", "wait 1", "show");
-		Assert.Equal(1, Query(play, "SELECT COUNT(*) FROM WeaponInfo WHERE equipped = 1 AND id = 'P_weapon_05'"));
-		Assert.Equal(1, Query(play, "SELECT COUNT(*) FROM WeaponInfo WHERE equipped = 1"));
-		Assert.Contains("\"player_equiped_bow\":[\"s\",\"P_weapon_05\"]", Prefs(play));
+		Assert.Equal(1, play.Query("SELECT COUNT(*) FROM WeaponInfo WHERE equipped = 1 AND id = 'P_weapon_05'"));
+		Assert.Equal(1, play.Query("SELECT COUNT(*) FROM WeaponInfo WHERE equipped = 1"));
+		Assert.Contains("\"player_equiped_bow\":[\"s\",\"P_weapon_05\"]", play.Prefs());
 		Assert.Contains("upgrade_title/upgrade_number: 95\n", After(output, "show"));
-		Assert.Equal(50, Item(play, "item02"));
+		Assert.Equal(50, play.Item("item02"));
 	}
 }

@@ -63,21 +63,8 @@ namespace jalriNor.UI
 
 		private IEnumerator run(IEnumerator routine, Action done)
 		{
-			while (true)
+			while (routine.MoveNext())
 			{
-				// A transition that throws still ends, so the manager's queue is not left waiting.
-				try
-				{
-					if (routine == null || !routine.MoveNext())
-					{
-						break;
-					}
-				}
-				catch (Exception e)
-				{
-					Debug.LogError(e);
-					break;
-				}
 				yield return routine.Current;
 			}
 			if (done != null)

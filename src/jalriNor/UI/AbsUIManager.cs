@@ -58,7 +58,7 @@ namespace jalriNor.UI
 		public virtual IUIState GetState(string key)
 		{
 			IUIState state;
-			if (key != null && uiStates.TryGetValue(key, out state))
+			if (uiStates.TryGetValue(key, out state))
 			{
 				return state;
 			}
@@ -82,12 +82,6 @@ namespace jalriNor.UI
 				return;
 			}
 			IUIState next = GetState(key);
-			if (next == null)
-			{
-				Debug.LogError("No UI state " + key);
-				return;
-			}
-			messages = messages ?? new object[0];
 			IUIState current = Current;
 
 			if (current != next)
@@ -134,7 +128,6 @@ namespace jalriNor.UI
 			{
 				return;
 			}
-			messages = messages ?? new object[0];
 
 			IUIState shownUnder;
 			bool wasParallel = parallelOver.TryGetValue(current, out shownUnder) && shownUnder == target;
@@ -180,10 +173,6 @@ namespace jalriNor.UI
 
 		private bool isKept(IUIState state)
 		{
-			if (state == null)
-			{
-				return false;
-			}
 			foreach (var kept in uiStates.Values)
 			{
 				if (kept == state)
@@ -255,24 +244,15 @@ namespace jalriNor.UI
 				var step = steps.Dequeue();
 				bool finished = false;
 				bool waiting = false;
-				try
+				step(() =>
 				{
-					step(() =>
-					{
-						finished = true;
-						if (waiting)
-						{
-							running = false;
-							runSteps();
-						}
-					});
-				}
-				catch (Exception e)
-				{
-					// A failing step is skipped so the transitions queued after it still run.
-					Debug.LogError(e);
 					finished = true;
-				}
+					if (waiting)
+					{
+						running = false;
+						runSteps();
+					}
+				});
 				if (!finished)
 				{
 					waiting = true;

@@ -25,12 +25,7 @@ namespace jalriNor.Unity
 					{
 						GameObject go = new GameObject(typeof(T).Name);
 						DontDestroyOnLoad(go);
-						// AddComponent runs Awake, which registers the new component.
-						T added = go.AddComponent<T>();
-						if (instance == null)
-						{
-							instance = added;
-						}
+						instance = go.AddComponent<T>();
 					}
 				}
 				return instance;

@@ -27,7 +27,7 @@ namespace jalriNor.Unity.Scenes
 		public object GetSceneParam(string sceneName)
 		{
 			object param;
-			if (sceneName != null && sceneParams.TryGetValue(sceneName, out param))
+			if (sceneParams.TryGetValue(sceneName, out param))
 			{
 				return param;
 			}
@@ -62,7 +62,7 @@ namespace jalriNor.Unity.Scenes
 		}
 
 		/// <summary>
-		/// Opens loadingSceneName (when given), then loads sceneName in the background. A param,
+		/// Opens loadingSceneName, then loads sceneName in the background. A param,
 		/// when given, becomes sceneName's parameter; null leaves the one already set.
 		/// </summary>
 		public void LoadSceneAsync(string sceneName, string loadingSceneName, object param = null)
@@ -77,17 +77,14 @@ namespace jalriNor.Unity.Scenes
 
 		private IEnumerator load(string sceneName, string loadingSceneName)
 		{
-			if (!string.IsNullOrEmpty(loadingSceneName))
+			Application.LoadLevel(loadingSceneName);
+			// A level load completes at the end of the frame; the loading scene's objects start
+			// the frame after.
+			while (Application.loadedLevelName != loadingSceneName)
 			{
-				Application.LoadLevel(loadingSceneName);
-				// A level load completes at the end of the frame; the loading scene's objects start
-				// the frame after.
-				while (Application.loadedLevelName != loadingSceneName)
-				{
-					yield return null;
-				}
 				yield return null;
 			}
+			yield return null;
 			if (onLoadingStart != null)
 			{
 				onLoadingStart();

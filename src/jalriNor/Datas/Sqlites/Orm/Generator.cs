@@ -90,10 +90,6 @@ namespace jalriNor.Datas.Sqlites.Orm
 		private static List<object> LoadSeed(SeededTable table)
 		{
 			TextAsset asset = Resources.Load(table.seedPath) as TextAsset;
-			if (asset == null)
-			{
-				throw new InvalidOperationException("Seed rows of " + table.info.name + " not found at Resources/" + table.seedPath);
-			}
 			JsonData data = JsonMapper.ToObject(asset.text);
 			List<object> rows = new List<object>();
 			for (int i = 0; i < data.Count; i++)
@@ -115,10 +111,6 @@ namespace jalriNor.Datas.Sqlites.Orm
 
 		private static object JsonValue(JsonData value)
 		{
-			if (value == null)
-			{
-				return null;
-			}
 			if (value.IsString)
 			{
 				return (string)value;
@@ -131,15 +123,7 @@ namespace jalriNor.Datas.Sqlites.Orm
 			{
 				return (int)value;
 			}
-			if (value.IsLong)
-			{
-				return (long)value;
-			}
-			if (value.IsDouble)
-			{
-				return (double)value;
-			}
-			return value.ToJson();
+			return (double)value;
 		}
 	}
 }

@@ -50,10 +50,6 @@ namespace jalriNor.Datas.Sqlites.Orm
 					primaryKey = field;
 				}
 			}
-			if (primaryKey == null)
-			{
-				throw new InvalidOperationException(name + " has no [Column(IsPrimaryKey = true)] field");
-			}
 		}
 
 		public string CreateSql()
