@@ -7,7 +7,6 @@ using jalriNor.Unity;
 public class GameplayExploShoot : AkTutorial
 {
 	private int shootCountAtStart;
-	private bool shootFlag;
 
 	/// <summary>
 	/// Runs only when the explosive arrow is on the bow, that is after GameplayExplo's tap picked
@@ -22,7 +21,6 @@ public class GameplayExploShoot : AkTutorial
 	{
 		base.onStart();
 
-		shootFlag = false;
 		shootCountAtStart = SingletonScript<ak_InGameManager>.Instance.GetTotalShootCount();
 
 		// The wave holds in Waiting, where only the shooting steps may shoot (CanShoot), so the
@@ -53,9 +51,8 @@ public class GameplayExploShoot : AkTutorial
 	private void update()
 	{
 		// The first shot counted after the start resumes play and ends the step.
-		if (!shootFlag && SingletonScript<ak_InGameManager>.Instance.GetTotalShootCount() > shootCountAtStart)
+		if (SingletonScript<ak_InGameManager>.Instance.GetTotalShootCount() > shootCountAtStart)
 		{
-			shootFlag = true;
 			SingletonScript<ak_InGameManager>.Instance.SetPlaying();
 			TutorialEnd();
 		}

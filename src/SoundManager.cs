@@ -86,10 +86,6 @@ public class SoundManager : SingletonScript<SoundManager>
 	/// </summary>
 	public bool IsPlaying(string name)
 	{
-		if (name == null)
-		{
-			return false;
-		}
 		if (name == music && Singleton<GameContext>.Instance.setting_music)
 		{
 			return true;

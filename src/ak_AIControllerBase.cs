@@ -28,7 +28,7 @@ public class ak_AIControllerBase<T> : MonoBehaviour
 		public ControllerFSMState(T enumValue, object[] messageParams)
 		{
 			this.enumValue = enumValue;
-			this.messageParams = messageParams ?? new object[0];
+			this.messageParams = messageParams;
 		}
 	}
 
@@ -54,14 +54,14 @@ public class ak_AIControllerBase<T> : MonoBehaviour
 
 		public void Change(T state, object[] messages)
 		{
-			if (CurrentState != null && entering)
+			if (entering)
 			{
 				pending = new ControllerFSMState(state, messages);
 				return;
 			}
 			if (CurrentState != null && EqualityComparer<T>.Default.Equals(state, CurrentEnum))
 			{
-				CurrentState.messageParams = messages ?? new object[0];
+				CurrentState.messageParams = messages;
 				run(owner.StateContinue(CurrentState), generation, false);
 				return;
 			}
@@ -109,7 +109,7 @@ public class ak_AIControllerBase<T> : MonoBehaviour
 		/// </summary>
 		private void run(IEnumerator routine, int gen, bool isEnter)
 		{
-			if (routine == null || !routine.MoveNext())
+			if (!routine.MoveNext())
 			{
 				finished(gen, isEnter);
 				return;
@@ -174,9 +174,7 @@ public class ak_AIControllerBase<T> : MonoBehaviour
 		{
 			if (playerTrans == null)
 			{
-				GameObject go = GameObject.FindGameObjectWithTag("Player");
-				if (go != null)
-					playerTrans = go.transform;
+				playerTrans = GameObject.FindGameObjectWithTag("Player").transform;
 			}
 			return playerTrans;
 		}
@@ -201,14 +199,13 @@ public class ak_AIControllerBase<T> : MonoBehaviour
 	{
 		enabled = true;
 		fsmMachine.Clear();
-		if (nav != null)
-			nav.enabled = true;
+		nav.enabled = true;
 		configureWeapons();
 	}
 
 	protected virtual void Update()
 	{
-		if (fsmMachine != null && fsmMachine.CurrentState != null)
+		if (fsmMachine.CurrentState != null)
 		{
 			StateUpdate(fsmMachine.CurrentState);
 		}
@@ -276,7 +273,7 @@ public class ak_AIControllerBase<T> : MonoBehaviour
 		Transform target = attackTargetTransform();
 		for (int i = 0; i < weapons.Length; i++)
 		{
-			if (weapons[i] != null && weapons[i].TargetInRange(target))
+			if (weapons[i].TargetInRange(target))
 			{
 				weapon = weapons[i];
 				break;
@@ -290,9 +287,7 @@ public class ak_AIControllerBase<T> : MonoBehaviour
 	/// </summary>
 	protected bool CanAttack(Transform target)
 	{
-		if (entity != null && entity.IsDead())
-			return false;
-		if (weapon == null || !weapon.IsReady)
+		if (entity.IsDead() || !weapon.IsReady)
 			return false;
 		return weapon.TargetInRange(target != null ? target : player);
 	}
@@ -316,8 +311,7 @@ public class ak_AIControllerBase<T> : MonoBehaviour
 		ak_Character character = entity as ak_Character;
 		if (character != null && !string.IsNullOrEmpty(character.AttackTargetId))
 		{
-			ak_InGameManager manager = jalriNor.Unity.SingletonScript<ak_InGameManager>.Instance;
-			Transform target = manager != null ? manager.GetEnemyById(character.AttackTargetId) : null;
+			Transform target = jalriNor.Unity.SingletonScript<ak_InGameManager>.Instance.GetEnemyById(character.AttackTargetId);
 			if (target != null)
 				return target;
 		}
@@ -331,8 +325,7 @@ public class ak_AIControllerBase<T> : MonoBehaviour
 		weaponsConfigured = true;
 		for (int i = 0; i < weapons.Length; i++)
 		{
-			if (weapons[i] != null)
-				weapons[i].Init(ak_GameData.Instance.GetEnemyWeaponInfo(weapons[i].WeaponId));
+			weapons[i].Init(ak_GameData.Instance.GetEnemyWeaponInfo(weapons[i].WeaponId));
 		}
 	}
 	#endregion
@@ -342,8 +335,6 @@ public class ak_AIControllerBase<T> : MonoBehaviour
 	/// </summary>
 	public void LookAtPlayer()
 	{
-		if (player == null)
-			return;
 		Vector3 target = player.position;
 		target.y = transform.position.y;
 		transform.LookAt(target);

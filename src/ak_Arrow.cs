@@ -21,7 +21,7 @@ public class ak_Arrow : MonoBehaviour
 	public ArrowType type;
 
 	/// <summary>
-	/// Damage of one hit when no upgrade is given (enemy arrows always use it).
+	/// Damage of one enemy arrow hit.
 	/// </summary>
 	[SerializeField]
 	protected float damagePerHit = 10f;
@@ -74,7 +74,7 @@ public class ak_Arrow : MonoBehaviour
 	/// </summary>
 	protected virtual void OnTriggerEnter(Collider other)
 	{
-		if (hitDone || other == null)
+		if (hitDone)
 		{
 			return;
 		}
@@ -93,11 +93,7 @@ public class ak_Arrow : MonoBehaviour
 		}
 		else if (environment != null)
 		{
-			Collider own = GetComponent<Collider>();
-			if (own != null)
-			{
-				environment.TriggerEnter(own);
-			}
+			environment.TriggerEnter(GetComponent<Collider>());
 		}
 		else if (entity != null)
 		{
@@ -122,11 +118,7 @@ public class ak_Arrow : MonoBehaviour
 		}
 		hitDone = true;
 		lifeTimer = 0;
-		ak_PhysicalArrow physical = GetComponent<ak_PhysicalArrow>();
-		if (physical != null)
-		{
-			physical.ActiveArrow(false);
-		}
+		GetComponent<ak_PhysicalArrow>().ActiveArrow(false);
 		if (enemy != null)
 		{
 			transform.parent = enemy.transform;
@@ -134,24 +126,20 @@ public class ak_Arrow : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Damage this arrow deals to enemy: the arrow's arrow_atk times the bow's base_atk (damagePerHit
-	/// stands in for a missing arrow upgrade, 1 for a missing bow). A critical hit multiplies it by
-	/// CRITICAL_RATE × (1 + normal_crt); an armoured enemy takes ARMOUR_RATE of it unless the arrow
-	/// is a Penetration arrow.
+	/// Damage this player arrow deals to enemy: the arrow's arrow_atk times the bow's base_atk. A
+	/// critical hit multiplies it by CRITICAL_RATE × (1 + normal_crt); an armoured enemy takes
+	/// ARMOUR_RATE of it unless the arrow is a Penetration arrow.
 	/// </summary>
 	public float CalcDamage(ak_Enemy enemy, bool critical)
 	{
-		float attack = ArrowUpgrade != null ? ArrowUpgrade.arrow_atk : damagePerHit;
-		float bowFactor = BowUpgrade != null ? BowUpgrade.base_atk : 1f;
-		float damage = attack * bowFactor;
+		float damage = ArrowUpgrade.arrow_atk * BowUpgrade.base_atk;
 
 		if (critical)
 		{
-			float bonus = ArrowUpgrade != null ? ArrowUpgrade.normal_crt : 0f;
-			damage *= CRITICAL_RATE * (1f + bonus);
+			damage *= CRITICAL_RATE * (1f + ArrowUpgrade.normal_crt);
 		}
 
-		if (enemy != null && enemy.SpawnItemConfig != null && enemy.IsArmoured() && type != ArrowType.Penetration)
+		if (enemy != null && enemy.IsArmoured() && type != ArrowType.Penetration)
 		{
 			damage *= ARMOUR_RATE;
 		}

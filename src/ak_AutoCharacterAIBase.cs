@@ -32,7 +32,7 @@ public class ak_AutoCharacterAIBase : ak_AIControllerBase<CharacterStateEnum>
 	{
 		JsonData root = new JsonData();
 		root["attack_target_id"] = GetComponent<ak_Enemy>().AttackTargetId;
-		ak_BaseGameEntity parentEntity = transform.parent != null ? transform.parent.GetComponent<ak_BaseGameEntity>() : null;
+		ak_BaseGameEntity parentEntity = transform.parent.GetComponent<ak_BaseGameEntity>();
 		if (parentEntity != null)
 		{
 			root["parent_entity"] = parentEntity.SpawnItemConfig.id;
@@ -47,8 +47,6 @@ public class ak_AutoCharacterAIBase : ak_AIControllerBase<CharacterStateEnum>
 	public virtual void InitAI(JsonData data, Transform parent)
 	{
 		ak_Enemy enemy = GetComponent<ak_Enemy>();
-		if (data == null || !data.IsObject || enemy == null)
-			return;
 		if (data.Keys.Contains("attack_target_id") && data["attack_target_id"] != null)
 		{
 			enemy.AttackTargetId = data["attack_target_id"].ToString();

@@ -11,22 +11,16 @@ public class ak_CameraShakeEffect : MonoBehaviour
 
 	private float elapsed;
 	private Vector3 originalPos;
-	private bool shaking;
 
 	void OnEnable()
 	{
 		elapsed = 0;
 		originalPos = transform.localPosition;
-		shaking = true;
 	}
 
 	void OnDisable()
 	{
-		if (shaking)
-		{
-			transform.localPosition = originalPos;
-			shaking = false;
-		}
+		transform.localPosition = originalPos;
 	}
 
 	void Update()

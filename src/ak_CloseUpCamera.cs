@@ -32,11 +32,8 @@ public class ak_CloseUpCamera : MonoBehaviour
 		float elapsed = 0;
 		while (elapsed < Duration)
 		{
-			if (target != null)
-			{
-				transform.position = target.position + target.forward * Distance + Vector3.up * Height;
-				transform.LookAt(target);
-			}
+			transform.position = target.position + target.forward * Distance + Vector3.up * Height;
+			transform.LookAt(target);
 			elapsed += Time.deltaTime;
 			yield return null;
 		}

@@ -7,7 +7,7 @@ using UnityEngine;
 public class ak_DestructibleItem : ak_BaseGameEntity
 {
 	private ak_EnemyHealth health;
-	private bool destroyed = false;
+	private bool destroyed;
 
 	public ak_EnemyHealth Health
 	{
@@ -19,19 +19,13 @@ public class ak_DestructibleItem : ak_BaseGameEntity
 		}
 	}
 
-	protected override void Awake()
-	{
-		base.Awake();
-		destroyed = false;
-	}
-
 	/// <summary>
 	/// The arrow's damage is worked out against the enemy carrying the item (the nearest ancestor
 	/// with an ak_Enemy, or none).
 	/// </summary>
 	public virtual void OnHit(ak_Arrow arrow, bool criticalHit = false)
 	{
-		if (arrow == null || IsDead())
+		if (IsDead())
 			return;
 		TakeDamage(arrow.CalcDamage(findOwner(), criticalHit));
 	}
@@ -46,7 +40,7 @@ public class ak_DestructibleItem : ak_BaseGameEntity
 
 	public override void TakeDamage(float amount, DamageType damageType = DamageType.Normal)
 	{
-		if (IsDead() || Health == null)
+		if (IsDead())
 			return;
 		Health.TakeDamage(amount);
 		if (Health.IsDead())

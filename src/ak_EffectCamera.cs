@@ -2,16 +2,13 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Player overlay camera; PlayHitEffect flashes its HitEffect object for FlashTime seconds of real
-/// time when an arrow strikes a shield.
+/// Player overlay camera; PlayHitEffect flashes its HitEffect object (when it has one) for
+/// FlashTime seconds of real time when an arrow strikes a shield.
 /// </summary>
 public class ak_EffectCamera : MonoBehaviour
 {
 	public GameObject HitEffect;
 	public float FlashTime = 0.2f;
-
-	[HideInInspector]
-	public bool Flashing;
 
 	public void PlayHitEffect()
 	{
@@ -21,7 +18,6 @@ public class ak_EffectCamera : MonoBehaviour
 
 	IEnumerator hitEffectC()
 	{
-		Flashing = true;
 		if (HitEffect != null)
 		{
 			HitEffect.SetActiveRecursively(true);
@@ -35,6 +31,5 @@ public class ak_EffectCamera : MonoBehaviour
 		{
 			HitEffect.SetActiveRecursively(false);
 		}
-		Flashing = false;
 	}
 }

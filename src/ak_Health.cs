@@ -47,8 +47,6 @@ public class ak_Health : MonoBehaviour
 	/// </summary>
 	public float GetHpPercentage()
 	{
-		if (StartingHealth <= 0)
-			return 0;
 		return Mathf.Clamp01(currentHealth / StartingHealth);
 	}
 

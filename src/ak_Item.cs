@@ -29,8 +29,7 @@ public class ak_Item : MonoBehaviour
 		if (picked || other.GetComponent<ak_PlayerArrow>() == null)
 			return;
 		picked = true;
-		string id = Config != null ? Config.id : string.Empty;
-		ak_EventManager.Instance.Post(new ak_GetItemEvent(transform.position, new ak_ItemInfo(id, Type, SubType, Num)));
+		ak_EventManager.Instance.Post(new ak_GetItemEvent(transform.position, new ak_ItemInfo(Config.id, Type, SubType, Num)));
 		gameObject.SetActiveRecursively(false);
 	}
 
@@ -41,7 +40,6 @@ public class ak_Item : MonoBehaviour
 	/// </summary>
 	public static ak_Item Generate(SpawnItemConfig config, int index, Transform parent)
 	{
-		ak_Item item = null;
 		if (config == null)
 		{
 			GameObject empty = new GameObject(string.Format("Item{0}", index), typeof(ak_Item));
@@ -51,11 +49,7 @@ public class ak_Item : MonoBehaviour
 		}
 
 		GameObject go = ak_ResourcesProvider.Instantiate<GameObject>("Prefabs/" + config.prefab_url);
-		item = go.GetComponent<ak_Item>();
-		if (item == null)
-		{
-			item = go.AddComponent<ak_Item>();
-		}
+		ak_Item item = go.GetComponent<ak_Item>();
 		item.Config = config;
 		go.name = string.Format("Item{0}", index);
 		go.transform.parent = parent;
@@ -65,15 +59,12 @@ public class ak_Item : MonoBehaviour
 		if (!string.IsNullOrEmpty(config.reserved))
 		{
 			JsonData more = JsonMapper.ToObject(config.reserved);
-			if (more.IsObject)
-			{
-				if (more.Keys.Contains("type"))
-					item.Type = int.Parse(more["type"].ToString());
-				if (more.Keys.Contains("sub_type"))
-					item.SubType = int.Parse(more["sub_type"].ToString());
-				if (more.Keys.Contains("num"))
-					item.Num = int.Parse(more["num"].ToString());
-			}
+			if (more.Keys.Contains("type"))
+				item.Type = int.Parse(more["type"].ToString());
+			if (more.Keys.Contains("sub_type"))
+				item.SubType = int.Parse(more["sub_type"].ToString());
+			if (more.Keys.Contains("num"))
+				item.Num = int.Parse(more["num"].ToString());
 		}
 		return item;
 	}

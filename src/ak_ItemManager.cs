@@ -17,7 +17,7 @@ public class ak_ItemManager : MonoBehaviour
 		List<string> ids = new List<string>();
 		for (int i = 0; i < Items.Count; i++)
 		{
-			if (Items[i] != null && Items[i].Config != null)
+			if (Items[i].Config != null)
 				ids.Add(Items[i].Config.id);
 		}
 		return string.Join(",", ids.ToArray());

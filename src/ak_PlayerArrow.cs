@@ -10,7 +10,6 @@ using jalriNor.Unity;
 public class ak_PlayerArrow : ak_Arrow
 {
 	public const float SPLASH_RATE = 0.5f;
-	public const float DEFAULT_EXPLOSION_RANGE = 2f;
 
 	/// <summary>
 	/// Set by the enemy it hit: whether that hit was on the head.
@@ -49,22 +48,9 @@ public class ak_PlayerArrow : ak_Arrow
 		SingletonScript<SoundManager>.Instance.PlayEffect("arrow_explode_a", false);
 
 		ak_InGameManager manager = SingletonScript<ak_InGameManager>.Instance;
-		Camera cam = manager.GetMainCamera();
-		if (cam != null)
-		{
-			ak_CameraShakeEffect shake = cam.GetComponent<ak_CameraShakeEffect>();
-			if (shake != null)
-			{
-				shake.enabled = true;
-			}
-		}
+		manager.GetMainCamera().GetComponent<ak_CameraShakeEffect>().enabled = true;
 
-		if (manager.enemies == null)
-		{
-			return;
-		}
-		float range = (ArrowUpgrade != null && ArrowUpgrade.ex_rng > 0) ? ArrowUpgrade.ex_rng : DEFAULT_EXPLOSION_RANGE;
-		List<ak_Enemy> inRange = manager.GetEnemiesInRange(center, range);
+		List<ak_Enemy> inRange = manager.GetEnemiesInRange(center, ArrowUpgrade.ex_rng);
 		for (int i = 0; i < inRange.Count; i++)
 		{
 			if (inRange[i] != directHit)

@@ -71,23 +71,11 @@ public class ak_PlayerMoveController : MonoBehaviour
 	void Awake()
 	{
 		mNav = GetComponent<NavMeshAgent>();
-		if (mainCamera == null)
-		{
-			ak_Player player = GetComponent<ak_Player>();
-			if (player != null)
-			{
-				mainCamera = player.mainCamera;
-			}
-		}
-		if (mainCamera == null)
-		{
-			mainCamera = GetComponentInChildren<Camera>();
-		}
 		playerEulerAngles = new Vector3(0, transform.eulerAngles.y, 0);
 	}
 
 	/// <summary>
-	/// The drag control of the scene, or null when there is none.
+	/// The drag control on the playing panel.
 	/// </summary>
 	private ak_SimpleConctrol getControl()
 	{
@@ -100,36 +88,18 @@ public class ak_PlayerMoveController : MonoBehaviour
 
 	#region camera limits
 	/// <summary>
-	/// Reads StageConfig.camera_limits "xMin,xMax,yMin,yMax" into the drag control. A stage without
-	/// limits, or with a malformed entry, keeps the control's defaults.
+	/// Reads StageConfig.camera_limits "xMin,xMax,yMin,yMax" into the drag control.
 	/// </summary>
 	public void InitCameraConstraints()
 	{
 		StageConfig stage = SingletonScript<ak_Global>.Instance.GetCurrStageConfig();
-		if (stage == null || string.IsNullOrEmpty(stage.camera_limits))
-		{
-			return;
-		}
 		string[] parts = stage.camera_limits.Split(',');
-		if (parts.Length != 4)
-		{
-			Debug.LogWarning("camera_limits needs four values: " + stage.camera_limits);
-			return;
-		}
 		float[] limits = new float[4];
 		for (int i = 0; i < 4; i++)
 		{
-			if (!float.TryParse(parts[i].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out limits[i]))
-			{
-				Debug.LogWarning("camera_limits is not numeric: " + stage.camera_limits);
-				return;
-			}
+			limits[i] = float.Parse(parts[i], CultureInfo.InvariantCulture);
 		}
-		ak_SimpleConctrol ctrl = getControl();
-		if (ctrl != null)
-		{
-			ctrl.InitCameraConstraints(limits[0], limits[1], limits[2], limits[3]);
-		}
+		getControl().InitCameraConstraints(limits[0], limits[1], limits[2], limits[3]);
 	}
 	#endregion
 
@@ -158,22 +128,14 @@ public class ak_PlayerMoveController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The defending point nearest to the player, or null when the wave has none.
+	/// The defending point nearest to the player.
 	/// </summary>
 	public Transform GetCurrentDefendingPoint()
 	{
-		if (defendingPoints == null)
-		{
-			return null;
-		}
 		Transform nearest = null;
 		float min = float.MaxValue;
 		for (int i = 0; i < defendingPoints.Length; i++)
 		{
-			if (defendingPoints[i] == null)
-			{
-				continue;
-			}
 			float dist = (defendingPoints[i].position - transform.position).sqrMagnitude;
 			if (dist < min)
 			{
@@ -226,7 +188,7 @@ public class ak_PlayerMoveController : MonoBehaviour
 			{
 				break;
 			}
-			float speed = (mNav != null && mNav.speed > 0) ? mNav.speed : MoveSpeed;
+			float speed = mNav.speed > 0 ? mNav.speed : MoveSpeed;
 			Vector3 flat = new Vector3(diff.x, 0, diff.z);
 			jumping = Mathf.Abs(diff.y) > flat.magnitude;
 
@@ -263,13 +225,9 @@ public class ak_PlayerMoveController : MonoBehaviour
 			dir.y = 0;
 			targetYaw = dir.sqrMagnitude > 0.0001f ? yawOf(dir) : yawOf(facing.forward);
 		}
-		else if (actionPoint != null)
-		{
-			targetYaw = yawOf(actionPoint.forward);
-		}
 		else
 		{
-			yield break;
+			targetYaw = yawOf(actionPoint.forward);
 		}
 		while (Mathf.Abs(deltaAngle(playerEulerAngles.y, targetYaw)) > 0.5f)
 		{
@@ -287,10 +245,6 @@ public class ak_PlayerMoveController : MonoBehaviour
 	/// </summary>
 	public IEnumerator FixedYTurningC(Transform target, float speed)
 	{
-		if (target == null)
-		{
-			yield break;
-		}
 		float targetYaw = yawTo(target.position);
 		while (Mathf.Abs(deltaAngle(playerEulerAngles.y, targetYaw)) > 0.5f)
 		{
@@ -308,11 +262,7 @@ public class ak_PlayerMoveController : MonoBehaviour
 	public void ResetPlayerRotate()
 	{
 		playerEulerAngles = new Vector3(0, transform.eulerAngles.y, 0);
-		ak_SimpleConctrol ctrl = getControl();
-		if (ctrl != null)
-		{
-			ctrl.ResetX();
-		}
+		getControl().ResetX();
 	}
 
 	/// <summary>
@@ -320,8 +270,8 @@ public class ak_PlayerMoveController : MonoBehaviour
 	/// </summary>
 	public IEnumerator ResetCamera()
 	{
-		Transform cam = mainCamera != null ? mainCamera.transform : null;
-		Quaternion camStart = cam != null ? cam.localRotation : Quaternion.identity;
+		Transform cam = mainCamera.transform;
+		Quaternion camStart = cam.localRotation;
 		Quaternion playerStart = transform.rotation;
 		Quaternion playerEnd = Quaternion.Euler(playerEulerAngles.x, playerEulerAngles.y, playerEulerAngles.z);
 		float elapsed = 0;
@@ -329,23 +279,13 @@ public class ak_PlayerMoveController : MonoBehaviour
 		{
 			elapsed += Time.deltaTime;
 			float t = Mathf.Clamp01(elapsed / ResetCameraTime);
-			if (cam != null)
-			{
-				cam.localRotation = Quaternion.Lerp(camStart, Quaternion.identity, t);
-			}
+			cam.localRotation = Quaternion.Lerp(camStart, Quaternion.identity, t);
 			transform.rotation = Quaternion.Lerp(playerStart, playerEnd, t);
 			yield return null;
 		}
-		if (cam != null)
-		{
-			cam.localRotation = Quaternion.identity;
-		}
+		cam.localRotation = Quaternion.identity;
 		transform.rotation = playerEnd;
-		ak_SimpleConctrol ctrl = getControl();
-		if (ctrl != null)
-		{
-			ctrl.resetXY();
-		}
+		getControl().resetXY();
 	}
 
 	/// <summary>
@@ -356,8 +296,8 @@ public class ak_PlayerMoveController : MonoBehaviour
 	public IEnumerator SnipeFocusC(Vector3 point)
 	{
 		focusing = true;
-		Transform cam = mainCamera != null ? mainCamera.transform : null;
-		Vector3 eye = cam != null ? cam.position : transform.position;
+		Transform cam = mainCamera.transform;
+		Vector3 eye = cam.position;
 		Vector3 dir = point - eye;
 		Vector3 flat = new Vector3(dir.x, 0, dir.z);
 		float targetYaw = flat.sqrMagnitude > 0.0001f ? yawOf(flat) : playerEulerAngles.y;
@@ -365,26 +305,20 @@ public class ak_PlayerMoveController : MonoBehaviour
 		float targetPitch = -(float)System.Math.Atan2(dir.y, flat.magnitude) * Mathf.Rad2Deg;
 
 		float startYaw = transform.eulerAngles.y;
-		float startPitch = cam != null ? cam.localEulerAngles.x : 0;
+		float startPitch = cam.localEulerAngles.x;
 		float elapsed = 0;
 		while (elapsed < FocusTime)
 		{
 			elapsed += Time.deltaTime;
 			float t = Mathf.Clamp01(elapsed / FocusTime);
 			setYaw(startYaw + deltaAngle(startYaw, targetYaw) * t);
-			if (cam != null)
-			{
-				cam.localRotation = Quaternion.Euler(startPitch + deltaAngle(startPitch, targetPitch) * t, 0, 0);
-			}
+			cam.localRotation = Quaternion.Euler(startPitch + deltaAngle(startPitch, targetPitch) * t, 0, 0);
 			yield return null;
 		}
 		setYaw(targetYaw);
 		ak_SimpleConctrol ctrl = getControl();
-		if (ctrl != null)
-		{
-			ctrl.ResetX();
-			ctrl.SetY(targetPitch);
-		}
+		ctrl.ResetX();
+		ctrl.SetY(targetPitch);
 		focusing = false;
 	}
 	#endregion
@@ -394,11 +328,7 @@ public class ak_PlayerMoveController : MonoBehaviour
 	/// </summary>
 	public void Defend()
 	{
-		ak_Player player = GetComponent<ak_Player>();
-		if (player != null)
-		{
-			player.Defend();
-		}
+		GetComponent<ak_Player>().Defend();
 	}
 
 	private void setYaw(float yaw)

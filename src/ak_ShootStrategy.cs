@@ -47,7 +47,6 @@ public class ak_ShootStrategy : MonoBehaviour
 	/// </summary>
 	public float Spread = 3f;
 	public float AimRange = 300f;
-	public int DefaultSplitNum = 3;
 
 	public string DrawClip = "draw";
 	public string ShootClip = "shoot";
@@ -85,14 +84,6 @@ public class ak_ShootStrategy : MonoBehaviour
 		get { return Time.time >= readyTime; }
 	}
 
-	void Awake()
-	{
-		if (Hand == null)
-		{
-			Hand = GetComponentInChildren<ak_PlayerHand>();
-		}
-	}
-
 	/// <summary>
 	/// Makes the bow the current one: it takes the current arrow type and starts undrawn.
 	/// </summary>
@@ -100,50 +91,48 @@ public class ak_ShootStrategy : MonoBehaviour
 	{
 		ak_InGameManager manager = SingletonScript<ak_InGameManager>.Instance;
 		arrowType = manager.CurrentArrowType;
-		if (reticle == null)
-		{
-			ak_PlayingUIManager ui = Object.FindObjectOfType(typeof(ak_PlayingUIManager)) as ak_PlayingUIManager;
-			if (ui != null)
-			{
-				reticle = ui.Reticle;
-			}
-		}
 		drawing = false;
 		drawElapsed = 0;
 		power = 0;
 	}
 
+	/// <summary>
+	/// The HUD's reticle, found once the HUD is open; the manager shows the first bow before that.
+	/// </summary>
+	private ak_UIReticle hudReticle
+	{
+		get
+		{
+			if (reticle == null)
+			{
+				ak_PlayingUIManager ui = Object.FindObjectOfType(typeof(ak_PlayingUIManager)) as ak_PlayingUIManager;
+				reticle = ui != null ? ui.Reticle : null;
+			}
+			return reticle;
+		}
+	}
+
 	public void SetRecticleActive(bool active)
 	{
-		if (reticle != null)
+		if (hudReticle != null)
 		{
-			reticle.SetActive(active);
+			hudReticle.SetActive(active);
 		}
 	}
 
 	#region arrow model
 	public void BindArrowToHand()
 	{
-		if (Hand != null && Hand.ArrowAnchor != null)
-		{
-			bindArrowTo(Hand.ArrowAnchor);
-		}
+		bindArrowTo(Hand.ArrowAnchor);
 	}
 
 	public void BindArrowToString()
 	{
-		if (StringAnchor != null)
-		{
-			bindArrowTo(StringAnchor);
-		}
+		bindArrowTo(StringAnchor);
 	}
 
 	private void bindArrowTo(Transform anchor)
 	{
-		if (ArrowModel == null)
-		{
-			return;
-		}
 		ArrowModel.transform.parent = anchor;
 		ArrowModel.transform.localPosition = Vector3.zero;
 		ArrowModel.transform.localRotation = Quaternion.identity;
@@ -189,16 +178,9 @@ public class ak_ShootStrategy : MonoBehaviour
 		drawing = true;
 		drawElapsed = 0;
 		power = 0;
-		if (reticle != null)
-		{
-			reticle.EnterDraw();
-		}
+		hudReticle.EnterDraw();
 		playHand(DrawClip);
-		ak_CameraController cameraController = getCameraController();
-		if (cameraController != null)
-		{
-			cameraController.StartSway();
-		}
+		getCameraController().StartSway();
 	}
 
 	/// <summary>
@@ -213,10 +195,7 @@ public class ak_ShootStrategy : MonoBehaviour
 		}
 		drawElapsed += Time.deltaTime;
 		power = Mathf.Clamp01(drawElapsed / drawTime());
-		if (reticle != null)
-		{
-			reticle.Drawing(power);
-		}
+		hudReticle.Drawing(power);
 		reportAim();
 	}
 
@@ -270,15 +249,8 @@ public class ak_ShootStrategy : MonoBehaviour
 	{
 		drawing = false;
 		drawElapsed = 0;
-		if (reticle != null)
-		{
-			reticle.ExitDraw();
-		}
-		ak_CameraController cameraController = getCameraController();
-		if (cameraController != null)
-		{
-			cameraController.StopSway();
-		}
+		hudReticle.ExitDraw();
+		getCameraController().StopSway();
 		if (aimedEntity != null)
 		{
 			aimedEntity = null;
@@ -289,9 +261,7 @@ public class ak_ShootStrategy : MonoBehaviour
 
 	private float drawTime()
 	{
-		UpgradeConfig bow = SingletonScript<ak_InGameManager>.Instance.BowUpgrade;
-		float convergent = (bow != null && bow.convergent > 0) ? bow.convergent : 1f;
-		return Mathf.Max(0.01f, DrawTime * convergent);
+		return DrawTime * SingletonScript<ak_InGameManager>.Instance.BowUpgrade.convergent;
 	}
 
 	/// <summary>
@@ -300,10 +270,6 @@ public class ak_ShootStrategy : MonoBehaviour
 	private void reportAim()
 	{
 		Camera cam = SingletonScript<ak_InGameManager>.Instance.GetMainCamera();
-		if (cam == null)
-		{
-			return;
-		}
 		RaycastHit hit;
 		ak_BaseGameEntity entity = null;
 		Collider collider = null;
@@ -327,10 +293,6 @@ public class ak_ShootStrategy : MonoBehaviour
 	{
 		ak_InGameManager manager = SingletonScript<ak_InGameManager>.Instance;
 		Camera cam = manager.GetMainCamera();
-		if (cam == null)
-		{
-			return;
-		}
 		Vector3 eye = cam.transform.position;
 		Vector3 forward = cam.transform.forward;
 
@@ -344,16 +306,8 @@ public class ak_ShootStrategy : MonoBehaviour
 		}
 
 		UpgradeConfig bowUpgrade = manager.BowUpgrade;
-		UpgradeConfig arrowUpgrade = null;
-		if (manager.ArrowUpgrades != null)
-		{
-			manager.ArrowUpgrades.TryGetValue(arrowType, out arrowUpgrade);
-		}
-		float speed = Mathf.Lerp(MinSpeed, MaxSpeed, power);
-		if (bowUpgrade != null && bowUpgrade.speed > 0)
-		{
-			speed *= bowUpgrade.speed;
-		}
+		UpgradeConfig arrowUpgrade = manager.ArrowUpgrades[arrowType];
+		float speed = Mathf.Lerp(MinSpeed, MaxSpeed, power) * bowUpgrade.speed;
 		// The arrow leaves a little ahead of the eye, clear of the player's own colliders.
 		Vector3 start = eye + forward * 1f;
 
@@ -362,13 +316,10 @@ public class ak_ShootStrategy : MonoBehaviour
 
 		if (arrowType == ArrowType.SplitShot)
 		{
-			int num = (arrowUpgrade != null && arrowUpgrade.div_num > 0) ? (int)arrowUpgrade.div_num : DefaultSplitNum;
-			List<GameObject> targets = manager.GetTargets(num);
+			List<GameObject> targets = manager.GetTargets((int)arrowUpgrade.div_num);
 			for (int i = 0; i < targets.Count; i++)
 			{
-				ak_Enemy enemy = targets[i].GetComponent<ak_Enemy>();
-				Vector3 point = (enemy != null && enemy.AimPoint != null) ? enemy.AimPoint.position : targets[i].transform.position;
-				launch(start, point, speed, 0, bowUpgrade, arrowUpgrade);
+				launch(start, targets[i].GetComponent<ak_Enemy>().AimPoint.position, speed, 0, bowUpgrade, arrowUpgrade);
 			}
 			if (targets.Count > 0)
 			{
@@ -379,10 +330,10 @@ public class ak_ShootStrategy : MonoBehaviour
 		ak_PlayerArrow arrow = launch(start, aimPoint, speed, (1f - power) * Spread, bowUpgrade, arrowUpgrade);
 
 		// A shot that will kill the stage's last target plays the last-shot effect.
-		if (aimCollider != null && manager.WaveManager != null)
+		if (aimCollider != null)
 		{
 			ak_Enemy target = ak_BaseGameEntity.GetRealEntity(aimCollider.gameObject) as ak_Enemy;
-			if (target != null && target.gameObject.active && !target.IsDead() && target.SpawnItemConfig != null
+			if (target != null && target.gameObject.active && !target.IsDead()
 				&& target.CanKill(arrow, aimCollider) && manager.WaveManager.IsLastShot(target))
 			{
 				SingletonScript<ak_ArrowFactory>.Instance.PlayLastShootEffect(arrow);
@@ -402,10 +353,6 @@ public class ak_ShootStrategy : MonoBehaviour
 		if (float.IsNaN(dir.x) || float.IsNaN(dir.y) || float.IsNaN(dir.z) || dir.sqrMagnitude < 0.0001f)
 		{
 			dir = target - start;
-		}
-		if (dir.sqrMagnitude < 0.0001f)
-		{
-			dir = Vector3.forward;
 		}
 		if (scatter > 0)
 		{
@@ -462,13 +409,15 @@ public class ak_ShootStrategy : MonoBehaviour
 
 	private ak_CameraController getCameraController()
 	{
-		Camera cam = SingletonScript<ak_InGameManager>.Instance.GetMainCamera();
-		return cam != null ? cam.GetComponent<ak_CameraController>() : null;
+		return SingletonScript<ak_InGameManager>.Instance.GetMainCamera().GetComponent<ak_CameraController>();
 	}
 
+	/// <summary>
+	/// A hand without an Animation plays nothing.
+	/// </summary>
 	private void playHand(string clip)
 	{
-		if (Hand != null && Hand.GetComponent<Animation>() != null)
+		if (Hand.GetComponent<Animation>() != null)
 		{
 			Hand.PlayAnimation(clip, true);
 		}

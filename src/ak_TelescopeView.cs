@@ -19,8 +19,7 @@ public class ak_TelescopeView : MonoBehaviour
 		get { return zoomLevel; }
 		set
 		{
-			// A level below 1 would widen the view instead of zooming.
-			zoomLevel = Mathf.Max(1f, value);
+			zoomLevel = value;
 			if (zoomedIn)
 			{
 				Zoom(true, true);
@@ -31,10 +30,6 @@ public class ak_TelescopeView : MonoBehaviour
 	public void Zoom(bool zoomIn, bool immediately)
 	{
 		Camera cam = SingletonScript<ak_InGameManager>.Instance.GetMainCamera();
-		if (cam == null)
-		{
-			return;
-		}
 		if (normalFov < 0)
 		{
 			normalFov = cam.fov;
@@ -43,7 +38,7 @@ public class ak_TelescopeView : MonoBehaviour
 		float targetFov = zoomIn ? normalFov / zoomLevel : normalFov;
 
 		StopCoroutine("zoomC");
-		if (immediately || ZoomTime <= 0)
+		if (immediately)
 		{
 			cam.fov = targetFov;
 		}

@@ -54,6 +54,8 @@ public static partial class PlayingScene
 		root.AddComponent<ak_PlayerCollider>().Player = player;
 
 		GameObject cam = make("MainCamera", root, typeof(Camera), typeof(ak_CameraController), typeof(ak_BreathingEffect), typeof(ak_CameraShakeEffect), typeof(SimpleBlurEffect));
+		// The shake is started by enabling it.
+		cam.GetComponent<ak_CameraShakeEffect>().enabled = false;
 		cam.tag = "MainCamera";
 		cam.transform.localPosition = ak_Player.OriginalCameraPos;
 		ak_CameraController controller = cam.GetComponent<ak_CameraController>();
