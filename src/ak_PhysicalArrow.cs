@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Ballistic flight of an arrow: whatever its ray strikes is handed to the arrow's OnTriggerEnter,
-/// as the engine does for a trigger contact, with the arrow at the point struck.
+/// Ballistic flight of an arrow: whatever its ray strikes is handed to the arrow's OnTriggerEnter
+/// and, with the arrow's collider, to the struck object's, as the engine does for a trigger contact,
+/// with the arrow at the point struck.
 /// </summary>
 public class ak_PhysicalArrow : ak_BallisticObject
 {
@@ -18,6 +19,23 @@ public class ak_PhysicalArrow : ak_BallisticObject
 	{
 		// The contact happens where the ray struck.
 		transform.position = nextPos;
+		Collider own = contact();
 		SendMessage("OnTriggerEnter", other);
+		other.SendMessage("OnTriggerEnter", own, SendMessageOptions.DontRequireReceiver);
+	}
+
+	/// <summary>
+	/// The arrow's own collider, for which the ray stands in; kept disabled so that no ray (the
+	/// aim's or another arrow's) strikes an arrow.
+	/// </summary>
+	private Collider contact()
+	{
+		Collider own = GetComponent<Collider>();
+		if (own == null)
+		{
+			own = gameObject.AddComponent<Collider>();
+		}
+		own.enabled = false;
+		return own;
 	}
 }

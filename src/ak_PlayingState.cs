@@ -286,7 +286,7 @@ public class ak_PlayingState :ak_NGUIPanelState{
     public void UpdateArrowNumWithType(ArrowType type){
         for (int i = 0; i < arrowButtons.Count; i++) {
             if(arrowButtons[i].GetComponent<ak_ArrowButton> ().Type == type) {
-                arrowButtons[i].GetComponent<ak_ArrowButton> ().SetArrowNum (SingletonScript<ak_InGameManager>.Instance.ArrowList [i].num);
+                arrowButtons[i].GetComponent<ak_ArrowButton> ().SetArrowNum (SingletonScript<ak_InGameManager>.Instance.ArrowList [(int)type].num);
             }
         }
     }

@@ -21,6 +21,7 @@ public static partial class PlayingScene
 		EngineHost.AddPrefab("Prefabs/WarnIndicator", warnIndicator());
 		EngineHost.AddPrefab("Prefabs/FanSightIndicator", sightIndicator());
 		EngineHost.AddPrefab("Prefabs/vipIndicator", script("vipIndicator", typeof(ak_VipIndicator)));
+		EngineHost.AddPrefab("Prefabs/Items/ExplosiveArrows", item("ExplosiveArrows", ArrowType.ExplosiveShot, 2));
 	}
 
 	/// <summary>
@@ -189,6 +190,20 @@ public static partial class PlayingScene
 		GameObject root = make("Missile", null, typeof(ak_Missile));
 		root.layer = LayerMask.NameToLayer("Arrow");
 		make("Smoke", root, typeof(ParticleSystem));
+		deserialized(root);
+		return root;
+	}
+
+	/// <summary>
+	/// A pick-up: ak_Item granting num arrows of the kind, and the box the arrows strike.
+	/// </summary>
+	static GameObject item(string name, ArrowType type, int num)
+	{
+		GameObject root = make(name, null, typeof(ak_Item));
+		ak_Item item = root.GetComponent<ak_Item>();
+		item.SubType = (int)type;
+		item.Num = num;
+		root.AddComponent<Collider>().size = new Vector3(0.5f, 0.5f, 0.5f);
 		deserialized(root);
 		return root;
 	}

@@ -93,6 +93,16 @@ public static class Show
 			}
 			Console.WriteLine(line);
 		}
+		// The current wave's items: picked up or not, and the drag that puts the reticle on each.
+		ak_ItemManager items = waves.CurrentWaveIndex() < waves.Waves.Length ? waves.Waves[waves.CurrentWaveIndex()].ItemManager : null;
+		if (items != null && control != null)
+		{
+			foreach (ak_Item item in items.Items)
+			{
+				Console.WriteLine("  item {0} {1}: {2}, {3}", item.Config != null ? item.Config.id : "", item.name,
+					item.gameObject.activeSelf ? "up" : "taken", drag(cam, item.GetComponent<Collider>().bounds.center, control));
+			}
+		}
 	}
 
 	static string turn(GameObject button)

@@ -158,4 +158,14 @@ public class StageTests
 		Assert.Equal(8, play.Item("item04"));
 		Assert.Equal(0, play.Query("select star_completed from StageConfig where id = 'stage1'"));
 	}
+
+	[Fact]
+	public void G6_ShootingAnItemAddsItsArrowsToTheSpecialArrowCount()
+	{
+		// stage1's item i1 gives 2 explosive arrows on top of the 3 carried.
+		string[] s = shows(new Play().Run(cmds(Stage1, new[] { "show", "drag gaming_drag 0 -4.289" }, Shoot, new[] { "show" })));
+		Assert.Contains("item i1 Item0: up, drag 0 -4.289", s[0]);
+		Assert.Contains("item i1 Item0: taken", s[1]);
+		Assert.Contains("gaming_specialArrow_icon/gaming_di2/num: x5", s[1]);
+	}
 }
