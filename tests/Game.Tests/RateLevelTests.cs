@@ -44,14 +44,18 @@ public class RateLevelTests
 	}
 
 	[Fact]
-	public void U20_OnceRatedTheFirstClearAsksNothing()
+	public void U20_U22_OnceRatedTheFirstClearAsksNothingAndAClearReachingLevel3UnlocksItsBow()
 	{
 		var play = new Play();
 		play.Run("quit");
 		string prefs = Path.Combine(play.Dir, "PlayerPrefs.json");
 		File.WriteAllText(prefs, File.ReadAllText(prefs).Replace("\"RATE\":[\"i\",\"0\"]", "\"RATE\":[\"i\",\"1\"]"));
+		// 150 EXP and the clear's 60 cross LV.3 (200), the Recurve Bow's unlock level.
+		play.Query("UPDATE ItemConfig SET count = 150 WHERE id = 'item03'");
 		string output = EnemyTests.Stage(play, 1, ClearStage1, new[] { "show" });
 		Assert.Contains("screen: ak_LevelUpDialog < ak_CompleteState", shows(output)[0]);
+		Assert.Contains("level_after: LV.3", shows(output)[0]);
 		Assert.DoesNotContain("ak_RateState", output);
+		Assert.Equal(0, play.Query("SELECT locked FROM WeaponInfo WHERE id = 'P_weapon_06'"));
 	}
 }
