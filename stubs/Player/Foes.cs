@@ -22,6 +22,7 @@ public static partial class PlayingScene
 		EngineHost.AddPrefab("Prefabs/FanSightIndicator", sightIndicator());
 		EngineHost.AddPrefab("Prefabs/vipIndicator", script("vipIndicator", typeof(ak_VipIndicator)));
 		EngineHost.AddPrefab("Prefabs/Items/ExplosiveArrows", item("ExplosiveArrows", ArrowType.ExplosiveShot, 2));
+		EngineHost.AddPrefab("Prefabs/Enemys/Boss", boss());
 	}
 
 	/// <summary>
@@ -113,6 +114,19 @@ public static partial class PlayingScene
 		ai.shield = shield.GetComponent<ak_EnemyWeaponShield>();
 		ai.shield.triggeredAI = ai;
 		deserialized(root);
+		return root;
+	}
+
+	/// <summary>
+	/// The boss: a soldier ranked Boss, with the chest point the close-up camera looks at.
+	/// </summary>
+	static GameObject boss()
+	{
+		GameObject root = soldier("Boss");
+		ak_Enemy enemy = root.GetComponent<ak_Enemy>();
+		enemy.EnemyType = EnemyType.Boss;
+		enemy.AimPoint = make("AimPoint", root).transform;
+		enemy.AimPoint.localPosition = new Vector3(0, 1.3f, 0);
 		return root;
 	}
 

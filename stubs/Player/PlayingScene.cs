@@ -61,6 +61,9 @@ public static partial class PlayingScene
 		ak_CameraController controller = cam.GetComponent<ak_CameraController>();
 		controller.CurveX = new AnimationCurve();
 		controller.CurveY = new AnimationCurve();
+		// The boss close-up camera, off until ShowBoss switches it on.
+		GameObject closeUp = make("CloseUpCamera", null, typeof(Camera), typeof(ak_CloseUpCamera));
+		serialized(controller, "closeUpCamera", closeUp.GetComponent<ak_CloseUpCamera>());
 		player.mainCamera = cam.GetComponent<Camera>();
 		root.GetComponent<ak_PlayerMoveController>().mainCamera = player.mainCamera;
 

@@ -197,4 +197,21 @@ public class EnemyTests
 		Assert.Contains("play: Completed", s[5]);
 		Assert.Contains("hp 0/20, dead", enemy(s[5], "vip1"));
 	}
+
+	/// <summary>
+	/// stage13: a boss ahead. At the wave start play waits (Paused) while the close-up camera
+	/// looks at the boss; the close-up's end starts play, and the boss can be shot.
+	/// </summary>
+	[Fact]
+	public void G2_ALivingBossIsShownInCloseUpThenPlayGoesOn()
+	{
+		var play = new Play();
+		play.Run("quit");
+		ClearBefore(play, 13);
+		string[] s = shows(play.Run(Start.Take(5).Concat(cmd("wait 2", "show", "wait 1.5", "show", "drag gaming_drag 0 2.434")).Concat(Shoot).Concat(cmd("wait 3", "show")).ToArray()));
+		Assert.Contains("play: Paused, wave 0", s[0]);
+		Assert.Contains("play: Playing, wave 0", s[1]);
+		Assert.Contains("hp 0/20, dead", enemy(s[2], "b1"));
+		Assert.Contains("play: Completed", s[2]);
+	}
 }
