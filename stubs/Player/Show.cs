@@ -94,7 +94,7 @@ public static class Show
 			Console.WriteLine(line);
 		}
 		// The current wave's items: picked up or not, and the drag that puts the reticle on each.
-		ak_ItemManager items = waves.CurrentWaveIndex() < waves.Waves.Length ? waves.Waves[waves.CurrentWaveIndex()].ItemManager : null;
+		ak_ItemManager items = waves.CurrentWaveIndex() >= 0 && waves.CurrentWaveIndex() < waves.Waves.Length ? waves.Waves[waves.CurrentWaveIndex()].ItemManager : null;
 		if (items != null && control != null)
 		{
 			foreach (ak_Item item in items.Items)
