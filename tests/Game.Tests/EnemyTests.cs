@@ -47,16 +47,6 @@ public class EnemyTests
 		return c;
 	}
 
-	static string[] shows(string output)
-	{
-		return output.Split("> show").Skip(1).ToArray();
-	}
-
-	static string enemy(string show, string id)
-	{
-		return Regex.Match(show, "enemy " + id + " [^\n]*").Value;
-	}
-
 	static string ai(string show)
 	{
 		return Regex.Match(show, "\nai: [^\n]*").Value;
@@ -70,40 +60,40 @@ public class EnemyTests
 	[Fact]
 	public void G10_ASoldierAttacksReelsFromAHitThenStopsForGoodWhenDead()
 	{
-		string[] s = shows(Stage(new Play(), 12, cmd("show", "drag gaming_drag 0 -0.286"), Shoot.Take(4), cmd("wait 0.2", "show", "wait 1.5", "show", "drag gaming_drag 0 2.72"),
+		string[] s = Play.Shows(Stage(new Play(), 12, cmd("show", "drag gaming_drag 0 -0.286"), Shoot.Take(4), cmd("wait 0.2", "show", "wait 1.5", "show", "drag gaming_drag 0 2.72"),
 			Shoot, cmd("show", "wait 15", "show")));
-		Assert.Contains("hp 20/20, up", enemy(s[0], "g8"));
+		Assert.Contains("hp 20/20, up", Play.Enemy(s[0], "g8"));
 		Assert.Contains("g8 Attack", ai(s[0]));
-		Assert.Contains("hp 10/20, up", enemy(s[1], "g8"));
+		Assert.Contains("hp 10/20, up", Play.Enemy(s[1], "g8"));
 		Assert.Contains("g8 Hit", ai(s[1]));
 		Assert.Contains("g8 Attack", ai(s[2]));
-		Assert.Contains("dead", enemy(s[3], "g8"));
+		Assert.Contains("dead", Play.Enemy(s[3], "g8"));
 		Assert.Equal(hp(s[3]), hp(s[4]));
 	}
 
 	[Fact]
 	public void G11_TheShieldStopsNormalArrowsUntilAnExplosiveOneBreaksIt()
 	{
-		string[] s = shows(Stage(new Play(), 7, cmd("show", "drag gaming_drag 0 -0.382"), Shoot, cmd("show"), Explosive, Shoot, cmd("show"), Shoot, cmd("show")));
-		Assert.Contains("hp 20/20, up", enemy(s[0], "sh1"));
-		Assert.Contains("shield 40/40", enemy(s[0], "sh1"));
+		string[] s = Play.Shows(Stage(new Play(), 7, cmd("show", "drag gaming_drag 0 -0.382"), Shoot, cmd("show"), Explosive, Shoot, cmd("show"), Shoot, cmd("show")));
+		Assert.Contains("hp 20/20, up", Play.Enemy(s[0], "sh1"));
+		Assert.Contains("shield 40/40", Play.Enemy(s[0], "sh1"));
 		// A normal arrow wears the shield and leaves the body whole.
-		Assert.Contains("hp 20/20, up", enemy(s[1], "sh1"));
-		Assert.Contains("shield 30/40", enemy(s[1], "sh1"));
+		Assert.Contains("hp 20/20, up", Play.Enemy(s[1], "sh1"));
+		Assert.Contains("shield 30/40", Play.Enemy(s[1], "sh1"));
 		// The explosive arrow breaks it (its blast reaches the body); the next arrow hits the body.
-		Assert.Contains("hp 15/20, up", enemy(s[2], "sh1"));
-		Assert.Contains("shield broken", enemy(s[2], "sh1"));
-		Assert.Contains("hp 5/20, up", enemy(s[3], "sh1"));
+		Assert.Contains("hp 15/20, up", Play.Enemy(s[2], "sh1"));
+		Assert.Contains("shield broken", Play.Enemy(s[2], "sh1"));
+		Assert.Contains("hp 5/20, up", Play.Enemy(s[3], "sh1"));
 	}
 
 	[Fact]
 	public void G12_G20_TheRpgWarnsThenItsMissileHurtsThePlayer()
 	{
-		string[] s = shows(Stage(new Play(), 8, cmd("wait 2.5", "show", "wait 2.7", "show", "show PlayerHpBar/sp", "show DamageEffect")));
-		Assert.Matches("rpg warning 0\\.\\d+", enemy(s[0], "rpg1"));
+		string[] s = Play.Shows(Stage(new Play(), 8, cmd("wait 2.5", "show", "wait 2.7", "show", "show PlayerHpBar/sp", "show DamageEffect")));
+		Assert.Matches("rpg warning 0\\.\\d+", Play.Enemy(s[0], "rpg1"));
 		Assert.Contains("hp 100/100", s[0]);
 		Assert.Contains("hp 75/100", s[1]);
-		Assert.DoesNotContain("rpg warning", enemy(s[1], "rpg1"));
+		Assert.DoesNotContain("rpg warning", Play.Enemy(s[1], "rpg1"));
 		// The HUD: the player's bar at 75% and the hurt flash.
 		Assert.Contains("PlayerHpBar/sp: active, sprite  on fill 0.75", s[2]);
 		Assert.Contains("DamageEffect: active, sprite  on", s[3]);
@@ -112,10 +102,10 @@ public class EnemyTests
 	[Fact]
 	public void G12_KillingTheRpgSoldierDuringItsCountdownStopsTheShot()
 	{
-		string[] s = shows(Stage(new Play(), 8, cmd("drag gaming_drag 0 2.434", "wait 2", "press gaming_act", "wait 1", "show", "release gaming_act", "wait 1", "show", "wait 5", "show")));
-		Assert.Contains("rpg warning", enemy(s[0], "rpg1"));
+		string[] s = Play.Shows(Stage(new Play(), 8, cmd("drag gaming_drag 0 2.434", "wait 2", "press gaming_act", "wait 1", "show", "release gaming_act", "wait 1", "show", "wait 5", "show")));
+		Assert.Contains("rpg warning", Play.Enemy(s[0], "rpg1"));
 		// The kill plays out in slow motion, then the shot never comes.
-		Assert.Contains("hp 0/20, dead", enemy(s[2], "rpg1"));
+		Assert.Contains("hp 0/20, dead", Play.Enemy(s[2], "rpg1"));
 		Assert.Contains("hp 100/100", s[2]);
 	}
 
@@ -123,35 +113,35 @@ public class EnemyTests
 	public void G13_TheArcherRunsShootsHidesWhenHitAndDies()
 	{
 		string output = Stage(new Play(), 9, cmd("show", "wait 3", "show", "drag gaming_drag 0 -0.286"), Shoot, cmd("show"), Shoot, cmd("wait 3", "show"));
-		string[] s = shows(output);
+		string[] s = Play.Shows(output);
 		// It has run from its spawn point (3 m right) to its waypoints, then its arrows hit the player.
 		Assert.Contains("FlashMove", output.Split("> show")[0]);
-		Assert.Matches("body: drag -?0\\.\\d+ ", enemy(s[0], "ar1"));
+		Assert.Matches("body: drag -?0\\.\\d+ ", Play.Enemy(s[0], "ar1"));
 		Assert.DoesNotContain("hp 100/100", s[1]);
-		Assert.Contains("hp 10/20, up", enemy(s[2], "ar1"));
+		Assert.Contains("hp 10/20, up", Play.Enemy(s[2], "ar1"));
 		Assert.Contains("Hit   ", output);
-		Assert.Contains("hp 0/20, dead", enemy(s[3], "ar1"));
+		Assert.Contains("hp 0/20, dead", Play.Enemy(s[3], "ar1"));
 		Assert.Contains("play: Completed", s[3]);
 	}
 
 	[Fact]
 	public void G14_OnlyExplosionsHurtTheJeepAndKillingItsDriverStopsIt()
 	{
-		string[] s = shows(Stage(new Play(), 10, cmd("show", "wait 3", "show", "drag gaming_drag 0 -0.573"), Shoot, cmd("show"), Explosive, Shoot, cmd("show", "drag gaming_drag 0 4.037"), Shoot,
+		string[] s = Play.Shows(Stage(new Play(), 10, cmd("show", "wait 3", "show", "drag gaming_drag 0 -0.573"), Shoot, cmd("show"), Explosive, Shoot, cmd("show", "drag gaming_drag 0 4.037"), Shoot,
 			cmd("wait 3", "show")));
-		Assert.NotEqual(Regex.Match(enemy(s[0], "car1"), "body: [^,]*").Value, Regex.Match(enemy(s[1], "car1"), "body: [^,]*").Value);
-		Assert.Contains(", in car1", enemy(s[1], "drv1"));
-		Assert.Contains("hp 20/20, up", enemy(s[2], "car1"));
-		Assert.Contains("hp 15/20, up", enemy(s[3], "car1"));
-		Assert.Contains("hp 0/20, dead", enemy(s[4], "drv1"));
-		Assert.Contains("hp 15/20, dead", enemy(s[4], "car1"));
+		Assert.NotEqual(Regex.Match(Play.Enemy(s[0], "car1"), "body: [^,]*").Value, Regex.Match(Play.Enemy(s[1], "car1"), "body: [^,]*").Value);
+		Assert.Contains(", in car1", Play.Enemy(s[1], "drv1"));
+		Assert.Contains("hp 20/20, up", Play.Enemy(s[2], "car1"));
+		Assert.Contains("hp 15/20, up", Play.Enemy(s[3], "car1"));
+		Assert.Contains("hp 0/20, dead", Play.Enemy(s[4], "drv1"));
+		Assert.Contains("hp 15/20, dead", Play.Enemy(s[4], "car1"));
 		Assert.Contains("play: Completed", s[4]);
 	}
 
 	[Fact]
 	public void G15_CrouchingDodgesAMissileAndMissilesKillThePlayer()
 	{
-		string[] s = shows(Stage(new Play(), 8, cmd("wait 3.5", "tap gaming_ack_icon", "wait 2.5", "show", "wait 5", "show", "wait 20", "show")));
+		string[] s = Play.Shows(Stage(new Play(), 8, cmd("wait 3.5", "tap gaming_ack_icon", "wait 2.5", "show", "wait 5", "show", "wait 20", "show")));
 		Assert.Contains("hp 100/100", s[0]);
 		Assert.Contains(", defending", s[0]);
 		Assert.Contains("hp 75/100", s[1]);
@@ -167,16 +157,16 @@ public class EnemyTests
 	[Fact]
 	public void G16_U22_AKillSeenByAnotherTargetFailsUnseenKillsCountAsAssassinAndNoLevelUpShows()
 	{
-		string[] seen = shows(Stage(new Play(), 11, cmd("show", "drag gaming_drag -2.681 2.427"), Shoot, cmd("wait 1", "show")));
-		Assert.Contains(", seen", enemy(seen[0], "sk1"));
-		Assert.Contains(", unseen", enemy(seen[0], "sk2"));
+		string[] seen = Play.Shows(Stage(new Play(), 11, cmd("show", "drag gaming_drag -2.681 2.427"), Shoot, cmd("wait 1", "show")));
+		Assert.Contains(", seen", Play.Enemy(seen[0], "sk1"));
+		Assert.Contains(", unseen", Play.Enemy(seen[0], "sk2"));
 		Assert.Contains("screen: ak_FailedState", seen[1]);
 		Assert.Contains("win_word: Mission failed", seen[1]);
 
 		var play = new Play();
 		play.Run("quit");
 		play.Query("UPDATE ItemConfig SET count = 60 WHERE id = 'item03'");
-		string[] unseen = shows(Stage(play, 11, cmd("drag gaming_drag 2.681 2.427"), Shoot, cmd("drag gaming_drag -5.362 0"), Shoot, cmd("wait 3", "show")));
+		string[] unseen = Play.Shows(Stage(play, 11, cmd("drag gaming_drag 2.681 2.427"), Shoot, cmd("drag gaming_drag -5.362 0"), Shoot, cmd("wait 3", "show")));
 		Assert.Contains("play: Completed", unseen[0]);
 		Assert.Equal("2", play.Pref("achv_assassin_kill_total"));
 		Assert.Contains("screen: ak_CompleteState", unseen[0]);
@@ -187,15 +177,15 @@ public class EnemyTests
 	[Fact]
 	public void G17_AnOffscreenVipShowsItsSideIndicatorUntilInView()
 	{
-		string[] s = shows(Stage(new Play(), 12, cmd("show", "show targetIndicator1", "drag gaming_drag 37.209 -0.29", "wait 0.5", "show targetIndicator1",
+		string[] s = Play.Shows(Stage(new Play(), 12, cmd("show", "show targetIndicator1", "drag gaming_drag 37.209 -0.29", "wait 0.5", "show targetIndicator1",
 			"drag gaming_drag -37.209 0.29", "wait 0.5", "show targetIndicator0", "show targetIndicator1", "drag gaming_drag 37.209 2.468"), Shoot, cmd("wait 2", "show")));
-		Assert.Contains(", vip", enemy(s[0], "vip1"));
+		Assert.Contains(", vip", Play.Enemy(s[0], "vip1"));
 		Assert.Contains("targetIndicator1: active", s[1]);
 		Assert.Contains("targetIndicator1: inactive", s[2]);
 		Assert.Contains("targetIndicator0: inactive", s[3]);
 		Assert.Contains("targetIndicator1: active", s[4]);
 		Assert.Contains("play: Completed", s[5]);
-		Assert.Contains("hp 0/20, dead", enemy(s[5], "vip1"));
+		Assert.Contains("hp 0/20, dead", Play.Enemy(s[5], "vip1"));
 	}
 
 	/// <summary>
@@ -208,10 +198,10 @@ public class EnemyTests
 		var play = new Play();
 		play.Run("quit");
 		ClearBefore(play, 13);
-		string[] s = shows(play.Run(Start.Take(5).Concat(cmd("wait 2", "show", "wait 1.5", "show", "drag gaming_drag 0 2.434")).Concat(Shoot).Concat(cmd("wait 3", "show")).ToArray()));
+		string[] s = Play.Shows(play.Run(Start.Take(5).Concat(cmd("wait 2", "show", "wait 1.5", "show", "drag gaming_drag 0 2.434")).Concat(Shoot).Concat(cmd("wait 3", "show")).ToArray()));
 		Assert.Contains("play: Paused, wave 0", s[0]);
 		Assert.Contains("play: Playing, wave 0", s[1]);
-		Assert.Contains("hp 0/20, dead", enemy(s[2], "b1"));
+		Assert.Contains("hp 0/20, dead", Play.Enemy(s[2], "b1"));
 		Assert.Contains("play: Completed", s[2]);
 	}
 }

@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 using Microsoft.Data.Sqlite;
 
 /// <summary>
@@ -74,5 +76,21 @@ public class Play
 		{
 			return prefs.RootElement.GetProperty(key)[1].GetString();
 		}
+	}
+
+	/// <summary>
+	/// What each `show` printed, in order.
+	/// </summary>
+	public static string[] Shows(string output)
+	{
+		return output.Split("> show").Skip(1).ToArray();
+	}
+
+	/// <summary>
+	/// The line `show` printed for the enemy with that spawn id.
+	/// </summary>
+	public static string Enemy(string show, string id)
+	{
+		return Regex.Match(show, "enemy " + id + " [^\n]*").Value;
 	}
 }

@@ -14,17 +14,12 @@ public class RateLevelTests
 	static readonly string[] ClearStage1 = new[] { "drag gaming_drag -3.569 2.422" }.Concat(Shoot).Concat(new[] { "drag gaming_drag 7.138 0" }).Concat(Shoot)
 		.Concat(new[] { "wait 2" }).ToArray();
 
-	static string[] shows(string output)
-	{
-		return output.Split("> show").Skip(1).ToArray();
-	}
-
 	[Fact]
 	public void G18_U20_U22_AFirstClearSavesStarsPaysRewardsAsksForARatingOnceAndShowsTheLevelUp()
 	{
 		var play = new Play();
 		string output = EnemyTests.Stage(play, 1, ClearStage1, new[] { "show", "tap rate_ratebutton", "wait 1", "show", "tap tanchuang_yellowbutton", "wait 1", "show" });
-		string[] s = shows(output);
+		string[] s = Play.Shows(output);
 		Assert.Contains("screen: ak_RateState", s[0]);
 		Assert.Contains("play: Completed", s[0]);
 		Assert.Contains("DoodlePlatform: Rate com.example.app", output);
@@ -53,8 +48,8 @@ public class RateLevelTests
 		// 150 EXP and the clear's 60 cross LV.3 (200), the Recurve Bow's unlock level.
 		play.Query("UPDATE ItemConfig SET count = 150 WHERE id = 'item03'");
 		string output = EnemyTests.Stage(play, 1, ClearStage1, new[] { "show" });
-		Assert.Contains("screen: ak_LevelUpDialog < ak_CompleteState", shows(output)[0]);
-		Assert.Contains("level_after: LV.3", shows(output)[0]);
+		Assert.Contains("screen: ak_LevelUpDialog < ak_CompleteState", Play.Shows(output)[0]);
+		Assert.Contains("level_after: LV.3", Play.Shows(output)[0]);
 		Assert.DoesNotContain("ak_RateState", output);
 		Assert.Equal(0, play.Query("SELECT locked FROM WeaponInfo WHERE id = 'P_weapon_06'"));
 	}

@@ -26,47 +26,37 @@ public class StageTests
 	}
 
 	/// <summary>The `show` blocks printed, in order.</summary>
-	static string[] shows(string output)
-	{
-		return output.Split("> show").Skip(1).ToArray();
-	}
-
-	static string enemy(string show, string id)
-	{
-		return Regex.Match(show, "enemy " + id + " [^\n]*").Value;
-	}
-
 	[Fact]
 	public void G1_StartingAStageBuildsItsLevelAndOpensThePlayingHud()
 	{
-		string show = shows(new Play().Run(cmds(Stage1, new[] { "show" })))[0];
+		string show = Play.Shows(new Play().Run(cmds(Stage1, new[] { "show" })))[0];
 		Assert.Contains("scene: PlayingScene", show);
 		Assert.Contains("screen: ak_PlayingState", show);
 		Assert.Contains("gaming_mission: Take out both guards", show);
 		Assert.Contains("play: Playing, wave 0, hp 100/100, arrow NormalShot", show);
-		Assert.Contains("hp 20/20, up", enemy(show, "e1"));
-		Assert.Contains("hp 20/20, up", enemy(show, "e2"));
+		Assert.Contains("hp 20/20, up", Play.Enemy(show, "e1"));
+		Assert.Contains("hp 20/20, up", Play.Enemy(show, "e2"));
 	}
 
 	[Fact]
 	public void G4_DraggingAimsTheReticleAtTheEnemy()
 	{
-		string[] s = shows(new Play().Run(cmds(Stage1, new[] { "show" }, BodyE1, new[] { "wait 0.1", "show" })));
-		Assert.DoesNotContain("<- reticle", enemy(s[0], "e1"));
-		Assert.Contains("<- reticle", enemy(s[1], "e1"));
-		Assert.DoesNotContain("<- reticle", enemy(s[1], "e2"));
+		string[] s = Play.Shows(new Play().Run(cmds(Stage1, new[] { "show" }, BodyE1, new[] { "wait 0.1", "show" })));
+		Assert.DoesNotContain("<- reticle", Play.Enemy(s[0], "e1"));
+		Assert.Contains("<- reticle", Play.Enemy(s[1], "e1"));
+		Assert.DoesNotContain("<- reticle", Play.Enemy(s[1], "e2"));
 	}
 
 	[Fact]
 	public void G5_G7_ABodyHitHurtsAndAHeadHitKillsAndCountsInItsGroup()
 	{
 		var play = new Play();
-		string[] s = shows(play.Run(cmds(Stage1, BodyE1, Shoot, new[] { "show" }, HeadE2From1, new[] { "drag gaming_drag 0 2.707" }, Shoot, new[] { "show" })));
+		string[] s = Play.Shows(play.Run(cmds(Stage1, BodyE1, Shoot, new[] { "show" }, HeadE2From1, new[] { "drag gaming_drag 0 2.707" }, Shoot, new[] { "show" })));
 		// A hit that leaves health counts no kill.
-		Assert.Contains("hp 10/20, up", enemy(s[0], "e1"));
+		Assert.Contains("hp 10/20, up", Play.Enemy(s[0], "e1"));
 		Assert.Contains("shots 1, hits 100%", s[0]);
 		Assert.Contains("group kills: 1:0 2:0 ", s[0]);
-		Assert.Contains("hp 0/20, dead", enemy(s[1], "e2"));
+		Assert.Contains("hp 0/20, dead", Play.Enemy(s[1], "e2"));
 		Assert.Contains("shots 2, hits 100%", s[1]);
 		Assert.Contains("group kills: 1:1 2:0 ", s[1]);
 		string prefs = play.Prefs();
@@ -81,19 +71,19 @@ public class StageTests
 		string output = new Play().Run(cmds(new[] { "back", "back", "wait 1", "tap main_upgrade/main_blue", "wait 1", "tap upgrade_start_green", "wait 1",
 			"tap upgrade_arrow/upgrade_bow_blue_bg", "wait 1", "tap upgrade_start_green", "wait 1", "back", "wait 1",
 			"tap main_yellow", "wait 1", "tap level_yellow", "wait 3" }, BodyE1, Shoot, new[] { "show" }));
-		Assert.Matches("hp 6\\.79?\\d*/20, up", enemy(shows(output)[0], "e1"));
+		Assert.Matches("hp 6\\.79?\\d*/20, up", Play.Enemy(Play.Shows(output)[0], "e1"));
 	}
 
 	[Fact]
 	public void G7_AHeadHitDoublesTheDamageAndAddsTheArrowsCriticalNormalAndExplosiveAlike()
 	{
 		// Normal arrow: 10 x 1.0 x 2 x (1 + 0.1) = 22. Explosive arrow: 10 x 1.0 x 2 x (1 + 0) = 20.
-		string[] s = shows(new Play().Run(cmds(Stage2, new[] { "drag gaming_drag 0 2.434" }, Shoot, new[] { "show", "tap TurnButton", "wait 2" },
+		string[] s = Play.Shows(new Play().Run(cmds(Stage2, new[] { "drag gaming_drag 0 2.434" }, Shoot, new[] { "show", "tap TurnButton", "wait 2" },
 			new[] { "tap gaming_specialArrow_icon/gaming_di2", "show" }, Shoot, new[] { "show" })));
-		Assert.Contains("hp 8/30, up", enemy(s[0], "e3"));
+		Assert.Contains("hp 8/30, up", Play.Enemy(s[0], "e3"));
 		Assert.Contains("arrow ExplosiveShot", s[1]);
-		Assert.Contains("hp 10/30, up", enemy(s[2], "e4"));
-		Assert.Contains("hp 8/30, up", enemy(s[2], "e3"));
+		Assert.Contains("hp 10/30, up", Play.Enemy(s[2], "e4"));
+		Assert.Contains("hp 8/30, up", Play.Enemy(s[2], "e3"));
 	}
 
 	[Fact]
@@ -101,9 +91,9 @@ public class StageTests
 	{
 		string output = new Play().Run(cmds(Stage1, new[] { "tap gaming_specialArrow_icon/gaming_di2", "show" }, BodyE1, Shoot,
 			new[] { "show", "tap gaming_specialArrow_icon/gaming_di2", "show" }));
-		string[] s = shows(output);
+		string[] s = Play.Shows(output);
 		Assert.Contains("arrow ExplosiveShot", s[0]);
-		Assert.Contains("hp 10/20", enemy(s[1], "e1"));
+		Assert.Contains("hp 10/20", Play.Enemy(s[1], "e1"));
 		Assert.Contains("arrow NormalShot", s[1]);
 		Assert.Contains("ExplosiveShotBowis not ready", output);
 		Assert.Contains("arrow NormalShot", s[2]);
@@ -112,7 +102,7 @@ public class StageTests
 	[Fact]
 	public void G8_DefendCrouchesAndBlocksShooting()
 	{
-		string[] s = shows(new Play().Run(cmds(Stage1, new[] { "tap gaming_ack_icon", "wait 0.5", "press gaming_act", "wait 0.5", "release gaming_act", "show", "wait 4", "show" })));
+		string[] s = Play.Shows(new Play().Run(cmds(Stage1, new[] { "tap gaming_ack_icon", "wait 0.5", "press gaming_act", "wait 0.5", "release gaming_act", "show", "wait 4", "show" })));
 		Assert.Contains(", defending", s[0]);
 		Assert.Contains("shots 0", s[0]);
 		Assert.DoesNotContain(", defending", s[1]);
@@ -121,7 +111,7 @@ public class StageTests
 	[Fact]
 	public void G8_SlowMotionUsesACharge()
 	{
-		string[] s = shows(new Play().Run(cmds(Stage2, new[] { "show", "tap gaming_ack_icon", "wait 0.1", "show" })));
+		string[] s = Play.Shows(new Play().Run(cmds(Stage2, new[] { "show", "tap gaming_ack_icon", "wait 0.1", "show" })));
 		Assert.Contains("gaming_ack_num: x2", s[^2]);
 		Assert.Contains("gaming_ack_num: x1", s[^1]);
 	}
@@ -131,17 +121,17 @@ public class StageTests
 	{
 		string output = new Play().Run(cmds(Stage2, new[] { "show", "drag gaming_drag 0 2.434" }, Shoot, Shoot,
 			new[] { "tap TurnButton", "wait 2", "show" }, Shoot, Shoot, new[] { "wait 4", "show", "wait 20", "show" }));
-		string[] s = shows(output);
-		Assert.Contains("hp 30/30, up", enemy(s[0], "e3"));
-		Assert.Contains("hp 30/30, up", enemy(s[0], "e4"));
-		Assert.Contains(", out", enemy(s[0], "e5"));
+		string[] s = Play.Shows(output);
+		Assert.Contains("hp 30/30, up", Play.Enemy(s[0], "e3"));
+		Assert.Contains("hp 30/30, up", Play.Enemy(s[0], "e4"));
+		Assert.Contains(", out", Play.Enemy(s[0], "e5"));
 		Assert.Contains("turn button (red)", s[0]);
-		Assert.Contains("dead", enemy(s[1], "e3"));
-		Assert.Contains("<- reticle", enemy(s[1], "e4"));
+		Assert.Contains("dead", Play.Enemy(s[1], "e3"));
+		Assert.Contains("<- reticle", Play.Enemy(s[1], "e4"));
 		Assert.Contains("play: Playing, wave 1", s[2]);
 		Assert.Contains("gaming_mission: Take out the gunner", s[2]);
 		Assert.Matches("gaming_time: 2\\d:\\d\\d s", s[2]);
-		Assert.Contains("hp 30/30, up", enemy(s[2], "e5"));
+		Assert.Contains("hp 30/30, up", Play.Enemy(s[2], "e5"));
 		// The gunner's attack events hurt the player.
 		Assert.DoesNotContain("hp 100/100", s[3].Split('\n').First(l => l.StartsWith("play:")));
 	}
@@ -150,7 +140,7 @@ public class StageTests
 	public void G19_RunningOutOfTimeFailsAndRetryPaysEnergy()
 	{
 		var play = new Play();
-		string[] s = shows(play.Run(cmds(Stage1, new[] { "wait 60", "show", "tap win_yellowbutton", "wait 3", "show" })));
+		string[] s = Play.Shows(play.Run(cmds(Stage1, new[] { "wait 60", "show", "tap win_yellowbutton", "wait 3", "show" })));
 		Assert.Contains("screen: ak_FailedState", s[0]);
 		Assert.Contains("win_word: Time's Up!", s[0]);
 		Assert.Contains("play: Failed", s[0]);
@@ -163,7 +153,7 @@ public class StageTests
 	public void G6_ShootingAnItemAddsItsArrowsToTheSpecialArrowCount()
 	{
 		// stage1's item i1 gives 2 explosive arrows on top of the 3 carried.
-		string[] s = shows(new Play().Run(cmds(Stage1, new[] { "show", "drag gaming_drag 0 -4.289" }, Shoot, new[] { "show" })));
+		string[] s = Play.Shows(new Play().Run(cmds(Stage1, new[] { "show", "drag gaming_drag 0 -4.289" }, Shoot, new[] { "show" })));
 		Assert.Contains("item i1 Item0: up, drag 0 -4.289", s[0]);
 		Assert.Contains("item i1 Item0: taken", s[1]);
 		Assert.Contains("gaming_specialArrow_icon/gaming_di2/num: x5", s[1]);
