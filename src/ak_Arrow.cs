@@ -45,12 +45,7 @@ public class ak_Arrow : MonoBehaviour
 		launched = true;
 		hitDone = false;
 		lifeTimer = 0;
-		ak_PhysicalArrow physical = GetComponent<ak_PhysicalArrow>();
-		if (physical == null)
-		{
-			physical = gameObject.AddComponent<ak_PhysicalArrow>();
-		}
-		physical.AddForce(force);
+		GetComponent<ak_PhysicalArrow>().AddForce(force);
 	}
 
 	protected virtual void Update()

@@ -62,16 +62,7 @@ public class ak_ArrowFactory : SingletonScript<ak_ArrowFactory>
 	{
 		GameObject prefab = arrowPrefab(type);
 		GameObject go = ak_ObjectPool.GetInstance().New(prefab.name, prefab, position, rotation);
-		go.layer = LayerMask.NameToLayer("Arrow");
-		if (go.GetComponent<ak_PhysicalArrow>() == null)
-		{
-			go.AddComponent<ak_PhysicalArrow>();
-		}
 		ak_PlayerArrow arrow = go.GetComponent<ak_PlayerArrow>();
-		if (arrow == null)
-		{
-			arrow = go.AddComponent<ak_PlayerArrow>();
-		}
 		arrow.type = type;
 		return arrow;
 	}
@@ -114,15 +105,12 @@ public class ak_ArrowFactory : SingletonScript<ak_ArrowFactory>
 		lastShootEffectPlaying = true;
 		manager.playingState = ak_PlayingStateEnum.LastShootEffecting;
 		ak_ShootStrategy bow = manager.GetCurrentShootStrategy();
-		if (bow != null)
-		{
-			bow.SetRecticleActive(false);
-		}
+		bow.SetRecticleActive(false);
 		Time.timeScale = LastShootTimeScale;
 
 		float start = Time.realtimeSinceStartup;
-		ak_PhysicalArrow flight = arrow != null ? arrow.GetComponent<ak_PhysicalArrow>() : null;
-		while (Time.realtimeSinceStartup - start < LastShootMaxTime && flight != null && flight.Flying)
+		ak_PhysicalArrow flight = arrow.GetComponent<ak_PhysicalArrow>();
+		while (Time.realtimeSinceStartup - start < LastShootMaxTime && flight.Flying)
 		{
 			yield return null;
 		}
@@ -136,10 +124,7 @@ public class ak_ArrowFactory : SingletonScript<ak_ArrowFactory>
 		if (manager.playingState == ak_PlayingStateEnum.LastShootEffecting)
 		{
 			manager.SetPlaying();
-			if (bow != null)
-			{
-				bow.SetRecticleActive(true);
-			}
+			bow.SetRecticleActive(true);
 		}
 	}
 }

@@ -6,10 +6,6 @@ public class ak_ArrowInfo
 	public int type;
 	public int num;
 
-	public ak_ArrowInfo()
-	{
-	}
-
 	public ak_ArrowInfo(int type, int num)
 	{
 		this.type = type;

@@ -14,11 +14,6 @@ public class ak_BowCamera : MonoBehaviour
 	{
 		get
 		{
-			if (bowController == null)
-			{
-				// Without an assigned body the bow holder (first child) stands for it.
-				bowController = transform.childCount > 0 ? transform.GetChild(0) : transform;
-			}
 			return bowController;
 		}
 	}

@@ -7,21 +7,7 @@ using UnityEngine;
 public class ak_ColliderObject : MonoBehaviour
 {
 	/// <summary>
-	/// The owner. When left unset it is the nearest ancestor that carries an ak_BaseGameEntity.
+	/// The owner, set on the prefab.
 	/// </summary>
 	public Transform parent;
-
-	void Awake()
-	{
-		if (parent != null)
-			return;
-		for (Transform t = transform.parent; t != null; t = t.parent)
-		{
-			if (t.GetComponent<ak_BaseGameEntity>() != null)
-			{
-				parent = t;
-				break;
-			}
-		}
-	}
 }

@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Player overlay camera; PlayHitEffect flashes its HitEffect object (when it has one) for
+/// Player overlay camera; PlayHitEffect flashes its HitEffect object for
 /// FlashTime seconds of real time when an arrow strikes a shield.
 /// </summary>
 public class ak_EffectCamera : MonoBehaviour
@@ -18,18 +18,12 @@ public class ak_EffectCamera : MonoBehaviour
 
 	IEnumerator hitEffectC()
 	{
-		if (HitEffect != null)
-		{
-			HitEffect.SetActiveRecursively(true);
-		}
+		HitEffect.SetActiveRecursively(true);
 		float start = Time.realtimeSinceStartup;
 		while (Time.realtimeSinceStartup - start < FlashTime)
 		{
 			yield return null;
 		}
-		if (HitEffect != null)
-		{
-			HitEffect.SetActiveRecursively(false);
-		}
+		HitEffect.SetActiveRecursively(false);
 	}
 }

@@ -32,10 +32,6 @@ public class ak_ObjectPool : MonoBehaviour
 		{
 			instance = Object.FindObjectOfType(typeof(ak_ObjectPool)) as ak_ObjectPool;
 		}
-		if (instance == null)
-		{
-			instance = new GameObject("ObjectPool").AddComponent<ak_ObjectPool>();
-		}
 		return instance;
 	}
 

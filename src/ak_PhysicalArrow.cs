@@ -19,23 +19,10 @@ public class ak_PhysicalArrow : ak_BallisticObject
 	{
 		// The contact happens where the ray struck.
 		transform.position = nextPos;
-		Collider own = contact();
+		// The arrow's own collider, for which the ray stands in (kept disabled on the prefab, so
+		// that no ray strikes an arrow).
+		Collider own = GetComponent<Collider>();
 		SendMessage("OnTriggerEnter", other);
 		other.SendMessage("OnTriggerEnter", own, SendMessageOptions.DontRequireReceiver);
-	}
-
-	/// <summary>
-	/// The arrow's own collider, for which the ray stands in; kept disabled so that no ray (the
-	/// aim's or another arrow's) strikes an arrow.
-	/// </summary>
-	private Collider contact()
-	{
-		Collider own = GetComponent<Collider>();
-		if (own == null)
-		{
-			own = gameObject.AddComponent<Collider>();
-		}
-		own.enabled = false;
-		return own;
 	}
 }

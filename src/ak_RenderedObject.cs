@@ -10,13 +10,11 @@ public class ak_RenderedObject : MonoBehaviour
 
 	void OnBecameVisible()
 	{
-		if (Parent != null)
-			Parent.SendMessage("BecameVisible");
+		Parent.SendMessage("BecameVisible");
 	}
 
 	void OnBecameInvisible()
 	{
-		if (Parent != null)
-			Parent.SendMessage("BecameInvisible");
+		Parent.SendMessage("BecameInvisible");
 	}
 }

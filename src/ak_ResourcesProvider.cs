@@ -8,22 +8,11 @@ public static class ak_ResourcesProvider
 {
 	public static T Instantiate<T>(string path) where T : Object
 	{
-		Object original = Resources.Load(path);
-		if (original == null)
-		{
-			Debug.LogError("Resource not found: " + path);
-			return null;
-		}
-		return Object.Instantiate(original) as T;
+		return Object.Instantiate(Resources.Load(path)) as T;
 	}
 
 	public static T InstantiateComponent<T>(string path) where T : Component
 	{
-		GameObject go = Instantiate<GameObject>(path);
-		if (go == null)
-		{
-			return null;
-		}
-		return go.GetComponent<T>();
+		return Instantiate<GameObject>(path).GetComponent<T>();
 	}
 }

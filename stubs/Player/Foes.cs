@@ -165,8 +165,7 @@ public static partial class PlayingScene
 
 	static GameObject enemyArrow(string path, ArrowType type)
 	{
-		GameObject arrow = make(path.Substring(path.LastIndexOf('/') + 1), null, typeof(ak_EnemyArrow));
-		arrow.layer = LayerMask.NameToLayer("Arrow");
+		GameObject arrow = arrowPrefab(path.Substring(path.LastIndexOf('/') + 1), typeof(ak_EnemyArrow));
 		arrow.GetComponent<ak_EnemyArrow>().type = type;
 		deserialized(arrow);
 		EngineHost.AddPrefab(path, arrow);

@@ -68,11 +68,14 @@ public static partial class PlayingScene
 		root.GetComponent<ak_PlayerMoveController>().mainCamera = player.mainCamera;
 
 		player.EffectCamera = make("EffectCamera", cam, typeof(Camera), typeof(ak_EffectCamera)).GetComponent<ak_EffectCamera>();
+		player.EffectCamera.HitEffect = make("HitEffect", player.EffectCamera.gameObject);
+		player.EffectCamera.HitEffect.SetActive(false);
 
 		GameObject bowCamera = make("BowCamera", cam, typeof(Camera), typeof(ak_BowCamera));
 		bowCamera.layer = LayerMask.NameToLayer("Bow");
 		player.BowCamera = bowCamera.GetComponent<ak_BowCamera>();
 		GameObject bows = make("Bow", bowCamera);
+		serialized(player.BowCamera, "bowController", bows.transform);
 		foreach (ArrowType type in Enum.GetValues(typeof(ArrowType)))
 		{
 			GameObject bow = make(type + "Bow", bows, typeof(ak_ShootStrategy));
@@ -178,6 +181,7 @@ public static partial class PlayingScene
 		EngineHost.AddPrefab("Prefabs/ArrowFactory", script("ArrowFactory", typeof(ak_ArrowFactory)));
 		EngineHost.AddPrefab("Prefabs/ObjectPool", script("ObjectPool", typeof(ak_ObjectPool)));
 		FoePrefabs();
+		ArrowPrefabs();
 	}
 
 	/// <summary>

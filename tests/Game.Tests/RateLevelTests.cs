@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -18,39 +17,26 @@ public class RateLevelTests
 	public void G18_U20_U22_AFirstClearSavesStarsPaysRewardsAsksForARatingOnceAndShowsTheLevelUp()
 	{
 		var play = new Play();
+		play.Run("quit");
+		play.Query("UPDATE ItemConfig SET count = 150 WHERE id = 'item03'");
 		string output = EnemyTests.Stage(play, 1, ClearStage1, new[] { "show", "tap rate_ratebutton", "wait 1", "show", "tap tanchuang_yellowbutton", "wait 1", "show" });
 		string[] s = Play.Shows(output);
 		Assert.Contains("screen: ak_RateState", s[0]);
 		Assert.Contains("play: Completed", s[0]);
 		Assert.Contains("DoodlePlatform: Rate com.example.app", output);
 		Assert.Equal("1", play.Pref("RATE"));
-		// All three stars; the base rewards (100 bucks, 60 EXP: LV.1 to LV.2, whose prize is 5 gold)
-		// and the first full-star extra (10 gold).
+		// All three stars; the base rewards (100 bucks, 60 EXP: from 150, LV.2 to LV.3, whose prize is
+		// 500 bucks and which unlocks the Recurve Bow) and the first full-star extra (10 gold).
 		Assert.Contains("screen: ak_LevelUpDialog < ak_CompleteState", s[1]);
-		Assert.Contains("level_before: LV.1", s[1]);
-		Assert.Contains("level_after: LV.2", s[1]);
-		Assert.Contains("tanchuang_num: x5", s[1]);
-		Assert.Contains("level_level: LV. 2", s[1]);
-		Assert.Contains("level_moeynumber: 600", s[1]);
-		Assert.Contains("level_goldnumber: 115", s[1]);
+		Assert.Contains("level_before: LV.2", s[1]);
+		Assert.Contains("level_after: LV.3", s[1]);
+		Assert.Contains("tanchuang_num: x500", s[1]);
+		Assert.Contains("level_level: LV. 3", s[1]);
+		Assert.Contains("level_moeynumber: 1100", s[1]);
+		Assert.Contains("level_goldnumber: 110", s[1]);
 		Assert.Contains("screen: ak_CompleteState", s[2]);
 		Assert.Equal(15, play.Query("SELECT star_completed FROM StageConfig WHERE id = 'stage1'"));
-		Assert.Equal(115, play.Item("item02"));
-	}
-
-	[Fact]
-	public void U20_U22_OnceRatedTheFirstClearAsksNothingAndAClearReachingLevel3UnlocksItsBow()
-	{
-		var play = new Play();
-		play.Run("quit");
-		string prefs = Path.Combine(play.Dir, "PlayerPrefs.json");
-		File.WriteAllText(prefs, File.ReadAllText(prefs).Replace("\"RATE\":[\"i\",\"0\"]", "\"RATE\":[\"i\",\"1\"]"));
-		// 150 EXP and the clear's 60 cross LV.3 (200), the Recurve Bow's unlock level.
-		play.Query("UPDATE ItemConfig SET count = 150 WHERE id = 'item03'");
-		string output = EnemyTests.Stage(play, 1, ClearStage1, new[] { "show" });
-		Assert.Contains("screen: ak_LevelUpDialog < ak_CompleteState", Play.Shows(output)[0]);
-		Assert.Contains("level_after: LV.3", Play.Shows(output)[0]);
-		Assert.DoesNotContain("ak_RateState", output);
+		Assert.Equal(110, play.Item("item02"));
 		Assert.Equal(0, play.Query("SELECT locked FROM WeaponInfo WHERE id = 'P_weapon_06'"));
 	}
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using jalriNor.Cs;
-using jalriNor.Datas.Sqlites.Orm;
 using jalriNor.Datas.Sqlites.Orm.Attributes;
 
 namespace jalriNor.Excel
@@ -26,7 +25,7 @@ namespace jalriNor.Excel
 	/// parsed into expression by Init. claimed is the player's own state.
 	/// </summary>
 	[Serializable]
-	public class Achievements : IDataItem<string>
+	public class Achievements
 	{
 		/// <summary>
 		/// A parsed condition: values[0] is the pref key, values[1] the target, op the operator.
@@ -82,21 +81,6 @@ namespace jalriNor.Excel
 		/// </summary>
 		[Column(Ignore = true)]
 		public bool done;
-		public Achievements()
-		{}
-
-		[Column(Ignore = true)]
-		public virtual string DataId
-		{
-			get
-			{
-				return id;
-			}
-			set
-			{
-				id = value;
-			}
-		}
 
 		public void Init()
 		{
@@ -151,11 +135,6 @@ namespace jalriNor.Excel
 				default:
 					return GameContext.ACHV_BOW_OWNED;
 			}
-		}
-
-		public override bool Equals(object obj)
-		{
-			return id.Equals(((Achievements) obj).id);
 		}
 	}
 }

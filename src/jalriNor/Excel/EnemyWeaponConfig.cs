@@ -1,5 +1,4 @@
 using System;
-using jalriNor.Datas.Sqlites.Orm;
 using jalriNor.Datas.Sqlites.Orm.Attributes;
 
 namespace jalriNor.Excel
@@ -8,7 +7,7 @@ namespace jalriNor.Excel
 	/// Enemy weapon stats.
 	/// </summary>
 	[Serializable]
-	public class EnemyWeaponConfig : IDataItem<string>
+	public class EnemyWeaponConfig
 	{
 		[Column(IsPrimaryKey = true)]
 		public string id;
@@ -22,25 +21,5 @@ namespace jalriNor.Excel
 		public float countdown_time;
 		[Column(Upgrade = true)]
 		public float attackCD;
-		public EnemyWeaponConfig()
-		{}
-
-		[Column(Ignore = true)]
-		public virtual string DataId
-		{
-			get
-			{
-				return id;
-			}
-			set
-			{
-				id = value;
-			}
-		}
-
-		public override bool Equals(object obj)
-		{
-			return id.Equals(((EnemyWeaponConfig) obj).id);
-		}
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using jalriNor.Datas.Sqlites.Orm;
 using jalriNor.Datas.Sqlites.Orm.Attributes;
 
 namespace jalriNor.Excel
@@ -8,7 +7,7 @@ namespace jalriNor.Excel
 	/// Gold pack on sale: price and the amount granted.
 	/// </summary>
 	[Serializable]
-	public class Golds : IDataItem<string>
+	public class Golds
 	{
 		[Column(IsPrimaryKey = true)]
 		public string id;
@@ -20,27 +19,5 @@ namespace jalriNor.Excel
 		public string icon;
 		[Column(Upgrade = true)]
 		public bool adfree;
-		[Column(Upgrade = true)]
-		public int vip_point;
-		public Golds()
-		{}
-
-		[Column(Ignore = true)]
-		public virtual string DataId
-		{
-			get
-			{
-				return id;
-			}
-			set
-			{
-				id = value;
-			}
-		}
-
-		public override bool Equals(object obj)
-		{
-			return id.Equals(((Golds) obj).id);
-		}
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using jalriNor.Datas.Sqlites.Orm;
 using jalriNor.Datas.Sqlites.Orm.Attributes;
 
 namespace jalriNor.Excel
@@ -9,7 +8,7 @@ namespace jalriNor.Excel
 	/// is the player's own state.
 	/// </summary>
 	[Serializable]
-	public class ItemConfig : IDataItem<string>
+	public class ItemConfig
 	{
 		[Column(IsPrimaryKey = true)]
 		public string id;
@@ -26,25 +25,5 @@ namespace jalriNor.Excel
 		public string price2;
 		[Column(Upgrade = true)]
 		public int price2_count;
-		public ItemConfig()
-		{}
-
-		[Column(Ignore = true)]
-		public virtual string DataId
-		{
-			get
-			{
-				return id;
-			}
-			set
-			{
-				id = value;
-			}
-		}
-
-		public override bool Equals(object obj)
-		{
-			return id.Equals(((ItemConfig) obj).id);
-		}
 	}
 }

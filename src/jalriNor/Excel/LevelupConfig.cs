@@ -1,5 +1,4 @@
 using System;
-using jalriNor.Datas.Sqlites.Orm;
 using jalriNor.Datas.Sqlites.Orm.Attributes;
 
 namespace jalriNor.Excel
@@ -9,7 +8,7 @@ namespace jalriNor.Excel
 	/// reaching the level.
 	/// </summary>
 	[Serializable]
-	public class LevelupConfig : IDataItem<string>
+	public class LevelupConfig
 	{
 		[Column(IsPrimaryKey = true)]
 		public string id;
@@ -21,25 +20,5 @@ namespace jalriNor.Excel
 		public string type;
 		[Column(Upgrade = true)]
 		public int count;
-		public LevelupConfig()
-		{}
-
-		[Column(Ignore = true)]
-		public virtual string DataId
-		{
-			get
-			{
-				return id;
-			}
-			set
-			{
-				id = value;
-			}
-		}
-
-		public override bool Equals(object obj)
-		{
-			return id.Equals(((LevelupConfig) obj).id);
-		}
 	}
 }

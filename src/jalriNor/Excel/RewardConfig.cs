@@ -1,5 +1,4 @@
 using System;
-using jalriNor.Datas.Sqlites.Orm;
 using jalriNor.Datas.Sqlites.Orm.Attributes;
 
 namespace jalriNor.Excel
@@ -8,7 +7,7 @@ namespace jalriNor.Excel
 	/// Reward row: count of reward_type (an item or weapon id).
 	/// </summary>
 	[Serializable]
-	public class RewardConfig : IDataItem<string>
+	public class RewardConfig
 	{
 		[Column(IsPrimaryKey = true)]
 		public string id;
@@ -18,25 +17,5 @@ namespace jalriNor.Excel
 		public int count;
 		[Column(Upgrade = true)]
 		public string icon;
-		public RewardConfig()
-		{}
-
-		[Column(Ignore = true)]
-		public virtual string DataId
-		{
-			get
-			{
-				return id;
-			}
-			set
-			{
-				id = value;
-			}
-		}
-
-		public override bool Equals(object obj)
-		{
-			return id.Equals(((RewardConfig) obj).id);
-		}
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using jalriNor.Datas.Sqlites.Orm;
 using jalriNor.Datas.Sqlites.Orm.Attributes;
 
 namespace jalriNor.Excel
@@ -9,7 +8,7 @@ namespace jalriNor.Excel
 	/// reserved are JSON.
 	/// </summary>
 	[Serializable]
-	public class SpawnItemConfig : IDataItem<string>
+	public class SpawnItemConfig
 	{
 		[Column(IsPrimaryKey = true)]
 		public string id;
@@ -35,25 +34,5 @@ namespace jalriNor.Excel
 		public string armoured_level;
 		[Column(Upgrade = true)]
 		public string sight;
-		public SpawnItemConfig()
-		{}
-
-		[Column(Ignore = true)]
-		public virtual string DataId
-		{
-			get
-			{
-				return id;
-			}
-			set
-			{
-				id = value;
-			}
-		}
-
-		public override bool Equals(object obj)
-		{
-			return id.Equals(((SpawnItemConfig) obj).id);
-		}
 	}
 }

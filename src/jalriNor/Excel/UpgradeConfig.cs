@@ -1,5 +1,4 @@
 using System;
-using jalriNor.Datas.Sqlites.Orm;
 using jalriNor.Datas.Sqlites.Orm.Attributes;
 
 namespace jalriNor.Excel
@@ -9,7 +8,7 @@ namespace jalriNor.Excel
 	/// reaching this level. The stats are read by name through ClassHelper.GetValue as floats.
 	/// </summary>
 	[Serializable]
-	public class UpgradeConfig : IDataItem<string>
+	public class UpgradeConfig
 	{
 		[Column(IsPrimaryKey = true)]
 		public string id;
@@ -33,25 +32,5 @@ namespace jalriNor.Excel
 		public float ex_rng;
 		[Column(Upgrade = true)]
 		public float div_num;
-		public UpgradeConfig()
-		{}
-
-		[Column(Ignore = true)]
-		public virtual string DataId
-		{
-			get
-			{
-				return id;
-			}
-			set
-			{
-				id = value;
-			}
-		}
-
-		public override bool Equals(object obj)
-		{
-			return id.Equals(((UpgradeConfig) obj).id);
-		}
 	}
 }
