@@ -33,6 +33,9 @@ public class UICamera : MonoBehaviour
 {
 	public static List<UICamera> list = new List<UICamera>();
 
+	/// <summary>While set, touches reach no object.</summary>
+	public static bool ignoreAllEvents;
+
 	/// <summary>Screen position of the last touch; drags move it by their delta.</summary>
 	public static Vector2 lastTouchPosition = Vector2.zero;
 
@@ -71,6 +74,7 @@ public class UICamera : MonoBehaviour
 	/// </summary>
 	public static void Press(GameObject go, bool pressed)
 	{
+		if (ignoreAllEvents) return;
 		SetCamera(go);
 		if (pressed)
 		{
@@ -93,6 +97,7 @@ public class UICamera : MonoBehaviour
 	/// </summary>
 	public static void Drag(GameObject go, Vector2 delta)
 	{
+		if (ignoreAllEvents) return;
 		SetCamera(go);
 		bool held = mPressed == go;
 		if (!held || !mDragStarted) Notify(go, "OnDragStart", null);

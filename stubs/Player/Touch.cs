@@ -52,11 +52,15 @@ public static class Touch
 	/// A button wired by the screen (a listener or a click relay) gets the toolkit's tap; one the
 	/// blank prefab did not hold gets what it would have reached: on the tutorial panel the
 	/// tutorial's OnClick (the relay a copy is given), elsewhere the shown screen's OnClick and its
-	/// holders' OnClick.
+	/// holders' OnClick. While the UI camera ignores touches, nothing is reached.
 	/// </summary>
 	public static void Tap(string path)
 	{
 		GameObject go = Find(path);
+		if (UICamera.ignoreAllEvents)
+		{
+			return;
+		}
 		bool wired = own<UIEventListener>(go) || own<NGUIClick>(go);
 		UICamera.Tap(go);
 		Transform panel = tutorialPanel();

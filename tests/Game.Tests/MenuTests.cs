@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Text.Json;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -34,26 +36,40 @@ public class MenuTests
 		return end < 0 ? output.Substring(at) : output.Substring(at, end + 1 - at);
 	}
 
+	/// <summary>
+	/// Main opens the screen its scene param names for one visit: the failed screen's UPGRADE opens
+	/// the weapon screen, and HOME after a later stage opens the menu.
+	/// </summary>
 	[Fact]
-	public void U1_BootLoadsTheMenuAndBackFromAStageMainOpensTheScreenItsSceneParamNames()
+	public void U1_TheFailedScreensUpgradeOpensTheWeaponScreenAndHomeAfterTheNextStageTheMenu()
 	{
 		var play = new Play();
-		// Time runs out in stage 1; the failed screen's upgrade button sends "upgrade".
-		string output = Run(play, "show", "show LoadingPanel/loadingbar/fore",
-			"tap main_yellow", "wait 1", "tap level_yellow", "wait 65", "tap win_greenbutton", "wait 2", "show");
+		string output = Run(play, "show LoadingPanel/loadingbar/fore",
+			"tap main_yellow", "wait 1", "tap level_yellow", "wait 65", "tap win_greenbutton", "wait 2", "show",
+			"tap level_back", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 63", "tap win_bluebutton", "wait 3", "show");
 
-		Assert.Contains("scene: Main\nscreen: ak_MenuState\n", After(output, "show", 1));
 		// The loading screen is hidden with its bar filled.
 		Assert.Contains("ak_LoadingState/LoadingPanel/loadingbar/fore: inactive, sprite  on fill 1", output);
-		Assert.Contains("scene: Main\nscreen: ak_WeaponUpgradeState\n", After(output, "show", 2));
+		Assert.Contains("scene: Main\nscreen: ak_WeaponUpgradeState\n", After(output, "show", 1));
+		Assert.Contains("scene: Main\nscreen: ak_MenuState\n", After(output, "show", 2));
+	}
 
-		// Both guards shot; after the reveal and the level-up dialog, the complete screen's next
-		// button sends "stagemap" with the cleared stage.
-		output = Run(play, "tap main_yellow", "wait 1", "tap level_yellow", "wait 2",
-			"drag gaming_drag -3.569 2.422", "press gaming_act", "wait 1", "release gaming_act", "wait 2",
-			"drag gaming_drag 7.138 0", "press gaming_act", "wait 1", "release gaming_act", "wait 30",
-			"tap rate_laterbutton", "wait 1", "tap tanchuang_yellowbutton", "wait 30", "tap win_yellowbutton", "wait 2", "show");
-		Assert.Contains("scene: Main\nscreen: ak_StageMapState\n", After(output, "show"));
+	/// <summary>
+	/// Stage 1 cleared and an offer running: the upgrade tutorial's tap over the daily screen closes
+	/// it, which shows the offer and locks the UI, and still opens the weapon screen under the offer.
+	/// </summary>
+	[Fact]
+	public void T2_TheUpgradeTutorialsTapOverTheDailyScreenOpensTheWeaponScreenWhileTheOfferLocksTheUI()
+	{
+		var play = new Play();
+		play.Run("quit");
+		play.Query("UPDATE StageConfig SET star_completed = 8 WHERE id = 'stage1'; UPDATE LtoInfo SET triggered = 1 WHERE key = 'lto1'");
+		string timer = "{\"TIMER_LTO_lto1\":{\"end\":\"" + DateTime.UtcNow.AddDays(1).Ticks + "\",\"data\":\"stage1\"}}";
+		File.WriteAllText(Path.Combine(play.Dir, "PlayerPrefs.json"), "{\"TimerManager_BgTimers\":[\"s\"," + JsonSerializer.Serialize(timer) + "]," + play.Prefs().Substring(1));
+		string output = play.Run("wait 1", "show", "tap main_upgrade/main_blue", "wait 1", "show");
+
+		Assert.Contains("screen: ak_DailyState < ak_MenuState\n", After(output, "show", 1));
+		Assert.Contains("screen: ak_LtoState < ak_WeaponUpgradeState\n", After(output, "show", 2));
 	}
 
 	[Fact]

@@ -1,25 +1,35 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 using jalriNor.Unity;
 
 namespace jalriNor.UI
 {
 	/// <summary>
-	/// The UI state stack. States are kept by key; Next pushes one (the state below is pushed out,
-	/// unless the new one is parallel and shown over it), Last goes back to the current state's
-	/// LastState. The current state changes at once; the transitions run one after another.
-	/// While IsLocked, Next and Last are refused.
+	/// The UI state stack. States are kept by key; Next pushes one (the state below is pushed out),
+	/// Last goes back to the current state's LastState. The current state changes at once; the
+	/// transitions run one after another.
 	/// </summary>
 	public abstract class AbsUIManager<T> : SingletonScript<T> where T : AbsUIManager<T>
 	{
 		protected Dictionary<string, IUIState> uiStates = new Dictionary<string, IUIState>();
 
-		public bool IsLocked { get; set; }
+		/// <summary>
+		/// Holds the user's input: while locked the UI camera delivers no touches and Last, the back
+		/// key's way, is refused. The game's own calls to Next, such as a tap it passes on, go through.
+		/// </summary>
+		public bool IsLocked
+		{
+			get
+			{
+				return UICamera.ignoreAllEvents;
+			}
+			set
+			{
+				UICamera.ignoreAllEvents = value;
+			}
+		}
 
 		private readonly List<IUIState> stack = new List<IUIState>();
-		// States pushed in parallel, mapped to the state they were shown over.
-		private readonly Dictionary<IUIState, IUIState> parallelOver = new Dictionary<IUIState, IUIState>();
 		private readonly Queue<Action<Action>> steps = new Queue<Action<Action>>();
 		private bool running;
 
@@ -35,13 +45,10 @@ namespace jalriNor.UI
 		{
 		}
 
-		public virtual void Update()
-		{
-			if (Input.GetKeyUp(KeyCode.Escape))
-			{
-				Last();
-			}
-		}
+		/// <summary>
+		/// Each manager reads its own keys (the back key) here.
+		/// </summary>
+		public abstract void Update();
 
 		/// <summary>
 		/// The state on top of the stack, or null before the first Next.
@@ -71,16 +78,11 @@ namespace jalriNor.UI
 		}
 
 		/// <summary>
-		/// Pushes the state named key. The four actions run before and after the pushed-out state's
-		/// transition and before and after the pushed-in state's one. A parallel state is shown over
-		/// the current one, which is not pushed out (and is not popped in when it is left).
+		/// Pushes the state named key. Every caller passes null actions and isParallel false, so they
+		/// are not used: the current state is pushed out and the new one pushed in.
 		/// </summary>
 		public virtual void Next(string key, Action beforeOut, Action afterOut, Action beforeIn, Action afterIn, bool isParallel, params object[] messages)
 		{
-			if (IsLocked)
-			{
-				return;
-			}
 			IUIState next = GetState(key);
 			IUIState current = Current;
 
@@ -90,22 +92,12 @@ namespace jalriNor.UI
 			}
 			stack.Remove(next);
 			stack.Add(next);
-			parallelOver.Remove(next);
-			if (isParallel && current != null && current != next)
-			{
-				parallelOver[next] = current;
-			}
 
-			if (current != null && !isParallel)
+			if (current != null)
 			{
-				enqueue(current, UITransition.PushOut, next, beforeOut, afterOut, messages);
+				enqueue(current, UITransition.PushOut, next, messages);
 			}
-			else
-			{
-				enqueueAction(beforeOut);
-				enqueueAction(afterOut);
-			}
-			enqueue(next, UITransition.PushIn, current, beforeIn, afterIn, messages);
+			enqueue(next, UITransition.PushIn, current, messages);
 		}
 
 		/// <summary>
@@ -129,33 +121,22 @@ namespace jalriNor.UI
 				return;
 			}
 
-			IUIState shownUnder;
-			bool wasParallel = parallelOver.TryGetValue(current, out shownUnder) && shownUnder == target;
-
 			int index = stack.IndexOf(target);
 			if (index >= 0)
 			{
 				// Back to a state below: everything above it is popped.
-				for (int i = stack.Count - 1; i > index; i--)
-				{
-					parallelOver.Remove(stack[i]);
-					stack.RemoveAt(i);
-				}
+				stack.RemoveRange(index + 1, stack.Count - index - 1);
 			}
 			else
 			{
 				// Back to a state that is not on the stack (a screen's LastState may name any state):
 				// the current one is popped and the target takes its place.
 				stack.Remove(current);
-				parallelOver.Remove(current);
 				stack.Add(target);
 			}
 
-			enqueue(current, UITransition.PopOut, target, null, null, messages);
-			if (!wasParallel)
-			{
-				enqueue(target, UITransition.PopIn, current, null, null, messages);
-			}
+			enqueue(current, UITransition.PopOut, target, messages);
+			enqueue(target, UITransition.PopIn, current, messages);
 		}
 
 		// States removed from uiStates (destroyed) leave the stack.
@@ -165,7 +146,6 @@ namespace jalriNor.UI
 			{
 				if (!isKept(stack[i]))
 				{
-					parallelOver.Remove(stack[i]);
 					stack.RemoveAt(i);
 				}
 			}
@@ -183,20 +163,12 @@ namespace jalriNor.UI
 			return false;
 		}
 
-		private void enqueue(IUIState state, UITransition transition, IUIState other, Action before, Action after, object[] messages)
+		private void enqueue(IUIState state, UITransition transition, IUIState other, object[] messages)
 		{
 			steps.Enqueue(done =>
 			{
-				if (before != null)
-				{
-					before();
-				}
 				if (!isKept(state))
 				{
-					if (after != null)
-					{
-						after();
-					}
 					done();
 					return;
 				}
@@ -204,28 +176,7 @@ namespace jalriNor.UI
 				{
 					state.Prepare();
 				}
-				state.Transit(transition, other, () =>
-				{
-					if (after != null)
-					{
-						after();
-					}
-					done();
-				}, messages);
-			});
-			runSteps();
-		}
-
-		private void enqueueAction(Action action)
-		{
-			if (action == null)
-			{
-				return;
-			}
-			steps.Enqueue(done =>
-			{
-				action();
-				done();
+				state.Transit(transition, other, done, messages);
 			});
 			runSteps();
 		}

@@ -8,8 +8,8 @@ namespace jalriNor.Unity.Scenes
 {
 	/// <summary>
 	/// Scene bookkeeping: the current scene's name, one parameter per scene name (set before a load,
-	/// read in the loaded scene), and loading a scene through a loading scene while reporting start,
-	/// progress and finish to the registered listeners.
+	/// read in the loaded scene, dropped when that scene is left for another), and loading a scene
+	/// through a loading scene while reporting start, progress and finish to the registered listeners.
 	/// </summary>
 	public class SceneManager : Singleton<SceneManager>
 	{
@@ -63,10 +63,15 @@ namespace jalriNor.Unity.Scenes
 
 		/// <summary>
 		/// Opens loadingSceneName, then loads sceneName in the background. A param,
-		/// when given, becomes sceneName's parameter; null leaves the one already set.
+		/// when given, becomes sceneName's parameter; null leaves the one already set. The scene
+		/// left keeps its parameter only when it is loaded again (a restart).
 		/// </summary>
 		public void LoadSceneAsync(string sceneName, string loadingSceneName, object param = null)
 		{
+			if (sceneName != GetCurrentSceneName())
+			{
+				sceneParams.Remove(GetCurrentSceneName());
+			}
 			if (param != null)
 			{
 				SetSceneParam(sceneName, param);
