@@ -116,7 +116,7 @@ public class ak_CompleteState : ak_NGUIPanelState
 				Handler.Instance.HandleDelay((Handler.Message message) =>{
 					adsShowed = true;
 					DoodlePlatform.ShowAds();
-				}, uiEffectTime);
+				}, uiEffectTime, true);
 			}
 			DoodlePlatform.ShowFeatureviewRect(DoodlePlatform.LAND_BOTTOM);
 		}

@@ -150,7 +150,7 @@ public class ak_PlayerMoveController : MonoBehaviour
 	#region moving
 	/// <summary>
 	/// Walks to target at the agent's speed, facing the aim point if one is set, else the way it
-	/// walks. IsMoving is true until it arrives.
+	/// walks unless the agent's rotation is off (a Withdraw wave). IsMoving is true until it arrives.
 	/// </summary>
 	public void NormalMove(Vector3 target)
 	{
@@ -199,7 +199,7 @@ public class ak_PlayerMoveController : MonoBehaviour
 			{
 				setYaw(yawTo(aimPoint.position));
 			}
-			else if (flat.magnitude > 0.01f)
+			else if (mNav.updateRotation && flat.magnitude > 0.01f)
 			{
 				setYaw(yawOf(flat));
 			}

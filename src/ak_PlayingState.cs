@@ -45,6 +45,7 @@ public class ak_PlayingState :ak_NGUIPanelState{
         for (int i = 0; i < currentArrowIds.Count; i++)
         {
             buttonDic.Add((ArrowType)currentArrowIds[i],arrowButtons[i]);
+            arrowButtons[i].GetComponent<ak_ArrowButton>().Type = (ArrowType)currentArrowIds[i];
             UISprite icon = arrowButtons[i].parent.Find("gaming_specialArrow_icon").GetComponent<UISprite>();
             UISprite lightState = arrowButtons[i].parent.Find("gaming_di2").GetComponent<UISprite>();
             setButtonSprite(icon,string.Format("specialArrow{0}_icon",currentArrowIds[i]));

@@ -7,7 +7,7 @@ using jalriNor.Excel;
 /// <summary>
 /// One bow under the bow camera, shooting one arrow type. The shoot button draws it (DrawBow),
 /// powers it up every frame it is held (PowerUpBow) and lets go (ReleaseBow). A shot flies at the
-/// point under the reticle, faster the longer the bow was drawn and scattered less; a Split bow
+/// point under the reticle, faster the longer the bow was drawn; a Split bow
 /// shoots one arrow at each of up to div_num targets in view. After a shot the bow reloads
 /// (Preparing); a special bow then cools down for CoolDown seconds and hands over to the normal
 /// arrow.
@@ -42,10 +42,6 @@ public class ak_ShootStrategy : MonoBehaviour
 	/// </summary>
 	public float MinSpeed = 40f;
 	public float MaxSpeed = 80f;
-	/// <summary>
-	/// Scatter in degrees of a shot with no draw at all; a full draw has none.
-	/// </summary>
-	public float Spread = 3f;
 	public float AimRange = 300f;
 
 	public string DrawClip = "draw";
@@ -193,7 +189,7 @@ public class ak_ShootStrategy : MonoBehaviour
 		{
 			return;
 		}
-		drawElapsed += Time.deltaTime;
+		drawElapsed += Time.unscaledDeltaTime;
 		power = Mathf.Clamp01(drawElapsed / drawTime());
 		hudReticle.Drawing(power);
 		reportAim();
@@ -319,7 +315,7 @@ public class ak_ShootStrategy : MonoBehaviour
 			List<GameObject> targets = manager.GetTargets((int)arrowUpgrade.div_num);
 			for (int i = 0; i < targets.Count; i++)
 			{
-				launch(start, targets[i].GetComponent<ak_Enemy>().AimPoint.position, speed, 0, bowUpgrade, arrowUpgrade);
+				launch(start, targets[i].GetComponent<ak_Enemy>().AimPoint.position, speed, bowUpgrade, arrowUpgrade);
 			}
 			if (targets.Count > 0)
 			{
@@ -327,7 +323,7 @@ public class ak_ShootStrategy : MonoBehaviour
 			}
 		}
 
-		ak_PlayerArrow arrow = launch(start, aimPoint, speed, (1f - power) * Spread, bowUpgrade, arrowUpgrade);
+		ak_PlayerArrow arrow = launch(start, aimPoint, speed, bowUpgrade, arrowUpgrade);
 
 		// A shot that will kill the stage's last target plays the last-shot effect.
 		if (aimCollider != null)
@@ -342,10 +338,9 @@ public class ak_ShootStrategy : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Launches one arrow from start so that it drops onto target, scattered by up to scatter
-	/// degrees.
+	/// Launches one arrow from start so that it drops onto target.
 	/// </summary>
-	private ak_PlayerArrow launch(Vector3 start, Vector3 target, float speed, float scatter, UpgradeConfig bowUpgrade, UpgradeConfig arrowUpgrade)
+	private ak_PlayerArrow launch(Vector3 start, Vector3 target, float speed, UpgradeConfig bowUpgrade, UpgradeConfig arrowUpgrade)
 	{
 		Vector3 aim = TrajectoryHelper.CalcAimPoint(start, target, speed, ak_PhysicalArrow.Gravity, AimRange, 1);
 		Vector3 dir = aim - start;
@@ -353,10 +348,6 @@ public class ak_ShootStrategy : MonoBehaviour
 		if (float.IsNaN(dir.x) || float.IsNaN(dir.y) || float.IsNaN(dir.z) || dir.sqrMagnitude < 0.0001f)
 		{
 			dir = target - start;
-		}
-		if (scatter > 0)
-		{
-			dir = Quaternion.Euler(Random.Range(-scatter, scatter), Random.Range(-scatter, scatter), 0) * dir;
 		}
 		dir = dir.normalized;
 
@@ -412,14 +403,8 @@ public class ak_ShootStrategy : MonoBehaviour
 		return SingletonScript<ak_InGameManager>.Instance.GetMainCamera().GetComponent<ak_CameraController>();
 	}
 
-	/// <summary>
-	/// A hand without an Animation plays nothing.
-	/// </summary>
 	private void playHand(string clip)
 	{
-		if (Hand.GetComponent<Animation>() != null)
-		{
-			Hand.PlayAnimation(clip, true);
-		}
+		Hand.PlayAnimation(clip, true);
 	}
 }

@@ -1,6 +1,6 @@
 // Part of the start (stand-in for the engine's player): the prefabs of the other enemy kinds the
-// levels name (shielder, RPG soldier, archer, vehicle and its driver) and of the markers and
-// projectiles they use, with the project's own components only; no art.
+// levels name (shielder, RPG soldier, archer, grenadier, vehicle and its driver) and of the markers
+// and projectiles they use, with the project's own components only; no art.
 using System;
 using UnityEngine;
 
@@ -14,6 +14,7 @@ public static partial class PlayingScene
 		EngineHost.AddPrefab("Prefabs/Enemys/Shielder", shielder());
 		EngineHost.AddPrefab("Prefabs/Enemys/RPG", rpgSoldier());
 		EngineHost.AddPrefab("Prefabs/Enemys/Archer", archer());
+		EngineHost.AddPrefab("Prefabs/Enemys/Grenadier", grenadier());
 		EngineHost.AddPrefab("Prefabs/Enemys/Car", car());
 		EngineHost.AddPrefab("Prefabs/Enemys/Driver", driver());
 		EngineHost.AddPrefab("Prefabs/Missile", missile());
@@ -58,11 +59,13 @@ public static partial class PlayingScene
 
 	/// <summary>
 	/// An enemy without a head collider: the root entity with its health, agent and AI, a body box
-	/// and the skinned mesh.
+	/// with the point split arrows aim at in its middle, and the skinned mesh.
 	/// </summary>
 	static GameObject body(string name, Type entity, Vector3 center, Vector3 size, params Type[] ai)
 	{
 		GameObject root = make(name, null, entity, typeof(ak_EnemyHealth), typeof(NavMeshAgent));
+		Transform aim = root.GetComponent<ak_Enemy>().AimPoint = make("AimPoint", root).transform;
+		aim.localPosition = center;
 		foreach (Type t in ai)
 		{
 			root.AddComponent(t);
@@ -118,14 +121,13 @@ public static partial class PlayingScene
 	}
 
 	/// <summary>
-	/// The boss: a soldier ranked Boss, with the chest point the close-up camera looks at.
+	/// The boss: a soldier ranked Boss, its aim point on the chest, where the close-up camera looks.
 	/// </summary>
 	static GameObject boss()
 	{
 		GameObject root = soldier("Boss");
 		ak_Enemy enemy = root.GetComponent<ak_Enemy>();
 		enemy.EnemyType = EnemyType.Boss;
-		enemy.AimPoint = make("AimPoint", root).transform;
 		enemy.AimPoint.localPosition = new Vector3(0, 1.3f, 0);
 		return root;
 	}
@@ -159,6 +161,22 @@ public static partial class PlayingScene
 			enemyArrow("Prefabs/EnemyArrowTwice", ArrowType.NormalShot),
 			enemyArrow("Prefabs/EnemyArrowExplosive", ArrowType.ExplosiveShot),
 		};
+		deserialized(root);
+		return root;
+	}
+
+	/// <summary>
+	/// The grenadier: a soldier whose weapon throws the grenade, a small box with its blast.
+	/// </summary>
+	static GameObject grenadier()
+	{
+		GameObject root = body("Grenadier", typeof(ak_Enemy), new Vector3(0, 0.8f, 0), new Vector3(0.6f, 1.6f, 0.6f), typeof(ak_SimpleSoldierAINew), typeof(ak_AIEventsAgent));
+		head(root, "Bip001 Head");
+		GameObject grenade = make("Grenade", null, typeof(ak_Grenade));
+		grenade.AddComponent<Collider>().size = new Vector3(0.2f, 0.2f, 0.2f);
+		grenade.GetComponent<ak_Grenade>().ExplosionEffectObj = make("GrenadeExplosion", null, typeof(ParticleSystem));
+		deserialized(grenade);
+		((ak_EnemyWeaponGrenade)gun(root, typeof(ak_EnemyWeaponGrenade), "E_weapon_grenade")).GrenadeObj = grenade;
 		deserialized(root);
 		return root;
 	}

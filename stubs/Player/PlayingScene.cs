@@ -78,7 +78,7 @@ public static partial class PlayingScene
 			GameObject bow = make(type + "Bow", bows, typeof(ak_ShootStrategy));
 			ak_ShootStrategy shoot = bow.GetComponent<ak_ShootStrategy>();
 			shoot.StringAnchor = make("StringAnchor", bow).transform;
-			GameObject hand = make("Hand", bow, typeof(ak_PlayerHand));
+			GameObject hand = make("Hand", bow, typeof(ak_PlayerHand), typeof(Animation));
 			hand.GetComponent<ak_PlayerHand>().ArrowAnchor = make("ArrowAnchor", hand).transform;
 			shoot.Hand = hand.GetComponent<ak_PlayerHand>();
 			shoot.ArrowModel = make("ArrowModel", bow);
@@ -92,9 +92,8 @@ public static partial class PlayingScene
 	/// to (the hurt flash, the player, elite and enemy bar holders, the turn button, the flying
 	/// item icon, the tips and the reticle), the drag surface with ak_SimpleConctrol, the shoot
 	/// button gaming_act with ak_SimpleButton, and the special-arrow buttons with ak_ArrowButton
-	/// wired to their cool-down fills and count label (their kinds those carried by default, 1 and 3,
-	/// as ak_InGameManager.SetCarriedArrows has them). The panel's buttons reach the playing state
-	/// through NGUIClick.
+	/// wired to their cool-down fills and count label (the playing state gives each its kind). The
+	/// panel's buttons reach the playing state through NGUIClick.
 	/// </summary>
 	static void Hud()
 	{
@@ -116,12 +115,10 @@ public static partial class PlayingScene
 		ui.Reticle = child(panel, "Reticle", typeof(ak_UIReticle)).GetComponent<ak_UIReticle>();
 		child(panel, "gaming_drag", typeof(ak_SimpleConctrol));
 		child(panel, "gaming_act", typeof(ak_SimpleButton));
-		ArrowType[] kinds = { ArrowType.ExplosiveShot, ArrowType.Penetration };
 		foreach (string path in new string[] { "gaming_specialArrow_icon/gaming_di2", "gaming_specialArrow_icon2/gaming_di2" })
 		{
 			GameObject button = panel.transform.Find(path).gameObject;
 			ak_ArrowButton arrow = button.AddComponent<ak_ArrowButton>();
-			arrow.Type = kinds[path.Contains("icon2") ? 1 : 0];
 			arrow.fore = child(button, "fore");
 			arrow.di = child(button, "di", typeof(UISprite)).GetComponent<UISprite>();
 			arrow.lightState = child(button, "light", typeof(UISprite)).GetComponent<UISprite>();

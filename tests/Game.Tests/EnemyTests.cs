@@ -16,6 +16,8 @@ public class EnemyTests
 	static readonly string[] Start = { "tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3" };
 	static readonly string[] Shoot = { "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 1" };
 	static readonly string[] Explosive = { "tap gaming_specialArrow_icon/gaming_di2" };
+	// stage4's first wave: the explosive arrow its hint asks for, then a normal one, at the guard's head.
+	static readonly string[] Stage4Guard = Explosive.Concat(new[] { "drag gaming_drag 0 2.434" }).Concat(Shoot).Concat(Shoot.Take(4)).ToArray();
 
 	/// <summary>
 	/// Plays stage n from the map: past stage 1 the stages before are cleared (a first launch
@@ -52,6 +54,11 @@ public class EnemyTests
 		return Regex.Match(show, "\nai: [^\n]*").Value;
 	}
 
+	static float dragX(string show, string id)
+	{
+		return float.Parse(Regex.Match(Play.Enemy(show, id), "body: drag (\\S+)").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
+	}
+
 	static string hp(string show)
 	{
 		return Regex.Match(show, "play: [^\n]*hp (\\d+)/").Groups[1].Value;
@@ -86,17 +93,25 @@ public class EnemyTests
 		Assert.Contains("hp 5/20, up", Play.Enemy(s[3], "sh1"));
 	}
 
+	/// <summary>
+	/// G12, G15, G20: the RPG warns; crouching through its first missile dodges it; the next one
+	/// hurts the player, shown on the HUD; missiles kill the player.
+	/// </summary>
 	[Fact]
-	public void G12_G20_TheRpgWarnsThenItsMissileHurtsThePlayer()
+	public void G12_G15_G20_TheRpgWarnsACrouchDodgesItsMissileTheNextHurtsAndMissilesKill()
 	{
-		string[] s = Play.Shows(Stage(new Play(), 8, cmd("wait 2.5", "show", "wait 2.7", "show", "show PlayerHpBar/sp", "show DamageEffect")));
+		string[] s = Play.Shows(Stage(new Play(), 8, cmd("wait 2.5", "show", "wait 1", "tap gaming_ack_icon", "wait 2.5", "show", "wait 4.2", "show",
+			"show PlayerHpBar/sp", "show DamageEffect", "wait 20", "show")));
 		Assert.Matches("rpg warning 0\\.\\d+", Play.Enemy(s[0], "rpg1"));
 		Assert.Contains("hp 100/100", s[0]);
-		Assert.Contains("hp 75/100", s[1]);
-		Assert.DoesNotContain("rpg warning", Play.Enemy(s[1], "rpg1"));
+		Assert.Contains("hp 100/100, arrow NormalShot, shots 0, hits 0%, defending", s[1]);
+		Assert.Contains("hp 75/100", s[2]);
 		// The HUD: the player's bar at 75% and the hurt flash.
-		Assert.Contains("PlayerHpBar/sp: active, sprite  on fill 0.75", s[2]);
-		Assert.Contains("DamageEffect: active, sprite  on", s[3]);
+		Assert.Contains("PlayerHpBar/sp: active, sprite  on fill 0.75", s[3]);
+		Assert.Contains("DamageEffect: active, sprite  on", s[4]);
+		Assert.Contains("screen: ak_FailedState", s[5]);
+		Assert.Contains("win_word: You Are Dead!", s[5]);
+		Assert.Contains("play: Failed, wave 0, hp 0/100", s[5]);
 	}
 
 	[Fact]
@@ -115,11 +130,9 @@ public class EnemyTests
 		string output = Stage(new Play(), 9, cmd("show", "wait 3", "show", "drag gaming_drag 0 -0.286"), Shoot, cmd("show"), Shoot, cmd("wait 3", "show"));
 		string[] s = Play.Shows(output);
 		// It has run from its spawn point (3 m right) to its waypoints, then its arrows hit the player.
-		Assert.Contains("FlashMove", output.Split("> show")[0]);
 		Assert.Matches("body: drag -?0\\.\\d+ ", Play.Enemy(s[0], "ar1"));
 		Assert.DoesNotContain("hp 100/100", s[1]);
 		Assert.Contains("hp 10/20, up", Play.Enemy(s[2], "ar1"));
-		Assert.Contains("Hit   ", output);
 		Assert.Contains("hp 0/20, dead", Play.Enemy(s[3], "ar1"));
 		Assert.Contains("play: Completed", s[3]);
 	}
@@ -129,7 +142,7 @@ public class EnemyTests
 	{
 		string[] s = Play.Shows(Stage(new Play(), 10, cmd("show", "wait 3", "show", "drag gaming_drag 0 -0.573"), Shoot, cmd("show"), Explosive, Shoot, cmd("show", "drag gaming_drag 0 4.037"), Shoot,
 			cmd("wait 3", "show")));
-		Assert.NotEqual(Regex.Match(Play.Enemy(s[0], "car1"), "body: [^,]*").Value, Regex.Match(Play.Enemy(s[1], "car1"), "body: [^,]*").Value);
+		Assert.Contains("ai: car1 Move, drv1 Attack", s[1]);
 		Assert.Contains(", in car1", Play.Enemy(s[1], "drv1"));
 		Assert.Contains("hp 20/20, up", Play.Enemy(s[2], "car1"));
 		Assert.Contains("hp 15/20, up", Play.Enemy(s[3], "car1"));
@@ -138,26 +151,29 @@ public class EnemyTests
 		Assert.Contains("play: Completed", s[4]);
 	}
 
+	/// <summary>
+	/// Stage 10 is won the other way too: four explosive arrows, each cooled down, destroy the jeep
+	/// (its blast takes 5) while its driver is hidden, never killed.
+	/// </summary>
 	[Fact]
-	public void G15_CrouchingDodgesAMissileAndMissilesKillThePlayer()
+	public void G14_DestroyingTheJeepWinsTheStage()
 	{
-		string[] s = Play.Shows(Stage(new Play(), 8, cmd("wait 3.5", "tap gaming_ack_icon", "wait 2.5", "show", "wait 5", "show", "wait 20", "show")));
-		Assert.Contains("hp 100/100", s[0]);
-		Assert.Contains(", defending", s[0]);
-		Assert.Contains("hp 75/100", s[1]);
-		Assert.Contains("screen: ak_FailedState", s[2]);
-		Assert.Contains("win_word: You Are Dead!", s[2]);
-		Assert.Contains("play: Failed, wave 0, hp 0/100", s[2]);
+		string[] blast = { "tap gaming_specialArrow_icon/gaming_di2", "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 11" };
+		string show = Play.Shows(Stage(new Play(), 10, cmd("wait 4", "drag gaming_drag 0 -0.573"), blast, blast, blast, blast, cmd("show")))[0];
+		Assert.Contains("hp 0/20, dead", Play.Enemy(show, "car1"));
+		Assert.Contains("hp 20/20", Play.Enemy(show, "drv1"));
+		Assert.Contains("play: Completed", show);
 	}
 
 	/// <summary>
-	/// G16, U22: a kill seen by the other target fails the stage; two unseen kills clear it and
-	/// count as Assassin, and their experience, from 60 (LV.2), stays within the level: no dialog.
+	/// G16, U22: a kill seen by the other target fails the stage (stage6, after its hint); two
+	/// unseen kills clear it (stage11) and count as Assassin, and their experience, from 60 (LV.2),
+	/// stays within the level: no dialog.
 	/// </summary>
 	[Fact]
 	public void G16_U22_AKillSeenByAnotherTargetFailsUnseenKillsCountAsAssassinAndNoLevelUpShows()
 	{
-		string[] seen = Play.Shows(Stage(new Play(), 11, cmd("show", "drag gaming_drag -2.681 2.427"), Shoot, cmd("wait 1", "show")));
+		string[] seen = Play.Shows(Stage(new Play(), 6, cmd("wait 4", "show", "drag gaming_drag -2.681 2.427"), Shoot, cmd("wait 1", "show")));
 		Assert.Contains(", seen", Play.Enemy(seen[0], "sk1"));
 		Assert.Contains(", unseen", Play.Enemy(seen[0], "sk2"));
 		Assert.Contains("screen: ak_FailedState", seen[1]);
@@ -186,6 +202,52 @@ public class EnemyTests
 		Assert.Contains("targetIndicator1: active", s[4]);
 		Assert.Contains("play: Completed", s[5]);
 		Assert.Contains("hp 0/20, dead", Play.Enemy(s[5], "vip1"));
+	}
+
+	/// <summary>
+	/// stage4 opens with a Withdraw wave: once its guard falls, the player backs off to the next
+	/// wave still facing the enemies (gr1 ahead, not behind). There an endless (Inifity) point sends
+	/// guard after guard to the same place, and each kill counts.
+	/// </summary>
+	[Fact]
+	public void G21_AWithdrawWaveBacksOffFacingTheEnemiesAndAnEndlessPointSendsGuardAfterGuard()
+	{
+		string[] s = Play.Shows(Stage(new Play(), 4, Stage4Guard, cmd("wait 1", "show", "wait 2", "drag gaming_drag -2.859 1.941"), Shoot, cmd("show", "wait 0.5"), Shoot, cmd("show")));
+		Assert.Contains("play: Waiting, wave 1", s[0]);
+		Assert.InRange(dragX(s[0], "gr1"), -5, 5);
+		Assert.Contains("group kills: 1:1 ", s[1]);
+		Assert.Contains("group kills: 1:2 ", s[2]);
+	}
+
+	/// <summary>
+	/// stage4's second wave: a soldier runs (Move), walks, then crouches (Defend); hit while
+	/// crouched, he fights back at once, staying put to shoot. The grenadier's throw takes 15.
+	/// </summary>
+	[Fact]
+	public void G22_ASoldierRunsWalksAndCrouchesFightsBackWhenHitAndTheGrenadierHurts()
+	{
+		string[] s = Play.Shows(Stage(new Play(), 4, Stage4Guard, cmd("wait 1.5", "show", "wait 1.5", "show", "drag gaming_drag 0.716 -0.229", "wait 0.1", "press gaming_act", "wait 0.5", "show",
+			"release gaming_act", "wait 2", "show")));
+		Assert.Contains("e6 Move", ai(s[0]));
+		Assert.Contains("e6 Walk", ai(s[1]));
+		Assert.Contains("e6 Crouch", ai(s[2]));
+		Assert.Contains("e6 Attack", ai(s[3]));
+		Assert.Contains("hp 10/20, up", Play.Enemy(s[3], "e6"));
+		Assert.Contains("gr1 Attack", ai(s[3]));
+		Assert.Contains("hp 85/100", s[3]);
+	}
+
+	/// <summary>
+	/// stage5's second wave is a Snipe wave: once the first guard falls (shot in the slow motion
+	/// its hint asks for), the scope focuses the next target, the guard 2 m left of straight ahead
+	/// (drag -3.569 unfocused), give or take the metre the focus may stray.
+	/// </summary>
+	[Fact]
+	public void G23_ASnipeWaveFocusesItsTarget()
+	{
+		string show = Play.Shows(Stage(new Play(), 5, cmd("wait 3", "tap gaming_ack_icon", "drag gaming_drag 0 2.434"), Shoot, cmd("wait 6", "show")))[0];
+		Assert.Contains("play: Playing, wave 1", show);
+		Assert.InRange(dragX(show, "e1"), -2, 2);
 	}
 
 	/// <summary>

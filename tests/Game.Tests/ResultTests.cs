@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -97,6 +98,22 @@ public class ResultTests
 		Assert.Contains("win_win/win_home: inactive", After(output, "show win_win/win_home", 1));
 		Assert.Contains("win_win/win_home: active", After(output, "show win_win/win_home", 2));
 		Assert.Contains("scene: Main\nscreen: ak_MenuState\n", After(output, "show", 2));
+	}
+
+	/// <summary>
+	/// A player who has answered the rate prompt (RATE saved) gets ads: the complete screen shows
+	/// its ad once its reveal is over, though game time stands still there.
+	/// </summary>
+	[Fact]
+	public void U24_TheCompleteScreenShowsItsAdAfterTheReveal()
+	{
+		var play = new Play();
+		play.Run("quit");
+		string prefs = Path.Combine(play.Dir, "PlayerPrefs.json");
+		File.WriteAllText(prefs, File.ReadAllText(prefs).Replace("\"RATE\":[\"i\",\"0\"]", "\"RATE\":[\"i\",\"1\"]"));
+		string output = play.Run(ClearStage1.Take(18).Concat(new[] { "wait 6", "show" }).ToArray());
+		Assert.Contains("DoodlePlatform: ShowAds", After(output, "wait 6"));
+		Assert.Contains("screen: ak_LevelUpDialog < ak_CompleteState\n", After(output, "show"));
 	}
 
 	[Fact]

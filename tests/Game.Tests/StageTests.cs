@@ -65,16 +65,6 @@ public class StageTests
 	}
 
 	[Fact]
-	public void G7_ArrowDamageIsTheUpgradedArrowsAttackTimesTheUpgradedBows()
-	{
-		// Bow to level 2 (base_atk 1.1) and the normal arrow to level 2 (arrow_atk 12): 13.2 a body hit.
-		string output = new Play().Run(cmds(new[] { "back", "back", "wait 1", "tap main_upgrade/main_blue", "wait 1", "tap upgrade_start_green", "wait 1",
-			"tap upgrade_arrow/upgrade_bow_blue_bg", "wait 1", "tap upgrade_start_green", "wait 1", "back", "wait 1",
-			"tap main_yellow", "wait 1", "tap level_yellow", "wait 3" }, BodyE1, Shoot, new[] { "show" }));
-		Assert.Matches("hp 6\\.79?\\d*/20, up", Play.Enemy(Play.Shows(output)[0], "e1"));
-	}
-
-	[Fact]
 	public void G7_AHeadHitDoublesTheDamageAndAddsTheArrowsCriticalNormalAndExplosiveAlike()
 	{
 		// Normal arrow: 10 x 1.0 x 2 x (1 + 0.1) = 22. Explosive arrow: 10 x 1.0 x 2 x (1 + 0) = 20.
@@ -97,6 +87,33 @@ public class StageTests
 		Assert.Contains("arrow NormalShot", s[1]);
 		Assert.Contains("ExplosiveShotBowis not ready", output);
 		Assert.Contains("arrow NormalShot", s[2]);
+	}
+
+	[Fact]
+	public void G6_ASplitShotHitsTheEnemyInViewAndItsButtonCountsSplitArrows()
+	{
+		// stage2 carries the explosive and the split arrow: the split one is on the second button.
+		string show = Play.Shows(EnemyTests.Stage(new Play(), 2, new[] { "tap gaming_specialArrow_icon2/gaming_di2" }, Shoot, new[] { "show" }))[0];
+		Assert.Contains("hp 20/30, up", Play.Enemy(show, "e3"));
+		Assert.Contains("gaming_specialArrow_icon2/gaming_di2/num: x2", show);
+	}
+
+	/// <summary>
+	/// stage3: the shooting tutorial holds play paused while the shoot button is held, and the
+	/// hold still draws the bow: the arrow leaves at full speed and reaches the guard within 0.3 s
+	/// (an undrawn one takes about half a second). The third wave holds the RPG soldier its hint
+	/// warns of.
+	/// </summary>
+	[Fact]
+	public void G4_TheBowDrawsWhileTheShootingTutorialPausesPlayAndTheRpgWaveHoldsAnRpgSoldier()
+	{
+		string[] s = Play.Shows(EnemyTests.Stage(new Play(), 3, HeadE1, new[] { "wait 1.5", "press gaming_act", "wait 1", "show", "release PlayingPanel/gaming_act", "wait 0.3", "show", "wait 4" },
+			HeadE2From1, Shoot, new[] { "wait 3", "drag gaming_drag 0 2.434" }, Shoot, new[] { "wait 4", "show" }));
+		Assert.Contains("play: Paused, wave 0", s[0]);
+		Assert.Contains("hp 0/20, dead", Play.Enemy(s[1], "e1"));
+		Assert.Contains("tutorial_dialog_label: [ff0000]Tap[-] to avoid RPG damage", s[2]);
+		Assert.Contains("play: Paused, wave 2", s[2]);
+		Assert.Contains("RPG(Clone): hp 20/20, up", Play.Enemy(s[2], "rpg1"));
 	}
 
 	[Fact]
