@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Added to an enemy's skinned mesh so the renderer's visibility callbacks reach the enemy: they
-/// are passed on to Parent as the BecameVisible / BecameInvisible messages.
+/// are passed on to Parent as the BecameVisible / BecameInvisible messages. A copy that came with a
+/// cloned enemy (an Inifity spawn) has no Parent; the clone's Awake adds its own.
 /// </summary>
 public class ak_RenderedObject : MonoBehaviour
 {
@@ -10,11 +11,13 @@ public class ak_RenderedObject : MonoBehaviour
 
 	void OnBecameVisible()
 	{
-		Parent.SendMessage("BecameVisible");
+		if (Parent != null)
+			Parent.SendMessage("BecameVisible");
 	}
 
 	void OnBecameInvisible()
 	{
-		Parent.SendMessage("BecameInvisible");
+		if (Parent != null)
+			Parent.SendMessage("BecameInvisible");
 	}
 }

@@ -166,17 +166,21 @@ public static partial class PlayingScene
 	}
 
 	/// <summary>
-	/// The grenadier: a soldier whose weapon throws the grenade, a small box with its blast.
+	/// The grenadier: a soldier whose weapon throws the grenade, a small box (a body, so that it meets what it flies into) with its blast.
 	/// </summary>
 	static GameObject grenadier()
 	{
 		GameObject root = body("Grenadier", typeof(ak_Enemy), new Vector3(0, 0.8f, 0), new Vector3(0.6f, 1.6f, 0.6f), typeof(ak_SimpleSoldierAINew), typeof(ak_AIEventsAgent));
 		head(root, "Bip001 Head");
-		GameObject grenade = make("Grenade", null, typeof(ak_Grenade));
+		GameObject grenade = make("Grenade", null, typeof(ak_Grenade), typeof(Rigidbody));
 		grenade.AddComponent<Collider>().size = new Vector3(0.2f, 0.2f, 0.2f);
 		grenade.GetComponent<ak_Grenade>().ExplosionEffectObj = make("GrenadeExplosion", null, typeof(ParticleSystem));
 		deserialized(grenade);
-		((ak_EnemyWeaponGrenade)gun(root, typeof(ak_EnemyWeaponGrenade), "E_weapon_grenade")).GrenadeObj = grenade;
+		EngineHost.AddPrefab("Prefabs/Grenade", grenade);
+		ak_EnemyWeapon weapon = gun(root, typeof(ak_EnemyWeaponGrenade), "E_weapon_grenade");
+		((ak_EnemyWeaponGrenade)weapon).GrenadeObj = grenade;
+		// The throwing hand is in front of the body, so the grenade leaves clear of it.
+		weapon.transform.localPosition = new Vector3(0.2f, 1.3f, 0.5f);
 		deserialized(root);
 		return root;
 	}

@@ -11,7 +11,7 @@ namespace UnityEngine
 	/// Drives the engine stand-in. Not part of the engine's API.
 	///   Reset(persistentDataPath)  destroys every object (no script calls), resets Time, Input, the loaded level
 	///                              name and QuitRequested, points PlayerPrefs at that folder and loads it.
-	///   Frame(dt)                  one frame: Start of new scripts, FixedUpdate, Update, coroutines, NavMeshAgents,
+	///   Frame(dt)                  one frame: Start of new scripts, FixedUpdate, trigger contacts, Update, coroutines, NavMeshAgents,
 	///                              LateUpdate, renderers' OnBecameVisible/OnBecameInvisible, destroys, end-of-frame
 	///                              coroutines, pending level loads.
 	///                              Time.time advances by dt * timeScale, realtimeSinceStartup by dt.
@@ -89,6 +89,7 @@ namespace UnityEngine
 				}
 			}
 			CallAll(all, "FixedUpdate");
+			Physics.Step();
 			CallAll(all, "Update");
 			RunCoroutines(false);
 			foreach (GameObject g in s_Objects.ToArray())

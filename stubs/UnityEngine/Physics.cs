@@ -1,5 +1,8 @@
-// Stand-in for the engine's physics: Physics.Raycast against colliders' world boxes, Ray, RaycastHit, Collider, Bounds, Rigidbody (holds values, nothing simulated), ForceMode, LayerMask.
+// Stand-in for the engine's physics: Physics.Raycast against colliders' world boxes, trigger contacts
+// (OnTriggerEnter) where a Rigidbody's collider comes to overlap another, Ray, RaycastHit, Collider, Bounds, Rigidbody (holds values, nothing simulated), ForceMode, LayerMask.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -107,6 +110,45 @@ namespace UnityEngine
 	public class Physics
 	{
 		public const int DefaultRaycastLayers = ~(1 << 2);
+
+		// Pairs (a collider of an object with a Rigidbody, another collider) whose boxes overlapped at the last step.
+		static HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
+
+		/// <summary>
+		/// Trigger contacts, once a frame: each enabled collider of an object with a Rigidbody against every other
+		/// enabled collider of an active object; when their world boxes start to overlap, both objects get
+		/// OnTriggerEnter with the other's collider.
+		/// </summary>
+		internal static void Step()
+		{
+			HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+			Collider[] all = EngineHost.FindAll(typeof(Collider)).Cast<Collider>().Where(c => c.m_Enabled).ToArray();
+			foreach (Collider a in all)
+			{
+				if (a.GetComponent<Rigidbody>() is null)
+					continue;
+				Bounds ab = a.bounds;
+				foreach (Collider b in all)
+				{
+					Bounds bb = b.bounds;
+					if (b == a || touching.Contains((b, a)) || !Overlap(ab, bb))
+						continue;
+					touching.Add((a, b));
+					if (!s_Touching.Contains((a, b)) && !s_Touching.Contains((b, a)) && !a.m_Destroyed && !b.m_Destroyed)
+					{
+						a.gameObject.SendMessage("OnTriggerEnter", b, SendMessageOptions.DontRequireReceiver);
+						b.gameObject.SendMessage("OnTriggerEnter", a, SendMessageOptions.DontRequireReceiver);
+					}
+				}
+			}
+			s_Touching = touching;
+		}
+
+		static bool Overlap(Bounds a, Bounds b)
+		{
+			return a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y
+				&& a.min.z <= b.max.z && b.min.z <= a.max.z;
+		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{

@@ -221,7 +221,8 @@ public class EnemyTests
 
 	/// <summary>
 	/// stage4's second wave: a soldier runs (Move), walks, then crouches (Defend); hit while
-	/// crouched, he fights back at once, staying put to shoot. The grenadier's throw takes 15.
+	/// crouched, he fights back at once, staying put to shoot. The grenadier's attack takes 15, and
+	/// the grenade it throws takes 15 more when it reaches the player.
 	/// </summary>
 	[Fact]
 	public void G22_ASoldierRunsWalksAndCrouchesFightsBackWhenHitAndTheGrenadierHurts()
@@ -234,7 +235,8 @@ public class EnemyTests
 		Assert.Contains("e6 Attack", ai(s[3]));
 		Assert.Contains("hp 10/20, up", Play.Enemy(s[3], "e6"));
 		Assert.Contains("gr1 Attack", ai(s[3]));
-		Assert.Contains("hp 85/100", s[3]);
+		Assert.Contains("hp 85/100", s[2]);
+		Assert.Contains("hp 70/100", s[3]);
 	}
 
 	/// <summary>
