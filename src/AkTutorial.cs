@@ -13,7 +13,6 @@ public abstract class AkTutorial : TutorialBase
 
 	protected override void onStart()
 	{
-		Debug.Log("Tutorial start: " + Key);
 	}
 
 	protected override void onEnd()
@@ -23,7 +22,6 @@ public abstract class AkTutorial : TutorialBase
 			Destroy(copies[i]);
 		}
 		copies.Clear();
-		Debug.Log("Tutorial end: " + Key);
 	}
 
 	/// <summary>

@@ -164,7 +164,7 @@ public static partial class PlayingScene
 
 	/// <summary>
 	/// The enemy prefabs the levels name (SpawnItemConfig.prefab_url under Prefabs/): what the
-	/// code reads from a prefab (DATA.md §4.3) on a model without art: ak_Enemy with its health,
+	/// code reads from a prefab on a model without art: ak_Enemy with its health,
 	/// the NavMeshAgent, the AI and its event agent, a body collider and a head collider named as
 	/// the rig's head bone, the skinned mesh and the weapon with its fire positions.
 	/// </summary>
@@ -248,7 +248,7 @@ public static partial class PlayingScene
 
 	/// <summary>
 	/// What the engine's serializer leaves in a scene's or prefab's scripts where nothing was set:
-	/// empty texts, arrays and lists, and a new object for a field of a serializable class; object
+	/// empty texts and arrays, and a new object for a field of a serializable class; object
 	/// references stay empty.
 	/// </summary>
 	static void deserialized(GameObject root)
@@ -277,10 +277,6 @@ public static partial class PlayingScene
 				else if (type.IsArray)
 				{
 					f.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
-				}
-				else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
-				{
-					f.SetValue(target, Activator.CreateInstance(type));
 				}
 				else if (type.IsClass && type.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type)
 					&& type.GetConstructor(Type.EmptyTypes) != null && depth < 3)

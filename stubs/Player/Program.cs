@@ -85,7 +85,7 @@ public static class Program
 			UICamera.Press(Touch.Find(words[1]), false);
 			break;
 		case "drag":
-			UICamera.Drag(Touch.Find(words[1]), new Vector2(float.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture)));
+			Touch.Drag(words[1], new Vector2(float.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture)));
 			break;
 		case "show":
 			if (words.Length > 1)
@@ -97,8 +97,14 @@ public static class Program
 				Show.Print();
 			}
 			break;
+		case "export":
+			LevelTools.Export();
+			break;
+		case "zone":
+			LevelTools.Zone(words[1], words[2], words.Length > 3 ? words[3] : null);
+			break;
 		default:
-			Console.WriteLine("commands: tap PATH, press PATH, release PATH, drag PATH DX DY, back, wait N, show, show PATH, quit");
+			Console.WriteLine("commands: tap PATH, press PATH, release PATH, drag PATH DX DY, back, wait N, show, show PATH, export, zone LEVEL NAME [INDEXES], quit");
 			break;
 		}
 		EngineHost.Frame(STEP);

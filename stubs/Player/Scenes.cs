@@ -77,6 +77,7 @@ public static class Scenes
 		ak_BowArrowCamera bowArrow = bowCamera.GetComponent<ak_BowArrowCamera>();
 		bowArrow.target = make("target", make("BowPivot", null)).transform;
 		bowArrow.trans = bowCamera.transform;
+		bowArrow.rotate = true;
 		bowCamera.GetComponent<Camera>().cullingMask = 1 << LayerMask.NameToLayer("Bow");
 
 		make("UIEffectCamera", null, typeof(Camera)).GetComponent<Camera>().cullingMask = 1 << LayerMask.NameToLayer("UIEffect");

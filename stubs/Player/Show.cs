@@ -1,5 +1,5 @@
 // Part of the start (stand-in for the engine's player): prints the screen, the current UI state
-// over the ones below it and the texts of the active labels.
+// over the others shown and the texts of the active labels.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -14,10 +14,20 @@ public static class Show
 	{
 		ak_NGUIManager ui = SingletonScript<ak_NGUIManager>.Instance;
 		var chain = new List<string>();
-		var seen = new HashSet<IUIState>();
-		for (IUIState state = ui.Current; shown(state) && seen.Add(state); state = state.LastState)
+		if (shown(ui.Current))
 		{
-			chain.Add(state.Key());
+			chain.Add(ui.Current.Key());
+		}
+		// The other shown states, from the objects under the UI camera (a state's LastState may
+		// make the state it names).
+		Transform states = ui.UIRoot.GetRootTransform();
+		for (int i = states.childCount - 1; i >= 0; i--)
+		{
+			string key = states.GetChild(i).name;
+			if (!chain.Contains(key) && typeof(ak_NGUIState).IsAssignableFrom(typeof(ak_NGUIState).Assembly.GetType(key)) && shown(ui.GetState(key)))
+			{
+				chain.Add(key);
+			}
 		}
 		Console.WriteLine("scene: " + Application.loadedLevelName);
 		Console.WriteLine("screen: " + string.Join(" < ", chain));
@@ -32,19 +42,25 @@ public static class Show
 	}
 
 	/// <summary>
-	/// During a stage, what a tester needs to aim: the play state, the player's health and the
-	/// arrow, then every enemy with its health, whether it is out, and the drag on the drag surface
-	/// that puts the reticle on its body and on its head; the one under the reticle is marked.
+	/// During a stage, once its HUD is made, what a tester needs to aim: the play state, the
+	/// player's health and the arrow, then every enemy with its health, whether it is out, and the
+	/// drag on the drag surface that puts the reticle on its body and on its head; the one under
+	/// the reticle is marked.
 	/// </summary>
 	static void stage()
 	{
-		ak_InGameManager game = SingletonScript<ak_InGameManager>.Instance;
+		ak_InGameManager game = UnityEngine.Object.FindObjectOfType(typeof(ak_InGameManager)) as ak_InGameManager;
+		ak_PlayingUIManager hud = SingletonScript<ak_NGUIManager>.Instance.GetComponentsInChildren<ak_PlayingUIManager>(true).FirstOrDefault();
+		if (game == null || hud == null)
+		{
+			return;
+		}
 		ak_Player player = game.player.GetComponent<ak_Player>();
 		ak_WaveManager waves = game.WaveManager;
 		Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "play: {0}, wave {1}, hp {2}/{3}, arrow {4}, shots {5}, hits {6}%{7}{8}", game.playingState,
 			waves != null ? waves.CurrentWaveIndex() : -1, player.playerHealth.currentHealth, player.playerHealth.StartingHealth, game.CurrentArrowType,
 			game.GetTotalShootCount(), game.GetHitRate(), player.IsDefending() ? ", defending" : "",
-			turn(SingletonScript<ak_PlayingUIManager>.Instance.TurnButton)));
+			turn(hud.TurnButton)));
 		// The per-stage kill counters of each enemy group (GameContext group_N_killed).
 		var groups = new List<string>();
 		for (int i = 1; i <= 10; i++)
@@ -134,20 +150,25 @@ public static class Show
 	}
 
 	/// <summary>
-	/// Every object under the UI whose name and parents' names end with the path, shown or not:
-	/// whether it is active, and its sprites and labels.
+	/// Every object whose name and parents' names end with the path, shown or not: whether it is
+	/// active, its sprites and labels, and outside the UI its rotation.
 	/// </summary>
 	public static void Print(string path)
 	{
 		ak_NGUIManager ui = SingletonScript<ak_NGUIManager>.Instance;
 		string[] names = path.Split('/');
-		foreach (Transform t in ui.GetComponentsInChildren<Transform>(true))
+		foreach (GameObject root in EngineHost.Roots())
+		foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
 		{
 			if (!matches(t, names))
 			{
 				continue;
 			}
 			string line = "  " + Show.path(t, ui.transform) + ": " + (t.gameObject.activeInHierarchy ? "active" : "inactive");
+			if (root != ui.gameObject)
+			{
+				line += string.Format(CultureInfo.InvariantCulture, ", turned {0:0.#} {1:0.#} {2:0.#}", t.eulerAngles.x, t.eulerAngles.y, t.eulerAngles.z);
+			}
 			foreach (UISprite sprite in t.GetComponentsInChildren<UISprite>(true))
 			{
 				if (sprite.gameObject == t.gameObject)

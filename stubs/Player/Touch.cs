@@ -77,6 +77,24 @@ public static class Touch
 	}
 
 	/// <summary>
+	/// A drag goes to the object's listeners; on one the blank prefab did not hold, to the shown
+	/// screen's holders' OnDrag, as a tap goes to their OnClick.
+	/// </summary>
+	public static void Drag(string path, Vector2 delta)
+	{
+		GameObject go = Find(path);
+		UICamera.Drag(go, delta);
+		ak_NGUIState state = Shown();
+		if (!own<UIEventListener>(go) && state != null && inside(go.transform, state.go.transform))
+		{
+			foreach (ak_NGUIPrefabHolder holder in state.PrefabHolders.ToArray())
+			{
+				holder.OnDrag(go, delta);
+			}
+		}
+	}
+
+	/// <summary>
 	/// The tutorial panel (a clone of the prefab) while a tutorial shows it, otherwise null.
 	/// </summary>
 	static Transform tutorialPanel()

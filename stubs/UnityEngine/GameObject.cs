@@ -127,6 +127,16 @@ namespace UnityEngine
 				}
 			}
 			Component c = (Component)Activator.CreateInstance(type, true);
+			// The engine's serializer gives a script's serialized list fields an empty list, never null.
+			for (Type t = type; t != typeof(MonoBehaviour) && t != null; t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) && !f.IsNotSerialized && !f.IsInitOnly
+						&& (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && f.GetValue(c) == null)
+						f.SetValue(c, Activator.CreateInstance(f.FieldType));
+				}
+			}
 			c.m_GameObject = this;
 			m_Components.Add(c);
 			MonoBehaviour mb = c as MonoBehaviour;

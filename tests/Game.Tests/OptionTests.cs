@@ -15,7 +15,7 @@ public class OptionTests
 			"tap option_bluebutton", "wait 1", "show", "tap option2_close", "wait 1", "show", "tap option_close", "wait 1", "show");
 
 		Assert.Contains("screen: ak_OptionState < ak_MenuState\n", After(output, "show", 1));
-		Assert.Contains("screen: ak_CreditState\n", After(output, "show", 2));
+		Assert.Contains("screen: ak_CreditState < ak_MenuState\n", After(output, "show", 2));
 		Assert.Contains("screen: ak_OptionState < ak_MenuState\n", After(output, "show", 3));
 		Assert.Contains("screen: ak_MenuState\n", After(output, "show", 4));
 		string prefs = play.Prefs();

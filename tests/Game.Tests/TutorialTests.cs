@@ -7,25 +7,28 @@ public class TutorialTests
 	public void T1_TheNewPlayerChainLeadsFromTheMenuIntoTheFirstStageAndIsSkippedNextTime()
 	{
 		var play = new Play();
-		string first = play.Run("tap main_mission/main_yellow", "wait 1", "show", "tap level_bg", "wait 1", "show", "tap level_start/level_yellow", "wait 1");
-		string[] steps = first.Split("> ");
-		Assert.Contains("Tutorial start: T_MenuFirstPlay", steps[0]);
-		Assert.Contains("Tutorial end: T_MenuFirstPlay", steps[1]);
+		// The menu's mission button is copied above the mask; its tap ends the step and opens the map.
+		string[] s = Play.Shows(play.Run("show main_mission", "tap main_mission/main_yellow", "wait 1", "show", "tap level_bg", "wait 1", "show",
+			"tap level_start/level_yellow", "show", "wait 3", "show"));
+		Assert.Contains("TutorialPanel(Clone)/main_mission: active", s[0]);
+		Assert.Equal("1", play.Pref("T_MenuFirstPlay"));
 		// The stage map: the first card is copied onto the tutorial panel with its hint.
-		Assert.Contains("screen: ak_StageMapState", steps[3]);
-		Assert.Contains("TutorialPanel(Clone)/tutorial_dialog/tutorial_dialog_label: [ff0000]Tap[-] to select a Mission", steps[3]);
-		Assert.Contains("TutorialPanel(Clone)/level_button1/level_title: Training", steps[3]);
-		Assert.Contains("Tutorial end: T_StageMap1", steps[4]);
-		Assert.Contains("TutorialPanel(Clone)/tutorial_dialog/tutorial_dialog_label: [ff0000]Tap[-] to start", steps[6]);
-		Assert.Contains("TutorialPanel(Clone)/level_start/level_start_label: START!", steps[6]);
-		// The start button's tap is passed on: the stage starts and takes its energy.
-		Assert.Contains("Tutorial end: T_StageMap2", steps[7]);
+		Assert.Contains("screen: ak_StageMapState", s[1]);
+		Assert.Contains("TutorialPanel(Clone)/tutorial_dialog/tutorial_dialog_label: [ff0000]Tap[-] to select a Mission", s[1]);
+		Assert.Contains("TutorialPanel(Clone)/level_button1/level_title: Training", s[1]);
+		Assert.Contains("TutorialPanel(Clone)/tutorial_dialog/tutorial_dialog_label: [ff0000]Tap[-] to start", s[2]);
+		Assert.Contains("TutorialPanel(Clone)/level_start/level_start_label: START!", s[2]);
+		Assert.Equal("1", play.Pref("T_StageMap1"));
+		// The start button's tap is passed on: the stage starts and takes its energy; a show while
+		// it loads leaves it be.
+		Assert.Contains("scene: PlayingScene\nscreen: ak_LoadingState\n", s[3]);
+		Assert.Contains("play: Playing, wave 0", s[4]);
+		Assert.DoesNotContain("TutorialPanel", s[4]);
 		Assert.Equal(9, play.Item("item04"));
 		Assert.Equal("1", play.Pref("T_StageMap2"));
 
 		// Stage 1 is still not cleared, but each step is done: no hint, the taps reach the screens.
 		string second = play.Run("wait 2", "back", "back", "wait 1", "tap main_yellow", "wait 1", "show");
-		Assert.DoesNotContain("Tutorial start", second);
 		Assert.DoesNotContain("TutorialPanel", second);
 		Assert.Contains("screen: ak_StageMapState", second);
 	}
@@ -37,28 +40,27 @@ public class TutorialTests
 		play.Run("quit");
 		play.Query("UPDATE StageConfig SET star_completed = 8 WHERE id = 'stage1'");
 
-		string first = play.Run("tap main_upgrade/main_blue", "wait 1", "show", "tap upgrade_upgrade/upgrade_start_green", "wait 1", "show", "tap upgrade_arrow/upgrade_bow_blue_bg", "wait 1", "show", "tap upgrade_upgrade/upgrade_start_green", "wait 1");
+		string first = play.Run("show main_upgrade", "tap main_upgrade/main_blue", "wait 1", "show", "tap upgrade_upgrade/upgrade_start_green", "wait 1", "show", "tap upgrade_arrow/upgrade_bow_blue_bg", "wait 1", "show", "tap upgrade_upgrade/upgrade_start_green", "wait 1");
 		string[] steps = first.Split("> ");
-		Assert.Contains("Tutorial start: T_UpgradeFirst", steps[0]);
-		Assert.DoesNotContain("T_MenuFirstPlay", steps[0]);
-		Assert.Contains("Tutorial end: T_UpgradeFirst", steps[1]);
-		Assert.Contains("screen: ak_WeaponUpgradeState", steps[3]);
-		Assert.Contains("tutorial_dialog_label: Tap to [ff0000]UPGRADE[-] the bow", steps[3]);
-		Assert.Contains("TutorialPanel(Clone)/upgrade_upgrade/upgrade_num: 150", steps[3]);
+		Assert.Contains("TutorialPanel(Clone)/main_upgrade: active", steps[1]);
+		Assert.Contains("screen: ak_WeaponUpgradeState", steps[4]);
+		Assert.Contains("tutorial_dialog_label: Tap to [ff0000]UPGRADE[-] the bow", steps[4]);
+		Assert.Contains("TutorialPanel(Clone)/upgrade_upgrade/upgrade_num: 150", steps[4]);
 		// The bow upgrade is passed on; the step ends 0.7 s later and the arrow tab is shown.
-		Assert.Contains("Flurry: Bow_Upgrade P_weapon_05", steps[4]);
-		Assert.Contains("Tutorial end: T_UpgradeBowUp", steps[5]);
-		Assert.Contains("tutorial_dialog_label: [ff0000]Tap[-] to view arrow", steps[6]);
-		Assert.Contains("Tutorial end: T_UpgradeSwitch", steps[7]);
-		Assert.Contains("tutorial_dialog_label: Tap to [ff0000]UPGRADE[-] the arrow", steps[9]);
-		Assert.Contains("Tutorial end: T_UpgradeArrowUp", steps[10]);
-		Assert.Contains("Flurry: Arrow_Upgrade P_weapon_01", steps[10]);
+		Assert.Contains("Flurry: Bow_Upgrade P_weapon_05", steps[5]);
+		Assert.Contains("tutorial_dialog_label: [ff0000]Tap[-] to view arrow", steps[7]);
+		Assert.Contains("tutorial_dialog_label: Tap to [ff0000]UPGRADE[-] the arrow", steps[10]);
+		Assert.Contains("Flurry: Arrow_Upgrade P_weapon_01", steps[11]);
+		Assert.DoesNotContain("T_MenuFirstPlay", play.Prefs());
+		foreach (string step in new[] { "UpgradeFirst", "UpgradeBowUp", "UpgradeSwitch", "UpgradeArrowUp" })
+		{
+			Assert.Equal("1", play.Pref("T_" + step));
+		}
 		Assert.Equal(500 - 150 - 100, play.Item("item01"));
 		Assert.Equal(2L, play.Query("SELECT level FROM WeaponInfo WHERE id = 'P_weapon_05'"));
 		Assert.Equal(2L, play.Query("SELECT level FROM WeaponInfo WHERE id = 'P_weapon_01'"));
 
 		string second = play.Run("wait 2", "show");
-		Assert.DoesNotContain("Tutorial start", second);
 		Assert.DoesNotContain("TutorialPanel", second);
 	}
 
@@ -76,19 +78,19 @@ public class TutorialTests
 		Assert.Contains("tutorial_dialog_label: [ff0000]Drag[-] to look around", s[1]);
 		Assert.Contains("play: Waiting, wave 0", s[1]);
 		// Drawing at a guard pauses play and copies the shoot button onto the tutorial panel.
-		Assert.Contains("Tutorial end: T_GameplayDrag", s[1]);
 		Assert.Contains("tutorial_dialog_label: [ff0000]Hold[-] to aim", s[2]);
 		Assert.Contains("play: Paused, wave 0", s[2]);
 		Assert.Contains("TutorialPanel(Clone)/gaming_act: active", s[3]);
 		// The release shoots while paused; the shot resumes play and the last hint follows.
-		Assert.Contains("Tutorial end: T_GameplayShoot", s[3]);
 		Assert.Contains("play: Playing, wave 0, hp 100/100, arrow NormalShot, shots 1", s[4]);
 		Assert.Contains("tutorial_dialog_label: Now kill the [ff0000]other enemies[-]", s[4]);
-		Assert.Contains("Tutorial end: T_GameplayKillOthers", s[4]);
-		Assert.Equal("1", play.Pref("T_GameplayKillOthers"));
+		foreach (string step in new[] { "GameplayDrag", "GameplayShoot", "GameplayKillOthers" })
+		{
+			Assert.Equal("1", play.Pref("T_" + step));
+		}
 
 		string second = play.Run("tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3", "show");
-		Assert.DoesNotContain("Tutorial start: T_Gameplay", second);
+		Assert.DoesNotContain("TutorialPanel", second);
 		Assert.Contains("play: Playing, wave 0", second);
 	}
 
@@ -107,12 +109,10 @@ public class TutorialTests
 			"drag gaming_drag 0 2.434", "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 4",
 			"show", "tap gaming_ack_icon", "wait 0.5", "show");
 		string[] s = output.Split("> show");
-		Assert.Contains("Tutorial start: T_GameplayRpg", s[0]);
 		Assert.Contains("tutorial_dialog_label: [ff0000]Tap[-] to avoid RPG damage", s[1]);
 		Assert.Contains("TutorialPanel(Clone)/gaming_ack/gaming_ack_num", s[1]);
 		Assert.Contains("play: Paused, wave 2", s[1]);
 		// The tap ends the hint, resumes play and reaches the defend skill.
-		Assert.Contains("Tutorial end: T_GameplayRpg", s[1]);
 		Assert.Contains("play: Playing, wave 2", s[2]);
 		Assert.Contains(", defending", s[2]);
 		Assert.DoesNotContain("TutorialPanel", s[2]);
@@ -131,20 +131,19 @@ public class TutorialTests
 		Assert.Contains("tutorial_dialog_label: [ff0000]Tap[-] to pick the explosive arrow", s[1]);
 		Assert.Contains("play: Paused", s[1]);
 		// The copied arrow button picks the explosive arrow; the next hint waits for its shot.
-		Assert.Contains("Tutorial start: T_GameplayExploShoot", s[1]);
 		Assert.Contains("tutorial_dialog_label: [ff0000]Hold[-] to aim, release to fire", s[2]);
 		Assert.Contains("play: Waiting, wave 0, hp 100/100, arrow ExplosiveShot", s[2]);
-		Assert.Contains("Tutorial end: T_GameplayExploShoot", s[2]);
 		Assert.Contains("play: Playing, wave 0, hp 100/100, arrow NormalShot, shots 1", s[3]);
+		Assert.Equal("1", play.Pref("T_GameplayExploShoot"));
 
 		EnemyTests.ClearBefore(play, 5);
 		s = play.Run("tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3", "show", "tap gaming_ack_icon", "wait 0.1", "show").Split("> show");
 		Assert.Contains("tutorial_dialog_label: [ff0000]Tap[-] to hold your breath and slow down time", s[1]);
 		Assert.Contains("TutorialPanel(Clone)/gaming_ack/gaming_ack_num: x2", s[1]);
 		Assert.Contains("play: Paused", s[1]);
-		Assert.Contains("Tutorial end: T_GameplayBreathing", s[1]);
 		Assert.Contains("PlayingPanel/gaming_ack/gaming_ack_num: x1", s[2]);
 		Assert.Contains("play: Playing", s[2]);
+		Assert.Equal("1", play.Pref("T_GameplayBreathing"));
 
 		EnemyTests.ClearBefore(play, 6);
 		s = play.Run("tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3", "show", "show silentTips(Clone)", "wait 4", "show").Split("> show");
@@ -152,12 +151,12 @@ public class TutorialTests
 		Assert.Contains("play: Paused", s[1]);
 		Assert.Contains("TutorialPanel(Clone)/silentTips(Clone): active", s[2]);
 		// Four seconds on, though play is paused, the hint goes and play resumes.
-		Assert.Contains("Tutorial end: T_GameplaySilentKill", s[2]);
 		Assert.Contains("play: Playing", s[3]);
 		Assert.DoesNotContain("TutorialPanel", s[3]);
+		Assert.Equal("1", play.Pref("T_GameplaySilentKill"));
 
 		string again = play.Run("tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3", "show");
-		Assert.DoesNotContain("Tutorial start: T_GameplaySilentKill", again);
+		Assert.DoesNotContain("TutorialPanel", again);
 		Assert.Contains("play: Playing", again);
 	}
 }

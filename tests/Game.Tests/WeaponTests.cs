@@ -106,4 +106,12 @@ public class WeaponTests
 		Assert.Contains("upgrade_title/upgrade_number: 95\n", After(output, "show"));
 		Assert.Equal(50, play.Item("item02"));
 	}
+
+	[Fact]
+	public void U14_DraggingThePreviewTurnsTheModel()
+	{
+		// 30 pixels at 160 dpi, 30 degrees an inch.
+		string output = Run(new Play(), Screen, "wait 1", "drag bowArrowTexture 30 0", "show BowPivot");
+		Assert.Contains("BowPivot: active, turned 0 5.6 0\n", After(output, "show BowPivot"));
+	}
 }
