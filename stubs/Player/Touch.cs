@@ -1,5 +1,6 @@
 // Part of the start (stand-in for the engine's player): finds the object a typed path names under
-// the shown screen and delivers a touch to it the way the UI toolkit would.
+// the shown screen and delivers a touch to it the way the UI toolkit would; a tutorial's mask lets
+// touches reach only the tutorial panel, as it does on a device.
 using System;
 using System.Linq;
 using jalriNor.Cs;
@@ -18,7 +19,8 @@ public static class Touch
 	/// while a tutorial shows it (the copies of its buttons), then under the shown screen, then
 	/// anywhere. A path a blank prefab does not hold is made under the screen's first holder, as
 	/// the prefab would have held it; one that starts with the name of the button a tutorial
-	/// copied (main_mission/main_yellow) is made under that copy.
+	/// copied (main_mission/main_yellow) is made under that copy. While the tutorial's mask is
+	/// active (shown or not), only the panel is reached (see masked).
 	/// </summary>
 	public static GameObject Find(string path)
 	{
@@ -29,6 +31,10 @@ public static class Touch
 		if (go == null && copied != null && slash > 0 && path.Substring(0, slash) == copied.name)
 		{
 			go = copied.Find(path.Substring(slash + 1)).gameObject;
+		}
+		if (go == null && panel != null && panel.Find(AkTutorialManager.MASK_PATH).gameObject.activeInHierarchy)
+		{
+			go = masked(copied, path);
 		}
 		ak_NGUIState state = Shown();
 		go = go ?? (state != null ? under(state.go, path) : null);
@@ -121,6 +127,42 @@ public static class Touch
 			{
 				return child;
 			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// Under the mask a path reaches the copy of the button when it names something inside the
+	/// original (main_yellow, inside the real main_mission, is the copy's main_yellow, made there
+	/// if the blank copy does not hold it) or something no prefab holds; anything else under the
+	/// mask is reached by nothing.
+	/// </summary>
+	static GameObject masked(Transform copied, string path)
+	{
+		string[] names = path.Split('/');
+		Transform[] held = EngineHost.Roots().SelectMany(root => root.GetComponentsInChildren<Transform>()).Where(t => matches(t, names)).ToArray();
+		string relative = copied == null ? null : held.Length == 0 ? path : held.Select(t => inOriginal(t, copied.name)).FirstOrDefault(r => r != null);
+		if (relative == null)
+		{
+			throw new Exception("the tutorial's mask is in the way of " + path);
+		}
+		return copied.Find(relative).gameObject;
+	}
+
+	/// <summary>
+	/// The path from the original of the copied button (the copy has its name) down to t, or null
+	/// when t is not inside it.
+	/// </summary>
+	static string inOriginal(Transform t, string original)
+	{
+		string relative = t.name;
+		for (t = t.parent; t != null; t = t.parent)
+		{
+			if (t.name == original)
+			{
+				return relative;
+			}
+			relative = t.name + "/" + relative;
 		}
 		return null;
 	}

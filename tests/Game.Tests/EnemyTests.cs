@@ -13,15 +13,21 @@ using Xunit;
 /// </summary>
 public class EnemyTests
 {
-	static readonly string[] Start = { "tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3" };
+	/// <summary>
+	/// Past the first stages and the menu's hints, a start claims the day's reward the menu opens,
+	/// then starts the stage the map selects; a later start that day goes straight to the map.
+	/// </summary>
+	internal static readonly string[] Next = { "tap main_yellow", "wait 1", "tap level_yellow", "wait 3" };
+	internal static readonly string[] Start = MenuTests.Claim.Concat(Next).ToArray();
 	static readonly string[] Shoot = { "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 1" };
 	static readonly string[] Explosive = { "tap gaming_specialArrow_icon/gaming_di2" };
 	// stage4's first wave: the explosive arrow its hint asks for, then a normal one, at the guard's head.
 	static readonly string[] Stage4Guard = Explosive.Concat(new[] { "drag gaming_drag 0 2.434" }).Concat(Shoot).Concat(Shoot.Take(4)).ToArray();
 
 	/// <summary>
-	/// Plays stage n from the map: past stage 1 the stages before are cleared (a first launch
-	/// makes the saved game if there is none), then the stage is started and the commands run.
+	/// Plays stage n from the map: stage 1 the way a new player does; past it the stages before are
+	/// cleared (a first launch makes the saved game if there is none), then the stage is started
+	/// and the commands run.
 	/// </summary>
 	internal static string Stage(Play play, int n, params IEnumerable<string>[] commands)
 	{
@@ -33,15 +39,17 @@ public class EnemyTests
 			}
 			ClearBefore(play, n);
 		}
-		return play.Run(Start.Concat(commands.SelectMany(c => c)).ToArray());
+		return play.Run((n > 1 ? Start : Play.Stage1).Concat(commands.SelectMany(c => c)).ToArray());
 	}
 
 	/// <summary>
-	/// Marks stages 1..n-1 cleared in the saved game, so the stage map opens on stage n.
+	/// Marks stages 1..n-1 cleared in the saved game, so the stage map opens on stage n, and the
+	/// menu's hints followed, as a player past them has.
 	/// </summary>
 	internal static void ClearBefore(Play play, int n)
 	{
 		play.Query("UPDATE StageConfig SET star_completed = 8 WHERE CAST(substr(id, 6) AS integer) < $0", n);
+		play.Seen("MenuFirstPlay", "UpgradeFirst");
 	}
 
 	static string[] cmd(params string[] c)
@@ -262,7 +270,7 @@ public class EnemyTests
 		var play = new Play();
 		play.Run("quit");
 		ClearBefore(play, 13);
-		string[] s = Play.Shows(play.Run(Start.Take(5).Concat(cmd("wait 2", "show", "wait 1.5", "show", "drag gaming_drag 0 2.434")).Concat(Shoot).Concat(cmd("wait 3", "show")).ToArray()));
+		string[] s = Play.Shows(play.Run(Start.SkipLast(1).Concat(cmd("wait 2", "show", "wait 1.5", "show", "drag gaming_drag 0 2.434")).Concat(Shoot).Concat(cmd("wait 3", "show")).ToArray()));
 		Assert.Contains("play: Paused, wave 0", s[0]);
 		Assert.Contains("play: Playing, wave 0", s[1]);
 		Assert.Contains("hp 0/20, dead", Play.Enemy(s[2], "b1"));

@@ -12,12 +12,26 @@ using Xunit;
 public class MenuTests
 {
 	/// <summary>
-	/// From the start to the bare menu: back closes the first ad, back again the daily screen.
+	/// The hints of a player who has followed the menu's and the map's into stage 1 and seen the
+	/// weapon screen's, which the menu tests are not about.
 	/// </summary>
-	internal static readonly string[] ToMenu = { "back", "back", "wait 1" };
+	internal static readonly string[] Hints = { "MenuFirstPlay", "StageMap1", "StageMap2", "UpgradeBowUp", "UpgradeSwitch", "UpgradeArrowUp" };
+
+	/// <summary>
+	/// From the start to the bare menu: the first ad comes 1.5 s after the menu (the menu's hint
+	/// done), back closes it, back again the daily screen.
+	/// </summary>
+	internal static readonly string[] ToMenu = { "wait 1", "back", "back", "wait 1" };
+
+	/// <summary>
+	/// Claims the day's reward and leaves the daily screen: once the menu's hints are all done, the
+	/// menu opens it again while a reward is pending.
+	/// </summary>
+	internal static readonly string[] Claim = { "tap 7days_day1/7days_daily", "wait 1", "tap tanchuang_yellowbutton", "wait 1", "tap 7days_close", "wait 1" };
 
 	internal static string Run(Play play, params string[] commands)
 	{
+		play.Seen(Hints);
 		return play.Run(ToMenu.Concat(commands).ToArray());
 	}
 
@@ -178,9 +192,10 @@ public class MenuTests
 		// Stage 1 cleared with two stars: its card shows them, the chapter counts them, and the
 		// map selects stage 2, whose power band is DANGER once the weapon screen set the power.
 		play.Query("UPDATE StageConfig SET star_completed = 11 WHERE id = 'stage1'");
-		string cleared = Run(play, "tap main_upgrade/main_blue", "wait 1", "tap level_back", "wait 1",
+		// The menu's upgrade hint is followed; then the day's reward pops up and is claimed.
+		string cleared = Run(play, new[] { "tap main_upgrade/main_blue", "wait 1", "tap level_back", "wait 1" }.Concat(Claim).Concat(new[] {
 			"tap main_yellow", "wait 1", "show", "show level_bunnon/level_dangers",
-			"tap level_chapterSelect_before", "wait 1", "show", "show level_button1/level_clear", "show level_star_level");
+			"tap level_chapterSelect_before", "wait 1", "show", "show level_button1/level_clear", "show level_star_level" }).ToArray());
 		string second = After(cleared, "show", 1);
 		Assert.Contains("level_mission_title: 2-1 Outpost", second);
 		Assert.Contains("level_powerNeeded/level_number: [9c8c35]95[-]/96", second);
@@ -211,10 +226,12 @@ public class MenuTests
 		var play = new Play();
 		Run(play, "tap main_upgrade/main_blue", "wait 1");
 		play.Query("UPDATE StageConfig SET star_completed = 8 WHERE id = 'stage1'");
-		string output = Run(play, "tap main_yellow", "wait 1",
+		// Past the upgrade hint too: the day's reward, open at the start, is claimed first.
+		play.Seen("UpgradeFirst");
+		string output = play.Run(Claim.Concat(new[] { "tap main_yellow", "wait 1",
 			"tap level_red", "wait 1", "show", "tap level3_cancel", "wait 1", "show",
 			"tap level_red", "wait 1", "tap level3_upgrade", "wait 1", "show", "tap level_back", "wait 1",
-			"tap main_yellow", "wait 1", "tap level_red", "wait 1", "tap level3_start", "show");
+			"tap main_yellow", "wait 1", "tap level_red", "wait 1", "tap level3_start", "show" }).ToArray());
 
 		Assert.Contains("screen: ak_WarningDialog < ak_StageMapState\n", After(output, "show", 1));
 		Assert.Contains("screen: ak_StageMapState\n", After(output, "show", 2));

@@ -13,10 +13,12 @@ public class PlatformTests
 	public void P1_APaidPurchaseAddsTheGoldsRowTheBucksRowAndTheOffersRewards()
 	{
 		var play = new Play();
+		play.Seen(MenuTests.Hints);
 		Program.Open(play.Dir);
-		Program.Run("back");
-		Program.Run("back");
-		Program.Run("wait", "1");
+		foreach (string command in MenuTests.ToMenu)
+		{
+			Program.Run(command.Split(' '));
+		}
 		DoodlePlatform.Paid = true;
 		try
 		{
@@ -61,6 +63,7 @@ public class PlatformTests
 	{
 		var play = new Play();
 		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		play.Seen(MenuTests.Hints);
 		string first = play.Run("show", "tap 7days_day1/7days_daily", "wait 1");
 		Assert.Contains("screen: ak_DailyState < ak_MenuState", first);
 		Assert.Equal("1", play.Pref("dailyCount"));
@@ -85,7 +88,7 @@ public class PlatformTests
 	public void P3_TheVideoButtonAddsFiveGoldWhenTheVideoCloses()
 	{
 		var play = new Play();
-		string output = play.Run("back", "back", "wait 1", "tap video_Reward", "wait 1", "show");
+		string output = MenuTests.Run(play, "tap video_Reward", "wait 1", "show");
 		Assert.Contains("DoodlePlatform: ShowVideoAd", output);
 		Assert.Contains("level_gold/level_goldnumber: 105", output);
 		Assert.Equal(105, play.Item("item02"));

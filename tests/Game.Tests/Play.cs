@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Microsoft.Data.Sqlite;
 
@@ -14,6 +15,12 @@ using Microsoft.Data.Sqlite;
 public class Play
 {
 	public readonly string Dir = Path.Combine(Path.GetTempPath(), "archery-" + Guid.NewGuid().ToString("N"));
+
+	/// <summary>
+	/// A new player's way from a fresh start into stage 1, through the hints' copies: the menu's
+	/// mission button (it also leaves the daily screen), the map's first card and start button.
+	/// </summary>
+	public static readonly string[] Stage1 = { "tap main_yellow", "wait 1", "tap level_bg", "wait 1", "tap level_yellow", "wait 3" };
 
 	public string Run(params string[] commands)
 	{
@@ -76,6 +83,22 @@ public class Play
 		{
 			return prefs.RootElement.GetProperty(key)[1].GetString();
 		}
+	}
+
+	/// <summary>
+	/// Saves the named new-player hints as followed (T_ and the class name, 1), as the game does
+	/// when one ends, for a player past them.
+	/// </summary>
+	public void Seen(params string[] hints)
+	{
+		string file = Path.Combine(Dir, "PlayerPrefs.json");
+		JsonObject prefs = File.Exists(file) ? JsonNode.Parse(File.ReadAllText(file)).AsObject() : new JsonObject();
+		foreach (string hint in hints)
+		{
+			prefs["T_" + hint] = new JsonArray("i", "1");
+		}
+		Directory.CreateDirectory(Dir);
+		File.WriteAllText(file, prefs.ToJsonString());
 	}
 
 	/// <summary>

@@ -10,13 +10,12 @@ using static MenuTests;
 /// </summary>
 public class ResultTests
 {
-	static readonly string[] ClearStage1 =
+	static readonly string[] ClearStage1 = Play.Stage1.Concat(new[]
 	{
-		"tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3",
 		"drag gaming_drag -3.569 2.422", "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 1",
 		"drag gaming_drag 7.138 0", "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 1",
 		"wait 2", "tap rate_laterbutton", "wait 1",
-	};
+	}).ToArray();
 
 	/// <summary>
 	/// Stage 1 cleared, its complete screen's next button, then stage 2 started (energy 10 - 1 - 2

@@ -15,7 +15,8 @@ public class RewardTests
 	public void U15_TheDueDayIsClaimedOnceThroughTheCollectionDialogAndAFutureDayIsRefused()
 	{
 		var play = new Play();
-		// A new profile opens the daily screen over the menu on day 1.
+		// A new profile past the first hints opens the daily screen over the menu on day 1.
+		play.Seen(Hints);
 		string output = play.Run("tap 7days_day1/7days_daily", "wait 1", "show",
 			"tap tanchuang_yellowbutton", "wait 1", "show",
 			"tap 7days_day1/7days_daily", "tap 7days_day2/7days_daily", "wait 1", "show");
@@ -93,7 +94,10 @@ public class RewardTests
 	public void U18_ClearingItsStageStartsTheOfferItsGiftButtonCountsDownAndItGoesWhenTheTimerRunsOut()
 	{
 		var play = new Play();
-		string output = Run(play, ClearStage1.Concat(new[] { "show", "tap main_gift/main_gift", "wait 1", "show", "tap LTO_close", "wait 1", "show" }).ToArray());
+		// Home, the menu's upgrade hint is followed and the day's reward claimed: then the menu
+		// shows the offer itself.
+		string output = Run(play, ClearStage1.Concat(new[] { "show", "tap main_upgrade/main_blue", "wait 1", "tap level_back", "wait 1" })
+			.Concat(Claim).Concat(new[] { "show", "tap LTO_close", "wait 1", "show" }).ToArray());
 
 		Assert.Contains("Flurry: Level_Pass stage1", output);
 		// D4: the two kills (both headshots) and the cleared stage are counted.
@@ -120,7 +124,7 @@ public class RewardTests
 		string text = Regex.Replace(File.ReadAllText(prefs), @"(TIMER_LTO_lto1\\u0022:\{\\u0022end\\u0022:\\u0022)\d+", "${1}" + past);
 		Assert.Contains(past, text);
 		File.WriteAllText(prefs, text);
-		output = Run(play, "show", "show main_gift");
+		output = play.Run("wait 1", "show", "show main_gift");
 		Assert.DoesNotContain("main_time", After(output, "show"));
 		Assert.Contains("MenuPanel/main_gift: inactive", output);
 		Assert.DoesNotContain("TIMER_LTO_lto1", File.ReadAllText(prefs));

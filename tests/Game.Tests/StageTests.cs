@@ -10,7 +10,7 @@ using Xunit;
 /// </summary>
 public class StageTests
 {
-	static readonly string[] Stage1 = { "tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3" };
+	static readonly string[] Stage1 = Play.Stage1;
 	static readonly string[] Shoot = { "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 1" };
 	static readonly string[] HeadE1 = { "drag gaming_drag -3.569 2.422" };
 	static readonly string[] HeadE2From1 = { "drag gaming_drag 7.138 0" };

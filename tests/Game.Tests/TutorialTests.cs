@@ -1,4 +1,4 @@
-using System.IO;
+using System.Linq;
 using Xunit;
 
 public class TutorialTests
@@ -68,11 +68,9 @@ public class TutorialTests
 	public void T3_ShootingBasicsDragThenHoldAndShootThenKillTheOthersAndAreSkippedNextTime()
 	{
 		var play = new Play();
-		play.Run("quit");
-		EnemyTests.ClearBefore(play, 3);
-		string first = play.Run("tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3", "show",
+		string first = EnemyTests.Stage(play, 3, new[] { "show",
 			"drag gaming_drag -3.569 2.422", "wait 1.5", "press gaming_act", "show", "show TutorialPanel(Clone)/gaming_act",
-			"release PlayingPanel/gaming_act", "wait 1", "show", "wait 4");
+			"release PlayingPanel/gaming_act", "wait 1", "show", "wait 4" });
 		string[] s = first.Split("> show");
 		// The wave waits while the drag hint is up; only the drag turns the camera.
 		Assert.Contains("tutorial_dialog_label: [ff0000]Drag[-] to look around", s[1]);
@@ -89,7 +87,7 @@ public class TutorialTests
 			Assert.Equal("1", play.Pref("T_" + step));
 		}
 
-		string second = play.Run("tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3", "show");
+		string second = play.Run(EnemyTests.Next.Append("show").ToArray());
 		Assert.DoesNotContain("TutorialPanel", second);
 		Assert.Contains("play: Playing, wave 0", second);
 	}
@@ -98,16 +96,13 @@ public class TutorialTests
 	public void T4_TheRpgHintPausesTheThirdWaveUntilTheDefendButtonIsTapped()
 	{
 		var play = new Play();
-		play.Run("quit");
-		EnemyTests.ClearBefore(play, 3);
-		string prefs = Path.Combine(play.Dir, "PlayerPrefs.json");
-		File.WriteAllText(prefs, "{\"T_GameplayDrag\":[\"i\",\"1\"],\"T_GameplayShoot\":[\"i\",\"1\"],\"T_GameplayKillOthers\":[\"i\",\"1\"]," + File.ReadAllText(prefs).Substring(1));
+		play.Seen("GameplayDrag", "GameplayShoot", "GameplayKillOthers");
 		// A head shot for each guard of waves 0 and 1.
-		string output = play.Run("tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3",
+		string output = EnemyTests.Stage(play, 3, new[] {
 			"drag gaming_drag -3.569 2.422", "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 1",
 			"drag gaming_drag 7.138 0", "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 4",
 			"drag gaming_drag 0 2.434", "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 4",
-			"show", "tap gaming_ack_icon", "wait 0.5", "show");
+			"show", "tap gaming_ack_icon", "wait 0.5", "show" });
 		string[] s = output.Split("> show");
 		Assert.Contains("tutorial_dialog_label: [ff0000]Tap[-] to avoid RPG damage", s[1]);
 		Assert.Contains("TutorialPanel(Clone)/gaming_ack/gaming_ack_num", s[1]);
@@ -123,10 +118,8 @@ public class TutorialTests
 	public void T5_TheExplosiveArrowSlowMotionAndSilentHintsPointAtTheirButtonsAndAreSkippedNextTime()
 	{
 		var play = new Play();
-		play.Run("quit");
-		EnemyTests.ClearBefore(play, 4);
-		string explo = play.Run("tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3", "show",
-			"tap gaming_specialArrow_icon/gaming_di2", "show", "press gaming_act", "wait 1", "release gaming_act", "wait 1", "show");
+		string explo = EnemyTests.Stage(play, 4, new[] { "show",
+			"tap gaming_specialArrow_icon/gaming_di2", "show", "press gaming_act", "wait 1", "release gaming_act", "wait 1", "show" });
 		string[] s = explo.Split("> show");
 		Assert.Contains("tutorial_dialog_label: [ff0000]Tap[-] to pick the explosive arrow", s[1]);
 		Assert.Contains("play: Paused", s[1]);
@@ -137,7 +130,7 @@ public class TutorialTests
 		Assert.Equal("1", play.Pref("T_GameplayExploShoot"));
 
 		EnemyTests.ClearBefore(play, 5);
-		s = play.Run("tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3", "show", "tap gaming_ack_icon", "wait 0.1", "show").Split("> show");
+		s = play.Run(EnemyTests.Next.Concat(new[] { "show", "tap gaming_ack_icon", "wait 0.1", "show" }).ToArray()).Split("> show");
 		Assert.Contains("tutorial_dialog_label: [ff0000]Tap[-] to hold your breath and slow down time", s[1]);
 		Assert.Contains("TutorialPanel(Clone)/gaming_ack/gaming_ack_num: x2", s[1]);
 		Assert.Contains("play: Paused", s[1]);
@@ -146,7 +139,7 @@ public class TutorialTests
 		Assert.Equal("1", play.Pref("T_GameplayBreathing"));
 
 		EnemyTests.ClearBefore(play, 6);
-		s = play.Run("tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3", "show", "show silentTips(Clone)", "wait 4", "show").Split("> show");
+		s = play.Run(EnemyTests.Next.Concat(new[] { "show", "show silentTips(Clone)", "wait 4", "show" }).ToArray()).Split("> show");
 		Assert.Contains("tutorial_dialog_label: Take down All Enemies [ff0000]Undetected[-]!", s[1]);
 		Assert.Contains("play: Paused", s[1]);
 		Assert.Contains("TutorialPanel(Clone)/silentTips(Clone): active", s[2]);
@@ -155,8 +148,25 @@ public class TutorialTests
 		Assert.DoesNotContain("TutorialPanel", s[3]);
 		Assert.Equal("1", play.Pref("T_GameplaySilentKill"));
 
-		string again = play.Run("tap 7days_close", "wait 1", "tap main_yellow", "wait 1", "tap level_yellow", "wait 3", "show");
+		string again = play.Run(EnemyTests.Next.Append("show").ToArray());
 		Assert.DoesNotContain("TutorialPanel", again);
 		Assert.Contains("play: Playing", again);
+	}
+
+	/// <summary>
+	/// Under a hint's mask only its copy is reached: the daily screen and the menu under it take
+	/// no tap, and the mission button's own path reaches the copy, which ends the menu's hint.
+	/// </summary>
+	[Fact]
+	public void T6_UnderTheMaskATapReachesOnlyTheCopyOfTheButton()
+	{
+		var play = new Play();
+		string output = play.Run("tap 7days_close", "tap main_upgrade", "wait 1", "show", "tap main_yellow", "wait 1", "show", "show main_mission");
+		string[] s = Play.Shows(output);
+		Assert.Contains("the tutorial's mask is in the way of main_upgrade", output);
+		Assert.Contains("screen: ak_DailyState < ak_MenuState", s[0]);
+		Assert.Equal("1", play.Pref("T_MenuFirstPlay"));
+		Assert.Contains("screen: ak_StageMapState", s[1]);
+		Assert.DoesNotContain("TutorialPanel(Clone)/main_mission", s[2]);
 	}
 }
