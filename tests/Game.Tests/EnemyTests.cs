@@ -19,10 +19,9 @@ public class EnemyTests
 	/// </summary>
 	internal static readonly string[] Next = { "tap main_yellow", "wait 1", "tap level_yellow", "wait 3" };
 	internal static readonly string[] Start = MenuTests.Claim.Concat(Next).ToArray();
-	static readonly string[] Shoot = { "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 1" };
 	static readonly string[] Explosive = { "tap gaming_specialArrow_icon/gaming_di2" };
 	// stage4's first wave: the explosive arrow its hint asks for, then a normal one, at the guard's head.
-	static readonly string[] Stage4Guard = Explosive.Concat(new[] { "drag gaming_drag 0 2.434" }).Concat(Shoot).Concat(Shoot.Take(4)).ToArray();
+	static readonly string[] Stage4Guard = Explosive.Concat(new[] { "drag gaming_drag 0 2.434" }).Concat(Play.Shoot).Concat(Play.Shoot.Take(4)).ToArray();
 
 	/// <summary>
 	/// Plays stage n from the map: stage 1 the way a new player does; past it the stages before are
@@ -75,8 +74,8 @@ public class EnemyTests
 	[Fact]
 	public void G10_ASoldierAttacksReelsFromAHitThenStopsForGoodWhenDead()
 	{
-		string[] s = Play.Shows(Stage(new Play(), 12, cmd("show", "drag gaming_drag 0 -0.286"), Shoot.Take(4), cmd("wait 0.2", "show", "wait 1.5", "show", "drag gaming_drag 0 2.72"),
-			Shoot, cmd("show", "wait 15", "show")));
+		string[] s = Play.Shows(Stage(new Play(), 12, cmd("show", "drag gaming_drag 0 -0.286"), Play.Shoot.Take(4), cmd("wait 0.2", "show", "wait 1.5", "show", "drag gaming_drag 0 2.72"),
+			Play.Shoot, cmd("show", "wait 15", "show")));
 		Assert.Contains("hp 20/20, up", Play.Enemy(s[0], "g8"));
 		Assert.Contains("g8 Attack", ai(s[0]));
 		Assert.Contains("hp 10/20, up", Play.Enemy(s[1], "g8"));
@@ -89,7 +88,7 @@ public class EnemyTests
 	[Fact]
 	public void G11_TheShieldStopsNormalArrowsUntilAnExplosiveOneBreaksIt()
 	{
-		string[] s = Play.Shows(Stage(new Play(), 7, cmd("show", "drag gaming_drag 0 -0.382"), Shoot, cmd("show"), Explosive, Shoot, cmd("show"), Shoot, cmd("show")));
+		string[] s = Play.Shows(Stage(new Play(), 7, cmd("show", "drag gaming_drag 0 -0.382"), Play.Shoot, cmd("show"), Explosive, Play.Shoot, cmd("show"), Play.Shoot, cmd("show")));
 		Assert.Contains("hp 20/20, up", Play.Enemy(s[0], "sh1"));
 		Assert.Contains("shield 40/40", Play.Enemy(s[0], "sh1"));
 		// A normal arrow wears the shield and leaves the body whole.
@@ -135,7 +134,7 @@ public class EnemyTests
 	[Fact]
 	public void G13_TheArcherRunsShootsHidesWhenHitAndDies()
 	{
-		string output = Stage(new Play(), 9, cmd("show", "wait 3", "show", "drag gaming_drag 0 -0.286"), Shoot, cmd("show"), Shoot, cmd("wait 3", "show"));
+		string output = Stage(new Play(), 9, cmd("show", "wait 3", "show", "drag gaming_drag 0 -0.286"), Play.Shoot, cmd("show"), Play.Shoot, cmd("wait 3", "show"));
 		string[] s = Play.Shows(output);
 		// It has run from its spawn point (3 m right) to its waypoints, then its arrows hit the player.
 		Assert.Matches("body: drag -?0\\.\\d+ ", Play.Enemy(s[0], "ar1"));
@@ -148,7 +147,7 @@ public class EnemyTests
 	[Fact]
 	public void G14_OnlyExplosionsHurtTheJeepAndKillingItsDriverStopsIt()
 	{
-		string[] s = Play.Shows(Stage(new Play(), 10, cmd("show", "wait 3", "show", "drag gaming_drag 0 -0.573"), Shoot, cmd("show"), Explosive, Shoot, cmd("show", "drag gaming_drag 0 4.037"), Shoot,
+		string[] s = Play.Shows(Stage(new Play(), 10, cmd("show", "wait 3", "show", "drag gaming_drag 0 -0.573"), Play.Shoot, cmd("show"), Explosive, Play.Shoot, cmd("show", "drag gaming_drag 0 4.037"), Play.Shoot,
 			cmd("wait 3", "show")));
 		Assert.Contains("ai: car1 Move, drv1 Attack", s[1]);
 		Assert.Contains(", in car1", Play.Enemy(s[1], "drv1"));
@@ -181,7 +180,7 @@ public class EnemyTests
 	[Fact]
 	public void G16_U22_AKillSeenByAnotherTargetFailsUnseenKillsCountAsAssassinAndNoLevelUpShows()
 	{
-		string[] seen = Play.Shows(Stage(new Play(), 6, cmd("wait 4", "show", "drag gaming_drag -2.681 2.427"), Shoot, cmd("wait 1", "show")));
+		string[] seen = Play.Shows(Stage(new Play(), 6, cmd("wait 4", "show", "drag gaming_drag -2.681 2.427"), Play.Shoot, cmd("wait 1", "show")));
 		Assert.Contains(", seen", Play.Enemy(seen[0], "sk1"));
 		Assert.Contains(", unseen", Play.Enemy(seen[0], "sk2"));
 		Assert.Contains("screen: ak_FailedState", seen[1]);
@@ -190,7 +189,7 @@ public class EnemyTests
 		var play = new Play();
 		play.Run("quit");
 		play.Query("UPDATE ItemConfig SET count = 60 WHERE id = 'item03'");
-		string[] unseen = Play.Shows(Stage(play, 11, cmd("drag gaming_drag 2.681 2.427"), Shoot, cmd("drag gaming_drag -5.362 0"), Shoot, cmd("wait 3", "show")));
+		string[] unseen = Play.Shows(Stage(play, 11, cmd("drag gaming_drag 2.681 2.427"), Play.Shoot, cmd("drag gaming_drag -5.362 0"), Play.Shoot, cmd("wait 3", "show")));
 		Assert.Contains("play: Completed", unseen[0]);
 		Assert.Equal("2", play.Pref("achv_assassin_kill_total"));
 		Assert.Contains("screen: ak_CompleteState", unseen[0]);
@@ -202,7 +201,7 @@ public class EnemyTests
 	public void G17_AnOffscreenVipShowsItsSideIndicatorUntilInView()
 	{
 		string[] s = Play.Shows(Stage(new Play(), 12, cmd("show", "show targetIndicator1", "drag gaming_drag 37.209 -0.29", "wait 0.5", "show targetIndicator1",
-			"drag gaming_drag -37.209 0.29", "wait 0.5", "show targetIndicator0", "show targetIndicator1", "drag gaming_drag 37.209 2.468"), Shoot, cmd("wait 2", "show")));
+			"drag gaming_drag -37.209 0.29", "wait 0.5", "show targetIndicator0", "show targetIndicator1", "drag gaming_drag 37.209 2.468"), Play.Shoot, cmd("wait 2", "show")));
 		Assert.Contains(", vip", Play.Enemy(s[0], "vip1"));
 		Assert.Contains("targetIndicator1: active", s[1]);
 		Assert.Contains("targetIndicator1: inactive", s[2]);
@@ -220,7 +219,7 @@ public class EnemyTests
 	[Fact]
 	public void G21_AWithdrawWaveBacksOffFacingTheEnemiesAndAnEndlessPointSendsGuardAfterGuard()
 	{
-		string[] s = Play.Shows(Stage(new Play(), 4, Stage4Guard, cmd("wait 1", "show", "wait 2", "drag gaming_drag -2.859 1.941"), Shoot, cmd("show", "wait 0.5"), Shoot, cmd("show")));
+		string[] s = Play.Shows(Stage(new Play(), 4, Stage4Guard, cmd("wait 1", "show", "wait 2", "drag gaming_drag -2.859 1.941"), Play.Shoot, cmd("show", "wait 0.5"), Play.Shoot, cmd("show")));
 		Assert.Contains("play: Waiting, wave 1", s[0]);
 		Assert.InRange(dragX(s[0], "gr1"), -5, 5);
 		Assert.Contains("group kills: 1:1 ", s[1]);
@@ -255,7 +254,7 @@ public class EnemyTests
 	[Fact]
 	public void G23_ASnipeWaveFocusesItsTarget()
 	{
-		string show = Play.Shows(Stage(new Play(), 5, cmd("wait 3", "tap gaming_ack_icon", "drag gaming_drag 0 2.434"), Shoot, cmd("wait 6", "show")))[0];
+		string show = Play.Shows(Stage(new Play(), 5, cmd("wait 3", "tap gaming_ack_icon", "drag gaming_drag 0 2.434"), Play.Shoot, cmd("wait 6", "show")))[0];
 		Assert.Contains("play: Playing, wave 1", show);
 		Assert.InRange(dragX(show, "e1"), -2, 2);
 	}
@@ -270,7 +269,7 @@ public class EnemyTests
 		var play = new Play();
 		play.Run("quit");
 		ClearBefore(play, 13);
-		string[] s = Play.Shows(play.Run(Start.SkipLast(1).Concat(cmd("wait 2", "show", "wait 1.5", "show", "drag gaming_drag 0 2.434")).Concat(Shoot).Concat(cmd("wait 3", "show")).ToArray()));
+		string[] s = Play.Shows(play.Run(Start.SkipLast(1).Concat(cmd("wait 2", "show", "wait 1.5", "show", "drag gaming_drag 0 2.434")).Concat(Play.Shoot).Concat(cmd("wait 3", "show")).ToArray()));
 		Assert.Contains("play: Paused, wave 0", s[0]);
 		Assert.Contains("play: Playing, wave 0", s[1]);
 		Assert.Contains("hp 0/20, dead", Play.Enemy(s[2], "b1"));

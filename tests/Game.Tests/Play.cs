@@ -22,6 +22,11 @@ public class Play
 	/// </summary>
 	public static readonly string[] Stage1 = { "tap main_yellow", "wait 1", "tap level_bg", "wait 1", "tap level_yellow", "wait 3" };
 
+	/// <summary>
+	/// A shot at the reticle: draw for a second, release, let the arrow fly.
+	/// </summary>
+	public static readonly string[] Shoot = { "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 1" };
+
 	public string Run(params string[] commands)
 	{
 		var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"))

@@ -8,9 +8,8 @@ using Xunit;
 /// </summary>
 public class RateLevelTests
 {
-	static readonly string[] Shoot = { "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 1" };
 	// Two head shots clear stage1 (its two guards).
-	static readonly string[] ClearStage1 = new[] { "drag gaming_drag -3.569 2.422" }.Concat(Shoot).Concat(new[] { "drag gaming_drag 7.138 0" }).Concat(Shoot)
+	static readonly string[] ClearStage1 = new[] { "drag gaming_drag -3.569 2.422" }.Concat(Play.Shoot).Concat(new[] { "drag gaming_drag 7.138 0" }).Concat(Play.Shoot)
 		.Concat(new[] { "wait 2" }).ToArray();
 
 	[Fact]

@@ -11,13 +11,12 @@ using Xunit;
 public class StageTests
 {
 	static readonly string[] Stage1 = Play.Stage1;
-	static readonly string[] Shoot = { "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 1" };
 	static readonly string[] HeadE1 = { "drag gaming_drag -3.569 2.422" };
 	static readonly string[] HeadE2From1 = { "drag gaming_drag 7.138 0" };
 	static readonly string[] BodyE1 = { "drag gaming_drag -3.569 -0.285" };
 	// Clears stage1 with two head shots, leaves the complete screen for the map (stage2 selected)
 	// and starts stage2.
-	static readonly string[] Stage2 = Stage1.Concat(HeadE1).Concat(Shoot).Concat(HeadE2From1).Concat(Shoot)
+	static readonly string[] Stage2 = Stage1.Concat(HeadE1).Concat(Play.Shoot).Concat(HeadE2From1).Concat(Play.Shoot)
 		.Concat(new[] { "wait 2", "tap rate_laterbutton", "wait 1", "tap tanchuang_yellowbutton", "wait 12", "tap win_yellowbutton", "wait 3", "tap level_yellow", "wait 3" }).ToArray();
 
 	static string[] cmds(params IEnumerable<string>[] parts)
@@ -51,7 +50,7 @@ public class StageTests
 	public void G5_G7_ABodyHitHurtsAndAHeadHitKillsAndCountsInItsGroup()
 	{
 		var play = new Play();
-		string[] s = Play.Shows(play.Run(cmds(Stage1, BodyE1, Shoot, new[] { "show" }, HeadE2From1, new[] { "drag gaming_drag 0 2.707" }, Shoot, new[] { "show" })));
+		string[] s = Play.Shows(play.Run(cmds(Stage1, BodyE1, Play.Shoot, new[] { "show" }, HeadE2From1, new[] { "drag gaming_drag 0 2.707" }, Play.Shoot, new[] { "show" })));
 		// A hit that leaves health counts no kill.
 		Assert.Contains("hp 10/20, up", Play.Enemy(s[0], "e1"));
 		Assert.Contains("shots 1, hits 100%", s[0]);
@@ -68,8 +67,8 @@ public class StageTests
 	public void G7_AHeadHitDoublesTheDamageAndAddsTheArrowsCriticalNormalAndExplosiveAlike()
 	{
 		// Normal arrow: 10 x 1.0 x 2 x (1 + 0.1) = 22. Explosive arrow: 10 x 1.0 x 2 x (1 + 0) = 20.
-		string[] s = Play.Shows(new Play().Run(cmds(Stage2, new[] { "drag gaming_drag 0 2.434" }, Shoot, new[] { "show", "tap TurnButton", "wait 2" },
-			new[] { "tap gaming_specialArrow_icon/gaming_di2", "show" }, Shoot, new[] { "show" })));
+		string[] s = Play.Shows(new Play().Run(cmds(Stage2, new[] { "drag gaming_drag 0 2.434" }, Play.Shoot, new[] { "show", "tap TurnButton", "wait 2" },
+			new[] { "tap gaming_specialArrow_icon/gaming_di2", "show" }, Play.Shoot, new[] { "show" })));
 		Assert.Contains("hp 8/30, up", Play.Enemy(s[0], "e3"));
 		Assert.Contains("arrow ExplosiveShot", s[1]);
 		Assert.Contains("hp 10/30, up", Play.Enemy(s[2], "e4"));
@@ -79,7 +78,7 @@ public class StageTests
 	[Fact]
 	public void G6_ASpecialArrowShootsOnceThenCoolsDown()
 	{
-		string output = new Play().Run(cmds(Stage1, new[] { "tap gaming_specialArrow_icon/gaming_di2", "show" }, BodyE1, Shoot,
+		string output = new Play().Run(cmds(Stage1, new[] { "tap gaming_specialArrow_icon/gaming_di2", "show" }, BodyE1, Play.Shoot,
 			new[] { "show", "tap gaming_specialArrow_icon/gaming_di2", "show" }));
 		string[] s = Play.Shows(output);
 		Assert.Contains("arrow ExplosiveShot", s[0]);
@@ -93,7 +92,7 @@ public class StageTests
 	public void G6_ASplitShotHitsTheEnemyInViewAndItsButtonCountsSplitArrows()
 	{
 		// stage2 carries the explosive and the split arrow: the split one is on the second button.
-		string show = Play.Shows(EnemyTests.Stage(new Play(), 2, new[] { "tap gaming_specialArrow_icon2/gaming_di2" }, Shoot, new[] { "show" }))[0];
+		string show = Play.Shows(EnemyTests.Stage(new Play(), 2, new[] { "tap gaming_specialArrow_icon2/gaming_di2" }, Play.Shoot, new[] { "show" }))[0];
 		Assert.Contains("hp 20/30, up", Play.Enemy(show, "e3"));
 		Assert.Contains("gaming_specialArrow_icon2/gaming_di2/num: x2", show);
 	}
@@ -108,7 +107,7 @@ public class StageTests
 	public void G4_TheBowDrawsWhileTheShootingTutorialPausesPlayAndTheRpgWaveHoldsAnRpgSoldier()
 	{
 		string[] s = Play.Shows(EnemyTests.Stage(new Play(), 3, HeadE1, new[] { "wait 1.5", "press gaming_act", "wait 1", "show", "release PlayingPanel/gaming_act", "wait 0.3", "show", "wait 4" },
-			HeadE2From1, Shoot, new[] { "wait 3", "drag gaming_drag 0 2.434" }, Shoot, new[] { "wait 4", "show" }));
+			HeadE2From1, Play.Shoot, new[] { "wait 3", "drag gaming_drag 0 2.434" }, Play.Shoot, new[] { "wait 4", "show" }));
 		Assert.Contains("play: Paused, wave 0", s[0]);
 		Assert.Contains("hp 0/20, dead", Play.Enemy(s[1], "e1"));
 		Assert.Contains("tutorial_dialog_label: [ff0000]Tap[-] to avoid RPG damage", s[2]);
@@ -136,8 +135,8 @@ public class StageTests
 	[Fact]
 	public void G2_G3_G9_EnemiesSpawnWithTheirWaveTurningReachesTheSecondPointThenTheNextWaveComes()
 	{
-		string output = new Play().Run(cmds(Stage2, new[] { "show", "drag gaming_drag 0 2.434" }, Shoot, Shoot,
-			new[] { "tap TurnButton", "wait 2", "show" }, Shoot, Shoot, new[] { "wait 4", "show", "wait 20", "show" }));
+		string output = new Play().Run(cmds(Stage2, new[] { "show", "drag gaming_drag 0 2.434" }, Play.Shoot, Play.Shoot,
+			new[] { "tap TurnButton", "wait 2", "show" }, Play.Shoot, Play.Shoot, new[] { "wait 4", "show", "wait 20", "show" }));
 		string[] s = Play.Shows(output);
 		Assert.Contains("hp 30/30, up", Play.Enemy(s[0], "e3"));
 		Assert.Contains("hp 30/30, up", Play.Enemy(s[0], "e4"));
@@ -170,7 +169,7 @@ public class StageTests
 	public void G6_ShootingAnItemAddsItsArrowsToTheSpecialArrowCount()
 	{
 		// stage1's item i1 gives 2 explosive arrows on top of the 3 carried.
-		string[] s = Play.Shows(new Play().Run(cmds(Stage1, new[] { "show", "drag gaming_drag 0 -4.289" }, Shoot, new[] { "show" })));
+		string[] s = Play.Shows(new Play().Run(cmds(Stage1, new[] { "show", "drag gaming_drag 0 -4.289" }, Play.Shoot, new[] { "show" })));
 		Assert.Contains("item i1 Item0: up, drag 0 -4.289", s[0]);
 		Assert.Contains("item i1 Item0: taken", s[1]);
 		Assert.Contains("gaming_specialArrow_icon/gaming_di2/num: x5", s[1]);

@@ -71,17 +71,17 @@ public class TutorialTests
 		string first = EnemyTests.Stage(play, 3, new[] { "show",
 			"drag gaming_drag -3.569 2.422", "wait 1.5", "press gaming_act", "show", "show TutorialPanel(Clone)/gaming_act",
 			"release PlayingPanel/gaming_act", "wait 1", "show", "wait 4" });
-		string[] s = first.Split("> show");
+		string[] s = Play.Shows(first);
 		// The wave waits while the drag hint is up; only the drag turns the camera.
-		Assert.Contains("tutorial_dialog_label: [ff0000]Drag[-] to look around", s[1]);
-		Assert.Contains("play: Waiting, wave 0", s[1]);
+		Assert.Contains("tutorial_dialog_label: [ff0000]Drag[-] to look around", s[0]);
+		Assert.Contains("play: Waiting, wave 0", s[0]);
 		// Drawing at a guard pauses play and copies the shoot button onto the tutorial panel.
-		Assert.Contains("tutorial_dialog_label: [ff0000]Hold[-] to aim", s[2]);
-		Assert.Contains("play: Paused, wave 0", s[2]);
-		Assert.Contains("TutorialPanel(Clone)/gaming_act: active", s[3]);
+		Assert.Contains("tutorial_dialog_label: [ff0000]Hold[-] to aim", s[1]);
+		Assert.Contains("play: Paused, wave 0", s[1]);
+		Assert.Contains("TutorialPanel(Clone)/gaming_act: active", s[2]);
 		// The release shoots while paused; the shot resumes play and the last hint follows.
-		Assert.Contains("play: Playing, wave 0, hp 100/100, arrow NormalShot, shots 1", s[4]);
-		Assert.Contains("tutorial_dialog_label: Now kill the [ff0000]other enemies[-]", s[4]);
+		Assert.Contains("play: Playing, wave 0, hp 100/100, arrow NormalShot, shots 1", s[3]);
+		Assert.Contains("tutorial_dialog_label: Now kill the [ff0000]other enemies[-]", s[3]);
 		foreach (string step in new[] { "GameplayDrag", "GameplayShoot", "GameplayKillOthers" })
 		{
 			Assert.Equal("1", play.Pref("T_" + step));
@@ -103,14 +103,14 @@ public class TutorialTests
 			"drag gaming_drag 7.138 0", "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 4",
 			"drag gaming_drag 0 2.434", "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 4",
 			"show", "tap gaming_ack_icon", "wait 0.5", "show" });
-		string[] s = output.Split("> show");
-		Assert.Contains("tutorial_dialog_label: [ff0000]Tap[-] to avoid RPG damage", s[1]);
-		Assert.Contains("TutorialPanel(Clone)/gaming_ack/gaming_ack_num", s[1]);
-		Assert.Contains("play: Paused, wave 2", s[1]);
+		string[] s = Play.Shows(output);
+		Assert.Contains("tutorial_dialog_label: [ff0000]Tap[-] to avoid RPG damage", s[0]);
+		Assert.Contains("TutorialPanel(Clone)/gaming_ack/gaming_ack_num", s[0]);
+		Assert.Contains("play: Paused, wave 2", s[0]);
 		// The tap ends the hint, resumes play and reaches the defend skill.
-		Assert.Contains("play: Playing, wave 2", s[2]);
-		Assert.Contains(", defending", s[2]);
-		Assert.DoesNotContain("TutorialPanel", s[2]);
+		Assert.Contains("play: Playing, wave 2", s[1]);
+		Assert.Contains(", defending", s[1]);
+		Assert.DoesNotContain("TutorialPanel", s[1]);
 		Assert.Equal("1", play.Pref("T_GameplayRpg"));
 	}
 
@@ -120,32 +120,32 @@ public class TutorialTests
 		var play = new Play();
 		string explo = EnemyTests.Stage(play, 4, new[] { "show",
 			"tap gaming_specialArrow_icon/gaming_di2", "show", "press gaming_act", "wait 1", "release gaming_act", "wait 1", "show" });
-		string[] s = explo.Split("> show");
-		Assert.Contains("tutorial_dialog_label: [ff0000]Tap[-] to pick the explosive arrow", s[1]);
-		Assert.Contains("play: Paused", s[1]);
+		string[] s = Play.Shows(explo);
+		Assert.Contains("tutorial_dialog_label: [ff0000]Tap[-] to pick the explosive arrow", s[0]);
+		Assert.Contains("play: Paused", s[0]);
 		// The copied arrow button picks the explosive arrow; the next hint waits for its shot.
-		Assert.Contains("tutorial_dialog_label: [ff0000]Hold[-] to aim, release to fire", s[2]);
-		Assert.Contains("play: Waiting, wave 0, hp 100/100, arrow ExplosiveShot", s[2]);
-		Assert.Contains("play: Playing, wave 0, hp 100/100, arrow NormalShot, shots 1", s[3]);
+		Assert.Contains("tutorial_dialog_label: [ff0000]Hold[-] to aim, release to fire", s[1]);
+		Assert.Contains("play: Waiting, wave 0, hp 100/100, arrow ExplosiveShot", s[1]);
+		Assert.Contains("play: Playing, wave 0, hp 100/100, arrow NormalShot, shots 1", s[2]);
 		Assert.Equal("1", play.Pref("T_GameplayExploShoot"));
 
 		EnemyTests.ClearBefore(play, 5);
-		s = play.Run(EnemyTests.Next.Concat(new[] { "show", "tap gaming_ack_icon", "wait 0.1", "show" }).ToArray()).Split("> show");
-		Assert.Contains("tutorial_dialog_label: [ff0000]Tap[-] to hold your breath and slow down time", s[1]);
-		Assert.Contains("TutorialPanel(Clone)/gaming_ack/gaming_ack_num: x2", s[1]);
-		Assert.Contains("play: Paused", s[1]);
-		Assert.Contains("PlayingPanel/gaming_ack/gaming_ack_num: x1", s[2]);
-		Assert.Contains("play: Playing", s[2]);
+		s = Play.Shows(play.Run(EnemyTests.Next.Concat(new[] { "show", "tap gaming_ack_icon", "wait 0.1", "show" }).ToArray()));
+		Assert.Contains("tutorial_dialog_label: [ff0000]Tap[-] to hold your breath and slow down time", s[0]);
+		Assert.Contains("TutorialPanel(Clone)/gaming_ack/gaming_ack_num: x2", s[0]);
+		Assert.Contains("play: Paused", s[0]);
+		Assert.Contains("PlayingPanel/gaming_ack/gaming_ack_num: x1", s[1]);
+		Assert.Contains("play: Playing", s[1]);
 		Assert.Equal("1", play.Pref("T_GameplayBreathing"));
 
 		EnemyTests.ClearBefore(play, 6);
-		s = play.Run(EnemyTests.Next.Concat(new[] { "show", "show silentTips(Clone)", "wait 4", "show" }).ToArray()).Split("> show");
-		Assert.Contains("tutorial_dialog_label: Take down All Enemies [ff0000]Undetected[-]!", s[1]);
-		Assert.Contains("play: Paused", s[1]);
-		Assert.Contains("TutorialPanel(Clone)/silentTips(Clone): active", s[2]);
+		s = Play.Shows(play.Run(EnemyTests.Next.Concat(new[] { "show", "show silentTips(Clone)", "wait 4", "show" }).ToArray()));
+		Assert.Contains("tutorial_dialog_label: Take down All Enemies [ff0000]Undetected[-]!", s[0]);
+		Assert.Contains("play: Paused", s[0]);
+		Assert.Contains("TutorialPanel(Clone)/silentTips(Clone): active", s[1]);
 		// Four seconds on, though play is paused, the hint goes and play resumes.
-		Assert.Contains("play: Playing", s[3]);
-		Assert.DoesNotContain("TutorialPanel", s[3]);
+		Assert.Contains("play: Playing", s[2]);
+		Assert.DoesNotContain("TutorialPanel", s[2]);
 		Assert.Equal("1", play.Pref("T_GameplaySilentKill"));
 
 		string again = play.Run(EnemyTests.Next.Append("show").ToArray());
