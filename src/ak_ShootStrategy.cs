@@ -55,8 +55,6 @@ public class ak_ShootStrategy : MonoBehaviour
 	private ArrowType arrowType;
 	private float readyTime = -1f;
 
-	private ak_BaseGameEntity aimedEntity;
-	private Collider aimedCollider;
 
 	public bool Preparing
 	{
@@ -180,8 +178,8 @@ public class ak_ShootStrategy : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Called every frame the button is held: the draw grows to full over the draw time, the
-	/// reticle closes in, and what the reticle is on is reported.
+	/// Called every frame the button is held: the draw grows to full over the draw time and the
+	/// reticle closes in.
 	/// </summary>
 	public void PowerUpBow()
 	{
@@ -192,7 +190,6 @@ public class ak_ShootStrategy : MonoBehaviour
 		drawElapsed += Time.unscaledDeltaTime;
 		power = Mathf.Clamp01(drawElapsed / drawTime());
 		hudReticle.Drawing(power);
-		reportAim();
 	}
 
 	public void ReleaseBow()
@@ -247,12 +244,6 @@ public class ak_ShootStrategy : MonoBehaviour
 		drawElapsed = 0;
 		hudReticle.ExitDraw();
 		getCameraController().StopSway();
-		if (aimedEntity != null)
-		{
-			aimedEntity = null;
-			aimedCollider = null;
-			ak_EventManager.Instance.Post<ak_AimAtEntityEvent>(null);
-		}
 	}
 
 	private float drawTime()
@@ -261,7 +252,19 @@ public class ak_ShootStrategy : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Posts ak_AimAtEntityEvent when the entity under the reticle changes (null for none).
+	/// What the current bow's reticle rests on is reported every frame, drawn or not, so a
+	/// listener that starts later still hears of it.
+	/// </summary>
+	void LateUpdate()
+	{
+		if (SingletonScript<ak_InGameManager>.Instance.GetCurrentShootStrategy() == this)
+		{
+			reportAim();
+		}
+	}
+
+	/// <summary>
+	/// Posts ak_AimAtEntityEvent for the entity under the reticle (null for none).
 	/// </summary>
 	private void reportAim()
 	{
@@ -274,12 +277,6 @@ public class ak_ShootStrategy : MonoBehaviour
 			collider = hit.collider;
 			entity = ak_BaseGameEntity.GetRealEntity(collider.gameObject);
 		}
-		if (entity == aimedEntity && collider == aimedCollider)
-		{
-			return;
-		}
-		aimedEntity = entity;
-		aimedCollider = collider;
 		ak_EventManager.Instance.Post<ak_AimAtEntityEvent>(entity != null ? new ak_AimAtEntityEvent(entity, collider) : null);
 	}
 	#endregion
@@ -307,7 +304,6 @@ public class ak_ShootStrategy : MonoBehaviour
 		// The arrow leaves a little ahead of the eye, clear of the player's own colliders.
 		Vector3 start = eye + forward * 1f;
 
-		manager.AddShootCount();
 		playHand(ShootClip);
 
 		if (arrowType == ArrowType.SplitShot)
@@ -338,7 +334,7 @@ public class ak_ShootStrategy : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Launches one arrow from start so that it drops onto target.
+	/// Launches one arrow from start so that it drops onto target; each arrow counts a shot.
 	/// </summary>
 	private ak_PlayerArrow launch(Vector3 start, Vector3 target, float speed, UpgradeConfig bowUpgrade, UpgradeConfig arrowUpgrade)
 	{
@@ -351,6 +347,7 @@ public class ak_ShootStrategy : MonoBehaviour
 		}
 		dir = dir.normalized;
 
+		SingletonScript<ak_InGameManager>.Instance.AddShootCount();
 		ak_PlayerArrow arrow = SingletonScript<ak_ArrowFactory>.Instance.NewArrow(arrowType, start, Quaternion.LookRotation(dir));
 		arrow.BowUpgrade = bowUpgrade;
 		arrow.ArrowUpgrade = arrowUpgrade;

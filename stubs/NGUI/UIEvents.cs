@@ -69,8 +69,9 @@ public class UICamera : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Touch down (true) or up (false) on the object. The release ends a drag begun while held
-	/// (OnDragEnd) and clicks the object (OnClick) when it was pressed there and not dragged.
+	/// Touch down (true) or up (false) on the object. The release reaches the object that was
+	/// pressed: it ends a drag begun while held (OnDragEnd) and clicks it (OnClick) when the touch
+	/// ends on it and was not dragged.
 	/// </summary>
 	public static void Press(GameObject go, bool pressed)
 	{
@@ -83,12 +84,13 @@ public class UICamera : MonoBehaviour
 			Notify(go, "OnPress", true);
 			return;
 		}
-		bool click = mPressed == go && !mDragStarted;
-		if (mPressed == go && mDragStarted) Notify(go, "OnDragEnd", null);
+		GameObject held = mPressed ?? go;
+		bool click = held == go && !mDragStarted;
+		if (mDragStarted) Notify(held, "OnDragEnd", null);
 		mPressed = null;
 		mDragStarted = false;
-		Notify(go, "OnPress", false);
-		if (click) Notify(go, "OnClick", null);
+		Notify(held, "OnPress", false);
+		if (click) Notify(held, "OnClick", null);
 	}
 
 	/// <summary>

@@ -152,6 +152,8 @@ public static partial class PlayingScene
 	static GameObject archer()
 	{
 		GameObject root = body("Archer", typeof(ak_Enemy), new Vector3(0, 0.8f, 0), new Vector3(0.6f, 1.6f, 0.6f), typeof(ak_ArcherController));
+		// Its model holds the animations it plays, and is what it hides.
+		root.transform.Find("Model").gameObject.AddComponent<Animation>();
 		head(root, "Bip001 Head");
 		ak_EnemyWeaponBow bow = (ak_EnemyWeaponBow)gun(root, typeof(ak_EnemyWeaponBow), "E_weapon_bow");
 		bow.AttackChances = "60,30,10";

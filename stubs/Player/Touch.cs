@@ -18,9 +18,10 @@ public static class Touch
 	/// The active object whose name and parents' names end with the path: on the tutorial panel
 	/// while a tutorial shows it (the copies of its buttons), then under the shown screen, then
 	/// anywhere. A path a blank prefab does not hold is made under the screen's first holder, as
-	/// the prefab would have held it; one that starts with the name of the button a tutorial
-	/// copied (main_mission/main_yellow) is made under that copy. While the tutorial's mask is
-	/// active (shown or not), only the panel is reached (see masked).
+	/// the prefab would have held it, unless the screen holds it hidden (a hidden object takes no
+	/// touch); one that starts with the name of the button a tutorial copied
+	/// (main_mission/main_yellow) is made under that copy. While the tutorial's mask is active
+	/// (shown or not), only the panel is reached (see masked).
 	/// </summary>
 	public static GameObject Find(string path)
 	{
@@ -44,6 +45,10 @@ public static class Touch
 		}
 		if (go == null && state != null && state.PrefabHolders.Count > 0)
 		{
+			if (under(state.go, path, true) != null)
+			{
+				throw new Exception(path + " is hidden");
+			}
 			Transform made = state.PrefabHolders[0].go.transform.Find(path);
 			go = made != null ? made.gameObject : null;
 		}
@@ -88,11 +93,16 @@ public static class Touch
 
 	/// <summary>
 	/// A drag goes to the object's listeners; on one the blank prefab did not hold, to the shown
-	/// screen's holders' OnDrag, as a tap goes to their OnClick.
+	/// screen's holders' OnDrag, as a tap goes to their OnClick. Like a tap, it reaches nothing
+	/// while the UI camera ignores touches.
 	/// </summary>
 	public static void Drag(string path, Vector2 delta)
 	{
 		GameObject go = Find(path);
+		if (UICamera.ignoreAllEvents)
+		{
+			return;
+		}
 		UICamera.Drag(go, delta);
 		ak_NGUIState state = Shown();
 		if (!own<UIEventListener>(go) && state != null && inside(go.transform, state.go.transform))
@@ -134,14 +144,25 @@ public static class Touch
 	/// <summary>
 	/// Under the mask a path reaches the copy of the button when it names something inside the
 	/// original (main_yellow, inside the real main_mission, is the copy's main_yellow, made there
-	/// if the blank copy does not hold it) or something no prefab holds; anything else under the
+	/// if the blank copy does not hold it) or something no prefab holds, shown or hidden, nor any
+	/// of its parents (main_achievements/main_blue names another button); anything else under the
 	/// mask is reached by nothing.
 	/// </summary>
 	static GameObject masked(Transform copied, string path)
 	{
 		string[] names = path.Split('/');
-		Transform[] held = EngineHost.Roots().SelectMany(root => root.GetComponentsInChildren<Transform>()).Where(t => matches(t, names)).ToArray();
-		string relative = copied == null ? null : held.Length == 0 ? path : held.Select(t => inOriginal(t, copied.name)).FirstOrDefault(r => r != null);
+		Transform[] all = EngineHost.Roots().SelectMany(root => root.GetComponentsInChildren<Transform>(true)).ToArray();
+		string relative = copied == null ? null : path;
+		for (int n = names.Length; n > 0 && relative != null; n--)
+		{
+			Transform[] held = all.Where(t => matches(t, names.Take(n).ToArray())).ToArray();
+			if (held.Length > 0)
+			{
+				string inside = held.Select(t => inOriginal(t, copied.name)).FirstOrDefault(r => r != null);
+				relative = inside == null ? null : string.Join("/", new[] { inside }.Concat(names.Skip(n)));
+				break;
+			}
+		}
 		if (relative == null)
 		{
 			throw new Exception("the tutorial's mask is in the way of " + path);
@@ -184,10 +205,10 @@ public static class Touch
 		return false;
 	}
 
-	static GameObject under(GameObject root, string path)
+	static GameObject under(GameObject root, string path, bool includeInactive = false)
 	{
 		string[] names = path.Split('/');
-		return root.GetComponentsInChildren<Transform>()
+		return root.GetComponentsInChildren<Transform>(includeInactive)
 			.Where(t => matches(t, names))
 			.Select(t => t.gameObject)
 			.FirstOrDefault();

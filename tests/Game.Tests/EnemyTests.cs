@@ -26,7 +26,7 @@ public class EnemyTests
 	/// <summary>
 	/// Plays stage n from the map: stage 1 the way a new player does; past it the stages before are
 	/// cleared (a first launch makes the saved game if there is none), then the stage is started
-	/// and the commands run.
+	/// (stage 2 after the upgrades its power asks for) and the commands run.
 	/// </summary>
 	internal static string Stage(Play play, int n, params IEnumerable<string>[] commands)
 	{
@@ -38,7 +38,8 @@ public class EnemyTests
 			}
 			ClearBefore(play, n);
 		}
-		return play.Run((n > 1 ? Start : Play.Stage1).Concat(commands.SelectMany(c => c)).ToArray());
+		string[] start = n == 1 ? Play.Stage1 : n == 2 ? Start.SkipLast(2).Concat(Play.Stage2).ToArray() : Start;
+		return play.Run(start.Concat(commands.SelectMany(c => c)).ToArray());
 	}
 
 	/// <summary>
@@ -134,14 +135,18 @@ public class EnemyTests
 	[Fact]
 	public void G13_TheArcherRunsShootsHidesWhenHitAndDies()
 	{
-		string output = Stage(new Play(), 9, cmd("show", "wait 3", "show", "drag gaming_drag 0 -0.286"), Play.Shoot, cmd("show"), Play.Shoot, cmd("wait 3", "show"));
+		string output = Stage(new Play(), 9, cmd("show", "wait 3", "show", "show Archer(Clone)/Model", "drag gaming_drag 0 -0.286"), Play.Shoot,
+			cmd("show", "show Archer(Clone)/Model"), Play.Shoot, cmd("wait 3", "show"));
 		string[] s = Play.Shows(output);
+		// Hit, it hides its model.
+		Assert.Contains("Archer(Clone)/Model: active", s[2]);
+		Assert.Contains("Archer(Clone)/Model: inactive", s[4]);
 		// It has run from its spawn point (3 m right) to its waypoints, then its arrows hit the player.
 		Assert.Matches("body: drag -?0\\.\\d+ ", Play.Enemy(s[0], "ar1"));
 		Assert.DoesNotContain("hp 100/100", s[1]);
-		Assert.Contains("hp 10/20, up", Play.Enemy(s[2], "ar1"));
-		Assert.Contains("hp 0/20, dead", Play.Enemy(s[3], "ar1"));
-		Assert.Contains("play: Completed", s[3]);
+		Assert.Contains("hp 10/20, up", Play.Enemy(s[3], "ar1"));
+		Assert.Contains("hp 0/20, dead", Play.Enemy(s[5], "ar1"));
+		Assert.Contains("play: Completed", s[5]);
 	}
 
 	[Fact]
@@ -217,7 +222,7 @@ public class EnemyTests
 	/// guard after guard to the same place, and each kill counts.
 	/// </summary>
 	[Fact]
-	public void G21_AWithdrawWaveBacksOffFacingTheEnemiesAndAnEndlessPointSendsGuardAfterGuard()
+	public void G2_G3_AWithdrawWaveBacksOffFacingTheEnemiesAndAnEndlessPointSendsGuardAfterGuard()
 	{
 		string[] s = Play.Shows(Stage(new Play(), 4, Stage4Guard, cmd("wait 1", "show", "wait 2", "drag gaming_drag -2.859 1.941"), Play.Shoot, cmd("show", "wait 0.5"), Play.Shoot, cmd("show")));
 		Assert.Contains("play: Waiting, wave 1", s[0]);
@@ -232,7 +237,7 @@ public class EnemyTests
 	/// the grenade it throws takes 15 more when it reaches the player.
 	/// </summary>
 	[Fact]
-	public void G22_ASoldierRunsWalksAndCrouchesFightsBackWhenHitAndTheGrenadierHurts()
+	public void G10_G15_ASoldierRunsWalksAndCrouchesFightsBackWhenHitAndTheGrenadierHurts()
 	{
 		string[] s = Play.Shows(Stage(new Play(), 4, Stage4Guard, cmd("wait 1.5", "show", "wait 1.5", "show", "drag gaming_drag 0.716 -0.229", "wait 0.1", "press gaming_act", "wait 0.5", "show",
 			"release gaming_act", "wait 2", "show")));
@@ -252,7 +257,7 @@ public class EnemyTests
 	/// (drag -3.569 unfocused), give or take the metre the focus may stray.
 	/// </summary>
 	[Fact]
-	public void G23_ASnipeWaveFocusesItsTarget()
+	public void G2_ASnipeWaveFocusesItsTarget()
 	{
 		string show = Play.Shows(Stage(new Play(), 5, cmd("wait 3", "tap gaming_ack_icon", "drag gaming_drag 0 2.434"), Play.Shoot, cmd("wait 6", "show")))[0];
 		Assert.Contains("play: Playing, wave 1", show);

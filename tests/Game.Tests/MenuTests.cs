@@ -70,7 +70,8 @@ public class MenuTests
 
 	/// <summary>
 	/// Stage 1 cleared and an offer running: the upgrade tutorial's tap over the daily screen closes
-	/// it, which shows the offer and locks the UI, and still opens the weapon screen under the offer.
+	/// it, which shows the offer and locks the UI, and still opens the weapon screen under the offer;
+	/// the user's tap on the weapon screen's upgrade is held while the lock is on.
 	/// </summary>
 	[Fact]
 	public void T2_TheUpgradeTutorialsTapOverTheDailyScreenOpensTheWeaponScreenWhileTheOfferLocksTheUI()
@@ -80,10 +81,13 @@ public class MenuTests
 		play.Query("UPDATE StageConfig SET star_completed = 8 WHERE id = 'stage1'; UPDATE LtoInfo SET triggered = 1 WHERE key = 'lto1'");
 		string timer = "{\"TIMER_LTO_lto1\":{\"end\":\"" + DateTime.UtcNow.AddDays(1).Ticks + "\",\"data\":\"stage1\"}}";
 		File.WriteAllText(Path.Combine(play.Dir, "PlayerPrefs.json"), "{\"TimerManager_BgTimers\":[\"s\"," + JsonSerializer.Serialize(timer) + "]," + play.Prefs().Substring(1));
-		string output = play.Run("wait 1", "show", "tap main_upgrade/main_blue", "wait 1", "show");
+		string output = play.Run("wait 1", "show", "tap main_upgrade/main_blue", "wait 0.4", "show", "tap upgrade_start_green", "wait 1", "show");
 
 		Assert.Contains("screen: ak_DailyState < ak_MenuState\n", After(output, "show", 1));
-		Assert.Contains("screen: ak_LtoState < ak_WeaponUpgradeState\n", After(output, "show", 2));
+		Assert.Contains("screen: ak_WeaponUpgradeState\n", After(output, "show", 2));
+		Assert.Contains("screen: ak_LtoState < ak_WeaponUpgradeState\n", After(output, "show", 3));
+		Assert.DoesNotContain("Bow_Upgrade", output);
+		Assert.Equal(1, play.Query("SELECT level FROM WeaponInfo WHERE id = 'P_weapon_05'"));
 	}
 
 	[Fact]

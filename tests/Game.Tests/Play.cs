@@ -23,6 +23,15 @@ public class Play
 	public static readonly string[] Stage1 = { "tap main_yellow", "wait 1", "tap level_bg", "wait 1", "tap level_yellow", "wait 3" };
 
 	/// <summary>
+	/// Stage 2 (power 96) from the stage map, short of its power: the UPGRADE band's button opens
+	/// the weapon screen, whose hints upgrade the bow and the arrow (power 115); back closes the
+	/// full-screen ad still up (the claimed reward's or the complete screen's), and back again
+	/// returns to the map, where START shows.
+	/// </summary>
+	public static readonly string[] Stage2 = { "tap level_green", "wait 1", "tap upgrade_upgrade/upgrade_start_green", "wait 1", "tap upgrade_arrow/upgrade_bow_blue_bg", "wait 1",
+		"tap upgrade_upgrade/upgrade_start_green", "wait 1", "back", "wait 1", "back", "wait 1", "tap level_yellow", "wait 3" };
+
+	/// <summary>
 	/// A shot at the reticle: draw for a second, release, let the arrow fly.
 	/// </summary>
 	public static readonly string[] Shoot = { "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 1" };

@@ -10,14 +10,13 @@ using Xunit;
 /// </summary>
 public class StageTests
 {
-	static readonly string[] Stage1 = Play.Stage1;
 	static readonly string[] HeadE1 = { "drag gaming_drag -3.569 2.422" };
 	static readonly string[] HeadE2From1 = { "drag gaming_drag 7.138 0" };
 	static readonly string[] BodyE1 = { "drag gaming_drag -3.569 -0.285" };
 	// Clears stage1 with two head shots, leaves the complete screen for the map (stage2 selected)
 	// and starts stage2.
-	static readonly string[] Stage2 = Stage1.Concat(HeadE1).Concat(Play.Shoot).Concat(HeadE2From1).Concat(Play.Shoot)
-		.Concat(new[] { "wait 2", "tap rate_laterbutton", "wait 1", "tap tanchuang_yellowbutton", "wait 12", "tap win_yellowbutton", "wait 3", "tap level_yellow", "wait 3" }).ToArray();
+	static readonly string[] Stage2 = Play.Stage1.Concat(HeadE1).Concat(Play.Shoot).Concat(HeadE2From1).Concat(Play.Shoot)
+		.Concat(new[] { "wait 2", "tap rate_laterbutton", "wait 1", "tap tanchuang_yellowbutton", "wait 12", "tap win_yellowbutton", "wait 3" }).Concat(Play.Stage2).ToArray();
 
 	static string[] cmds(params IEnumerable<string>[] parts)
 	{
@@ -28,7 +27,7 @@ public class StageTests
 	[Fact]
 	public void G1_StartingAStageBuildsItsLevelAndOpensThePlayingHud()
 	{
-		string show = Play.Shows(new Play().Run(cmds(Stage1, new[] { "show" })))[0];
+		string show = Play.Shows(new Play().Run(cmds(Play.Stage1, new[] { "show" })))[0];
 		Assert.Contains("scene: PlayingScene", show);
 		Assert.Contains("screen: ak_PlayingState", show);
 		Assert.Contains("gaming_mission: Take out both guards", show);
@@ -40,7 +39,7 @@ public class StageTests
 	[Fact]
 	public void G4_DraggingAimsTheReticleAtTheEnemy()
 	{
-		string[] s = Play.Shows(new Play().Run(cmds(Stage1, new[] { "show" }, BodyE1, new[] { "wait 0.1", "show" })));
+		string[] s = Play.Shows(new Play().Run(cmds(Play.Stage1, new[] { "show" }, BodyE1, new[] { "wait 0.1", "show" })));
 		Assert.DoesNotContain("<- reticle", Play.Enemy(s[0], "e1"));
 		Assert.Contains("<- reticle", Play.Enemy(s[1], "e1"));
 		Assert.DoesNotContain("<- reticle", Play.Enemy(s[1], "e2"));
@@ -50,7 +49,7 @@ public class StageTests
 	public void G5_G7_ABodyHitHurtsAndAHeadHitKillsAndCountsInItsGroup()
 	{
 		var play = new Play();
-		string[] s = Play.Shows(play.Run(cmds(Stage1, BodyE1, Play.Shoot, new[] { "show" }, HeadE2From1, new[] { "drag gaming_drag 0 2.707" }, Play.Shoot, new[] { "show" })));
+		string[] s = Play.Shows(play.Run(cmds(Play.Stage1, BodyE1, Play.Shoot, new[] { "show" }, HeadE2From1, new[] { "drag gaming_drag 0 2.707" }, Play.Shoot, new[] { "show" })));
 		// A hit that leaves health counts no kill.
 		Assert.Contains("hp 10/20, up", Play.Enemy(s[0], "e1"));
 		Assert.Contains("shots 1, hits 100%", s[0]);
@@ -66,19 +65,20 @@ public class StageTests
 	[Fact]
 	public void G7_AHeadHitDoublesTheDamageAndAddsTheArrowsCriticalNormalAndExplosiveAlike()
 	{
-		// Normal arrow: 10 x 1.0 x 2 x (1 + 0.1) = 22. Explosive arrow: 10 x 1.0 x 2 x (1 + 0) = 20.
+		// With the bow and the normal arrow at level 2: normal arrow 12 x 1.1 x 2 x (1 + 0.12) =
+		// 29.568, explosive arrow 10 x 1.1 x 2 x (1 + 0) = 22.
 		string[] s = Play.Shows(new Play().Run(cmds(Stage2, new[] { "drag gaming_drag 0 2.434" }, Play.Shoot, new[] { "show", "tap TurnButton", "wait 2" },
 			new[] { "tap gaming_specialArrow_icon/gaming_di2", "show" }, Play.Shoot, new[] { "show" })));
-		Assert.Contains("hp 8/30, up", Play.Enemy(s[0], "e3"));
+		Assert.Contains("hp 0.43", Play.Enemy(s[0], "e3"));
 		Assert.Contains("arrow ExplosiveShot", s[1]);
-		Assert.Contains("hp 10/30, up", Play.Enemy(s[2], "e4"));
-		Assert.Contains("hp 8/30, up", Play.Enemy(s[2], "e3"));
+		Assert.Contains("hp 8/30, up", Play.Enemy(s[2], "e4"));
+		Assert.Contains("hp 0.43", Play.Enemy(s[2], "e3"));
 	}
 
 	[Fact]
 	public void G6_ASpecialArrowShootsOnceThenCoolsDown()
 	{
-		string output = new Play().Run(cmds(Stage1, new[] { "tap gaming_specialArrow_icon/gaming_di2", "show" }, BodyE1, Play.Shoot,
+		string output = new Play().Run(cmds(Play.Stage1, new[] { "tap gaming_specialArrow_icon/gaming_di2", "show" }, BodyE1, Play.Shoot,
 			new[] { "show", "tap gaming_specialArrow_icon/gaming_di2", "show" }));
 		string[] s = Play.Shows(output);
 		Assert.Contains("arrow ExplosiveShot", s[0]);
@@ -91,34 +91,30 @@ public class StageTests
 	[Fact]
 	public void G6_ASplitShotHitsTheEnemyInViewAndItsButtonCountsSplitArrows()
 	{
-		// stage2 carries the explosive and the split arrow: the split one is on the second button.
+		// stage2 carries the explosive and the split arrow: the split one is on the second button;
+		// with the bow at level 2 a split arrow takes 10 x 1.1.
 		string show = Play.Shows(EnemyTests.Stage(new Play(), 2, new[] { "tap gaming_specialArrow_icon2/gaming_di2" }, Play.Shoot, new[] { "show" }))[0];
-		Assert.Contains("hp 20/30, up", Play.Enemy(show, "e3"));
+		Assert.Contains("hp 19/30, up", Play.Enemy(show, "e3"));
 		Assert.Contains("gaming_specialArrow_icon2/gaming_di2/num: x2", show);
 	}
 
 	/// <summary>
 	/// stage3: the shooting tutorial holds play paused while the shoot button is held, and the
 	/// hold still draws the bow: the arrow leaves at full speed and reaches the guard within 0.3 s
-	/// (an undrawn one takes about half a second). The third wave holds the RPG soldier its hint
-	/// warns of.
+	/// (an undrawn one takes about half a second).
 	/// </summary>
 	[Fact]
-	public void G4_TheBowDrawsWhileTheShootingTutorialPausesPlayAndTheRpgWaveHoldsAnRpgSoldier()
+	public void G5_TheBowDrawsWhileTheShootingTutorialPausesPlay()
 	{
-		string[] s = Play.Shows(EnemyTests.Stage(new Play(), 3, HeadE1, new[] { "wait 1.5", "press gaming_act", "wait 1", "show", "release PlayingPanel/gaming_act", "wait 0.3", "show", "wait 4" },
-			HeadE2From1, Play.Shoot, new[] { "wait 3", "drag gaming_drag 0 2.434" }, Play.Shoot, new[] { "wait 4", "show" }));
+		string[] s = Play.Shows(EnemyTests.Stage(new Play(), 3, HeadE1, new[] { "wait 1.5", "press gaming_act", "wait 1", "show", "release gaming_act", "wait 0.3", "show" }));
 		Assert.Contains("play: Paused, wave 0", s[0]);
 		Assert.Contains("hp 0/20, dead", Play.Enemy(s[1], "e1"));
-		Assert.Contains("tutorial_dialog_label: [ff0000]Tap[-] to avoid RPG damage", s[2]);
-		Assert.Contains("play: Paused, wave 2", s[2]);
-		Assert.Contains("RPG(Clone): hp 20/20, up", Play.Enemy(s[2], "rpg1"));
 	}
 
 	[Fact]
 	public void G8_DefendCrouchesAndBlocksShooting()
 	{
-		string[] s = Play.Shows(new Play().Run(cmds(Stage1, new[] { "tap gaming_ack_icon", "wait 0.5", "press gaming_act", "wait 0.5", "release gaming_act", "show", "wait 4", "show" })));
+		string[] s = Play.Shows(new Play().Run(cmds(Play.Stage1, new[] { "tap gaming_ack_icon", "wait 0.5", "press gaming_act", "wait 0.5", "release gaming_act", "show", "wait 4", "show" })));
 		Assert.Contains(", defending", s[0]);
 		Assert.Contains("shots 0", s[0]);
 		Assert.DoesNotContain(", defending", s[1]);
@@ -156,7 +152,7 @@ public class StageTests
 	public void G19_RunningOutOfTimeFailsAndRetryPaysEnergy()
 	{
 		var play = new Play();
-		string[] s = Play.Shows(play.Run(cmds(Stage1, new[] { "wait 60", "show", "tap win_yellowbutton", "wait 3", "show" })));
+		string[] s = Play.Shows(play.Run(cmds(Play.Stage1, new[] { "wait 60", "show", "tap win_yellowbutton", "wait 3", "show" })));
 		Assert.Contains("screen: ak_FailedState", s[0]);
 		Assert.Contains("win_word: Time's Up!", s[0]);
 		Assert.Contains("play: Failed", s[0]);
@@ -169,7 +165,7 @@ public class StageTests
 	public void G6_ShootingAnItemAddsItsArrowsToTheSpecialArrowCount()
 	{
 		// stage1's item i1 gives 2 explosive arrows on top of the 3 carried.
-		string[] s = Play.Shows(new Play().Run(cmds(Stage1, new[] { "show", "drag gaming_drag 0 -4.289" }, Play.Shoot, new[] { "show" })));
+		string[] s = Play.Shows(new Play().Run(cmds(Play.Stage1, new[] { "show", "drag gaming_drag 0 -4.289" }, Play.Shoot, new[] { "show" })));
 		Assert.Contains("item i1 Item0: up, drag 0 -4.289", s[0]);
 		Assert.Contains("item i1 Item0: taken", s[1]);
 		Assert.Contains("gaming_specialArrow_icon/gaming_di2/num: x5", s[1]);

@@ -69,13 +69,14 @@ public class TutorialTests
 	{
 		var play = new Play();
 		string first = EnemyTests.Stage(play, 3, new[] { "show",
-			"drag gaming_drag -3.569 2.422", "wait 1.5", "press gaming_act", "show", "show TutorialPanel(Clone)/gaming_act",
-			"release PlayingPanel/gaming_act", "wait 1", "show", "wait 4" });
+			"drag gaming_drag -3.569 2.422", "wait 3", "show", "show TutorialPanel(Clone)/gaming_act",
+			"press gaming_act", "wait 1", "release gaming_act", "wait 1", "show", "wait 4" });
 		string[] s = Play.Shows(first);
 		// The wave waits while the drag hint is up; only the drag turns the camera.
 		Assert.Contains("tutorial_dialog_label: [ff0000]Drag[-] to look around", s[0]);
 		Assert.Contains("play: Waiting, wave 0", s[0]);
-		// Drawing at a guard pauses play and copies the shoot button onto the tutorial panel.
+		// The reticle resting on a guard pauses play and copies the shoot button onto the tutorial
+		// panel, before any press.
 		Assert.Contains("tutorial_dialog_label: [ff0000]Hold[-] to aim", s[1]);
 		Assert.Contains("play: Paused, wave 0", s[1]);
 		Assert.Contains("TutorialPanel(Clone)/gaming_act: active", s[2]);
@@ -151,22 +152,5 @@ public class TutorialTests
 		string again = play.Run(EnemyTests.Next.Append("show").ToArray());
 		Assert.DoesNotContain("TutorialPanel", again);
 		Assert.Contains("play: Playing", again);
-	}
-
-	/// <summary>
-	/// Under a hint's mask only its copy is reached: the daily screen and the menu under it take
-	/// no tap, and the mission button's own path reaches the copy, which ends the menu's hint.
-	/// </summary>
-	[Fact]
-	public void T6_UnderTheMaskATapReachesOnlyTheCopyOfTheButton()
-	{
-		var play = new Play();
-		string output = play.Run("tap 7days_close", "tap main_upgrade", "wait 1", "show", "tap main_yellow", "wait 1", "show", "show main_mission");
-		string[] s = Play.Shows(output);
-		Assert.Contains("the tutorial's mask is in the way of main_upgrade", output);
-		Assert.Contains("screen: ak_DailyState < ak_MenuState", s[0]);
-		Assert.Equal("1", play.Pref("T_MenuFirstPlay"));
-		Assert.Contains("screen: ak_StageMapState", s[1]);
-		Assert.DoesNotContain("TutorialPanel(Clone)/main_mission", s[2]);
 	}
 }

@@ -108,7 +108,7 @@ public class WeaponTests
 	}
 
 	[Fact]
-	public void U14_DraggingThePreviewTurnsTheModel()
+	public void U11_DraggingThePreviewTurnsTheModel()
 	{
 		// 30 pixels at 160 dpi, 30 degrees an inch.
 		string output = Run(new Play(), Screen, "wait 1", "drag bowArrowTexture 30 0", "show BowPivot");
