@@ -151,24 +151,24 @@ public class EnemyTests
 			cmd("wait 3", "show")));
 		Assert.Contains("ai: car1 Move, drv1 Attack", s[1]);
 		Assert.Contains(", in car1", Play.Enemy(s[1], "drv1"));
-		Assert.Contains("hp 20/20, up", Play.Enemy(s[2], "car1"));
-		Assert.Contains("hp 15/20, up", Play.Enemy(s[3], "car1"));
-		Assert.Contains("hp 0/20, dead", Play.Enemy(s[4], "drv1"));
-		Assert.Contains("hp 15/20, dead", Play.Enemy(s[4], "car1"));
+		Assert.Contains("hp 15/15, up", Play.Enemy(s[2], "car1"));
+		Assert.Contains("hp 10/15, up", Play.Enemy(s[3], "car1"));
+		Assert.Contains("hp 0/15, dead", Play.Enemy(s[4], "drv1"));
+		Assert.Contains("hp 10/15, dead", Play.Enemy(s[4], "car1"));
 		Assert.Contains("play: Completed", s[4]);
 	}
 
 	/// <summary>
-	/// Stage 10 is won the other way too: four explosive arrows, each cooled down, destroy the jeep
-	/// (its blast takes 5) while its driver is hidden, never killed.
+	/// Stage 10 is won the other way too: the stage's three explosive arrows, each cooled down,
+	/// destroy the jeep (15 HP, each blast takes 5) while its driver is hidden, never killed.
 	/// </summary>
 	[Fact]
 	public void G14_DestroyingTheJeepWinsTheStage()
 	{
 		string[] blast = { "tap gaming_specialArrow_icon/gaming_di2", "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 11" };
-		string show = Play.Shows(Stage(new Play(), 10, cmd("wait 4", "drag gaming_drag 0 -0.573"), blast, blast, blast, blast, cmd("show")))[0];
-		Assert.Contains("hp 0/20, dead", Play.Enemy(show, "car1"));
-		Assert.Contains("hp 20/20", Play.Enemy(show, "drv1"));
+		string show = Play.Shows(Stage(new Play(), 10, cmd("wait 4", "drag gaming_drag 0 -0.573"), blast, blast, blast, cmd("show")))[0];
+		Assert.Contains("hp 0/15, dead", Play.Enemy(show, "car1"));
+		Assert.Contains("hp 15/15", Play.Enemy(show, "drv1"));
 		Assert.Contains("play: Completed", show);
 	}
 

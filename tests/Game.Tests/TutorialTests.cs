@@ -102,15 +102,19 @@ public class TutorialTests
 			"drag gaming_drag -3.569 2.422", "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 1",
 			"drag gaming_drag 7.138 0", "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 4",
 			"drag gaming_drag 0 2.434", "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 4",
-			"show", "tap gaming_ack_icon", "wait 0.5", "show" });
+			"show", "tap gaming_ack_icon", "wait 0.5", "show", "wait 6.4", "show" });
 		string[] s = Play.Shows(output);
 		Assert.Contains("tutorial_dialog_label: [ff0000]Tap[-] to avoid RPG damage", s[0]);
 		Assert.Contains("TutorialPanel(Clone)/gaming_ack/gaming_ack_num", s[0]);
 		Assert.Contains("play: Paused, wave 2", s[0]);
+		Assert.Contains("RPG(Clone): hp 20/20, up", Play.Enemy(s[0], "rpg2"));
 		// The tap ends the hint, resumes play and reaches the defend skill.
 		Assert.Contains("play: Playing, wave 2", s[1]);
 		Assert.Contains(", defending", s[1]);
 		Assert.DoesNotContain("TutorialPanel", s[1]);
+		// The RPG's missile lands inside that crouch (about 2.5 s after the tap) and misses; seven
+		// seconds on, before its next one lands, the player is unhurt.
+		Assert.Contains("play: Playing, wave 2, hp 100/100", s[2]);
 		Assert.Equal("1", play.Pref("T_GameplayRpg"));
 	}
 
