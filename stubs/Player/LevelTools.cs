@@ -1,7 +1,8 @@
 // Part of the start (stand-in for the engine's level editor, its tools only): exports the loaded
 // stage, and builds a game zone from a level file to export it whole or split at wave indexes.
 // Both write under Application.dataPath/Resources/Levels, as the editor does; the zone is built in
-// the stage's scene, which holds the player its waves look for.
+// the stage's scene in edit mode (none of its scripts runs) and destroyed once written, so the
+// running stage is left as it was.
 using System;
 using UnityEngine;
 
@@ -22,17 +23,26 @@ public static class LevelTools
 	public static void Zone(string level, string name, string indexes)
 	{
 		loaded();
+		EngineHost.EditMode = true;
 		ak_GameZone zone = new GameObject("GameZone").AddComponent<ak_GameZone>();
-		zone.StageId = name;
-		zone.Generate("Levels/" + level);
-		if (indexes == null)
+		try
 		{
-			zone.ExportAsJson();
+			zone.StageId = name;
+			zone.Generate("Levels/" + level);
+			if (indexes == null)
+			{
+				zone.ExportAsJson();
+			}
+			else
+			{
+				zone.SeperatintIndexesStr = indexes;
+				zone.SeprateStages();
+			}
 		}
-		else
+		finally
 		{
-			zone.SeperatintIndexesStr = indexes;
-			zone.SeprateStages();
+			UnityEngine.Object.DestroyImmediate(zone.gameObject);
+			EngineHost.EditMode = false;
 		}
 	}
 

@@ -20,6 +20,8 @@ namespace UnityEngine
 	///                              loadedLevelName is set: the host creates that scene's objects here. LoadLevel outside
 	///                              a frame loads at once; inside a frame, and LoadLevelAsync always, at the frame's end.
 	///   QuitRequested              set by Application.Quit.
+	///   EditMode                   while set, objects that become active get no Awake or OnEnable (the editor's edit
+	///                              mode), so their scripts never run (Start and later messages need Awake).
 	///   KeyUp(key)                 Input.GetKeyUp(key) is true during the next frame only.
 	///   Roots()                    the root objects of the scene (active or not; no templates).
 	///   AddPrefab(path, go)        the host's stand-in for a prefab shipped under Resources: go (built inactive) becomes an
@@ -39,6 +41,7 @@ namespace UnityEngine
 
 		public static event Action<string> SceneLoaded;
 		public static bool QuitRequested { get; internal set; }
+		public static bool EditMode;
 
 		public static void Reset(string persistentDataPath)
 		{
@@ -232,9 +235,11 @@ namespace UnityEngine
 				StartCoroutine(mb, routine, method);
 		}
 
-		// The object just became active in the scene: Awake (once) and OnEnable for each script.
+		// The object just became active in the scene: Awake (once) and OnEnable for each script; none in edit mode.
 		internal static void BecameLive(GameObject go)
 		{
+			if (EditMode)
+				return;
 			foreach (Component c in go.m_Components.ToArray())
 			{
 				MonoBehaviour mb = c as MonoBehaviour;

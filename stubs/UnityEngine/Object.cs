@@ -61,6 +61,12 @@ namespace UnityEngine
 				EngineHost.s_DestroyQueue.Add(obj);
 		}
 
+		/// <summary>Destroyed at once, as in the editor's edit mode.</summary>
+		public static void DestroyImmediate(Object obj)
+		{
+			EngineHost.DestroyNow(obj);
+		}
+
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target is Component ? ((Component)target).m_GameObject : (GameObject)target;

@@ -16,8 +16,10 @@ public class EditorTests
 		{
 			File.Delete(Path.Combine(levels, file + ".txt"));
 		}
-		new Play().Run("tap main_mission/main_yellow", "wait 1", "tap level_bg", "wait 1", "tap level_start/level_yellow", "wait 3",
-			"export", "zone StageLoader EditorStage", "zone RC0_shoot_01 EditorWhole", "zone RC0_shoot_01 EditorPart 0,2");
+		string output = new Play().Run("tap main_mission/main_yellow", "wait 1", "tap level_bg", "wait 1", "tap level_start/level_yellow", "wait 3",
+			"export", "zone StageLoader EditorStage", "zone RC0_shoot_01 EditorWhole", "zone RC0_shoot_01 EditorPart 0,2", "wait 1", "show");
+		// The zones were built without playing them: stage 1's 60 s countdown still runs.
+		Assert.Matches(@"gaming_time: \d+:\d+ s", Play.Shows(output)[0]);
 		Func<string, JsonNode> level = name => JsonNode.Parse(File.ReadAllText(Path.Combine(levels, name + ".txt")));
 
 		// Stage 1 (a spawn point without target points) exported, then read back into a zone.
