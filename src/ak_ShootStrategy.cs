@@ -55,7 +55,6 @@ public class ak_ShootStrategy : MonoBehaviour
 	private ArrowType arrowType;
 	private float readyTime = -1f;
 
-
 	public bool Preparing
 	{
 		get { return preparing; }

@@ -21,8 +21,7 @@ public class ResultTests
 	/// Stage 1 cleared, its complete screen's next button, then stage 2 started (energy 10 - 1 - 2
 	/// = 7); back closes the ad shown at its start.
 	/// </summary>
-	static readonly string[] Stage2 = ClearStage1.Concat(new[] { "tap tanchuang_yellowbutton", "wait 12", "tap win_yellowbutton", "wait 3" })
-		.Concat(Play.Stage2).Concat(new[] { "back", "wait 1" }).ToArray();
+	static readonly string[] Stage2 = StageTests.Stage2.Concat(new[] { "back", "wait 1" }).ToArray();
 
 	static string playLine(string show)
 	{

@@ -15,7 +15,7 @@ public class StageTests
 	static readonly string[] BodyE1 = { "drag gaming_drag -3.569 -0.285" };
 	// Clears stage1 with two head shots, leaves the complete screen for the map (stage2 selected)
 	// and starts stage2.
-	static readonly string[] Stage2 = Play.Stage1.Concat(HeadE1).Concat(Play.Shoot).Concat(HeadE2From1).Concat(Play.Shoot)
+	internal static readonly string[] Stage2 = Play.Stage1.Concat(HeadE1).Concat(Play.Shoot).Concat(HeadE2From1).Concat(Play.Shoot)
 		.Concat(new[] { "wait 2", "tap rate_laterbutton", "wait 1", "tap tanchuang_yellowbutton", "wait 12", "tap win_yellowbutton", "wait 3" }).Concat(Play.Stage2).ToArray();
 
 	static string[] cmds(params IEnumerable<string>[] parts)
