@@ -43,6 +43,9 @@ public class UICamera : MonoBehaviour
 	static GameObject mPressed;
 	static bool mDragStarted;
 
+	/// <summary>The object held by a press not yet released, else null.</summary>
+	public static GameObject heldObject { get { return mPressed; } }
+
 	/// <summary>The camera that handled the last event, else the first UI camera, else the main camera.</summary>
 	public static Camera currentCamera
 	{

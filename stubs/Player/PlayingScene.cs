@@ -93,10 +93,11 @@ public static partial class PlayingScene
 	/// <summary>
 	/// The (blank) playing panel holds the HUD: ak_PlayingUIManager with the widgets it is wired
 	/// to (the hurt flash, the player, elite and enemy bar holders, the turn button, the flying
-	/// item icon, the tips and the reticle), the drag surface with ak_SimpleConctrol, the shoot
-	/// button gaming_act with ak_SimpleButton, and the special-arrow buttons with ak_ArrowButton
-	/// wired to their cool-down fills and count label (the playing state gives each its kind). The
-	/// panel's buttons reach the playing state through NGUIClick.
+	/// item icon, the tips and the reticle, an ak_HanzouReticle with its draw circle and its head
+	/// marker red), the drag surface with ak_SimpleConctrol, the shoot button gaming_act with
+	/// ak_SimpleButton, and the special-arrow buttons with ak_ArrowButton wired to their cool-down
+	/// fills and count label (the playing state gives each its kind). The panel's buttons reach
+	/// the playing state through NGUIClick.
 	/// </summary>
 	static void Hud()
 	{
@@ -115,7 +116,10 @@ public static partial class PlayingScene
 		ui.ItemIcon.SetActive(false);
 		ui.GamingTips = child(panel, "GamingTips");
 		child(ui.GamingTips, "GamingTipsLabel", typeof(UILabel));
-		ui.Reticle = child(panel, "Reticle", typeof(ak_UIReticle)).GetComponent<ak_UIReticle>();
+		ak_HanzouReticle reticle = child(panel, "Reticle", typeof(ak_HanzouReticle)).GetComponent<ak_HanzouReticle>();
+		reticle.Circle = child(reticle.gameObject, "Circle", typeof(UISprite));
+		child(reticle.gameObject, "red", typeof(UISprite));
+		ui.Reticle = reticle;
 		child(panel, "gaming_drag", typeof(ak_SimpleConctrol));
 		child(panel, "gaming_act", typeof(ak_SimpleButton));
 		foreach (string path in new string[] { "gaming_specialArrow_icon/gaming_di2", "gaming_specialArrow_icon2/gaming_di2" })

@@ -82,7 +82,8 @@ public static class Program
 			UICamera.Press(Touch.Find(words[1]), true);
 			break;
 		case "release":
-			UICamera.Press(Touch.Find(words[1]), false);
+			// Lifting the finger lets go of what is held, whatever the path names.
+			UICamera.Press(UICamera.heldObject ?? Touch.Find(words[1]), false);
 			break;
 		case "drag":
 			Touch.Drag(words[1], new Vector2(float.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture)));

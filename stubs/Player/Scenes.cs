@@ -29,9 +29,10 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// Slots a screen counts among a prefab's children instead of finding them by name: the blank
-	/// prefab is given them as the prefab holds them (the shop's six item slots, one per Bucks and
-	/// Golds row).
+	/// Parts a screen counts among a prefab's children, or shows and hides with their band, instead
+	/// of finding them by name: the blank prefab is given them as the prefab holds them (the shop's
+	/// six item slots, one per Bucks and Golds row; the stage map's start, warning and upgrade
+	/// buttons inside their bands).
 	/// </summary>
 	static void PrefabSlots()
 	{
@@ -39,6 +40,11 @@ public static class Scenes
 		for (int i = 1; i <= 6; i++)
 		{
 			shop.Find("shop_items/shop_items/shop_item" + i + "/shop_di");
+		}
+		Transform bands = ((GameObject)Resources.Load("Prefabs/UI/StageMapPanel")).transform.Find("level_missionmessage_panel/level_bunnon");
+		foreach (string button in new string[] { "level_start/level_yellow", "level_dangers/level_red", "level_upgrade/level_green" })
+		{
+			bands.Find(button);
 		}
 	}
 

@@ -18,10 +18,10 @@ public static class Touch
 	/// The active object whose name and parents' names end with the path: on the tutorial panel
 	/// while a tutorial shows it (the copies of its buttons), then under the shown screen, then
 	/// anywhere. A path a blank prefab does not hold is made under the screen's first holder, as
-	/// the prefab would have held it, unless the screen holds it hidden (a hidden object takes no
-	/// touch); one that starts with the name of the button a tutorial copied
-	/// (main_mission/main_yellow) is made under that copy. While the tutorial's mask is active
-	/// (shown or not), only the panel is reached (see masked).
+	/// the prefab would have held it, unless the screen holds it, or a part it names, hidden and
+	/// nowhere shown (a hidden object and what is inside it take no touch); one that starts with
+	/// the name of the button a tutorial copied (main_mission/main_yellow) is made under that copy.
+	/// While the tutorial's mask is active (shown or not), only the panel is reached (see masked).
 	/// </summary>
 	public static GameObject Find(string path)
 	{
@@ -45,9 +45,14 @@ public static class Touch
 		}
 		if (go == null && state != null && state.PrefabHolders.Count > 0)
 		{
-			if (under(state.go, path, true) != null)
+			string[] names = path.Split('/');
+			for (int n = names.Length; n > 0; n--)
 			{
-				throw new Exception(path + " is hidden");
+				string part = string.Join("/", names.Take(n));
+				if (under(state.go, part) == null && under(state.go, part, true) != null)
+				{
+					throw new Exception(part + " is hidden");
+				}
 			}
 			Transform made = state.PrefabHolders[0].go.transform.Find(path);
 			go = made != null ? made.gameObject : null;
@@ -63,15 +68,15 @@ public static class Touch
 	/// A button wired by the screen (a listener or a click relay) gets the toolkit's tap; one the
 	/// blank prefab did not hold gets what it would have reached: on the tutorial panel the
 	/// tutorial's OnClick (the relay a copy is given), elsewhere the shown screen's OnClick and its
-	/// holders' OnClick. While the UI camera ignores touches, nothing is reached.
+	/// holders' OnClick. While the UI camera ignores touches, nothing is found, made or reached.
 	/// </summary>
 	public static void Tap(string path)
 	{
-		GameObject go = Find(path);
 		if (UICamera.ignoreAllEvents)
 		{
 			return;
 		}
+		GameObject go = Find(path);
 		bool wired = own<UIEventListener>(go) || own<NGUIClick>(go);
 		UICamera.Tap(go);
 		Transform panel = tutorialPanel();
@@ -93,16 +98,16 @@ public static class Touch
 
 	/// <summary>
 	/// A drag goes to the object's listeners; on one the blank prefab did not hold, to the shown
-	/// screen's holders' OnDrag, as a tap goes to their OnClick. Like a tap, it reaches nothing
-	/// while the UI camera ignores touches.
+	/// screen's holders' OnDrag, as a tap goes to their OnClick. Like a tap, it finds, makes and
+	/// reaches nothing while the UI camera ignores touches.
 	/// </summary>
 	public static void Drag(string path, Vector2 delta)
 	{
-		GameObject go = Find(path);
 		if (UICamera.ignoreAllEvents)
 		{
 			return;
 		}
+		GameObject go = Find(path);
 		UICamera.Drag(go, delta);
 		ak_NGUIState state = Shown();
 		if (!own<UIEventListener>(go) && state != null && inside(go.transform, state.go.transform))

@@ -37,12 +37,16 @@ public class StageTests
 	}
 
 	[Fact]
-	public void G4_DraggingAimsTheReticleAtTheEnemy()
+	public void G4_DraggingAimsTheReticleAtTheEnemyAndItsHeadShowsTheRedMarker()
 	{
-		string[] s = Play.Shows(new Play().Run(cmds(Play.Stage1, new[] { "show" }, BodyE1, new[] { "wait 0.1", "show" })));
+		string[] s = Play.Shows(new Play().Run(cmds(Play.Stage1, new[] { "show" }, BodyE1,
+			new[] { "wait 0.1", "show", "show Reticle/red", "drag gaming_drag 0 2.707", "wait 0.1", "show Reticle/red" })));
 		Assert.DoesNotContain("<- reticle", Play.Enemy(s[0], "e1"));
 		Assert.Contains("<- reticle", Play.Enemy(s[1], "e1"));
 		Assert.DoesNotContain("<- reticle", Play.Enemy(s[1], "e2"));
+		// ak_HanzouReticle's head marker: off on e1's body, on once the reticle rests on its head.
+		Assert.Matches("Reticle/red: active, sprite \\S* off", s[2]);
+		Assert.Matches("Reticle/red: active, sprite \\S* on", s[3]);
 	}
 
 	[Fact]
@@ -89,12 +93,18 @@ public class StageTests
 	}
 
 	[Fact]
-	public void G6_ASplitShotHitsTheEnemyInViewAndItsButtonCountsSplitArrows()
+	public void G6_ASplitVolleyHitsEachEnemyInViewCountingAShotPerArrowAndItsButtonCountsSplitArrows()
 	{
-		// stage2 carries the explosive and the split arrow: the split one is on the second button;
-		// with the bow at level 2 a split arrow takes 10 x 1.1.
-		string show = Play.Shows(EnemyTests.Stage(new Play(), 2, new[] { "tap gaming_specialArrow_icon2/gaming_di2" }, Play.Shoot, new[] { "show" }))[0];
-		Assert.Contains("hp 19/30, up", Play.Enemy(show, "e3"));
+		// stage2 carries the split arrow but never two enemies in view; here the saved stage1 row
+		// carries it on the second button, with both guards in view: one volley, one arrow each,
+		// 10 x 1.0 apiece.
+		var play = new Play();
+		play.Run("quit");
+		play.Query("UPDATE StageConfig SET arrow_types = '1,2' WHERE id = 'stage1'");
+		string show = Play.Shows(play.Run(cmds(Play.Stage1, new[] { "tap gaming_specialArrow_icon2/gaming_di2" }, BodyE1, Play.Shoot, new[] { "show" })))[0];
+		Assert.Contains("hp 10/20, up", Play.Enemy(show, "e1"));
+		Assert.Contains("hp 10/20, up", Play.Enemy(show, "e2"));
+		Assert.Contains("shots 2, hits 100%", show);
 		Assert.Contains("gaming_specialArrow_icon2/gaming_di2/num: x2", show);
 	}
 

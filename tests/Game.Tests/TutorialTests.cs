@@ -103,7 +103,7 @@ public class TutorialTests
 			"drag gaming_drag -3.569 2.422", "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 1",
 			"drag gaming_drag 7.138 0", "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 4",
 			"drag gaming_drag 0 2.434", "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 4",
-			"show", "tap gaming_ack_icon", "wait 0.5", "show", "wait 6.4", "show" });
+			"show", "tap gaming_ack_icon", "wait 0.5", "show", "wait 1", "show Missile", "show", "wait 1", "show Missile", "show" });
 		string[] s = Play.Shows(output);
 		Assert.Contains("tutorial_dialog_label: [ff0000]Tap[-] to avoid RPG damage", s[0]);
 		Assert.Contains("TutorialPanel(Clone)/gaming_ack/gaming_ack_num", s[0]);
@@ -113,9 +113,12 @@ public class TutorialTests
 		Assert.Contains("play: Playing, wave 2", s[1]);
 		Assert.Contains(", defending", s[1]);
 		Assert.DoesNotContain("TutorialPanel", s[1]);
-		// The RPG's missile lands inside that crouch (about 2.5 s after the tap) and misses; seven
-		// seconds on, before its next one lands, the player is unhurt.
-		Assert.Contains("play: Playing, wave 2, hp 100/100", s[2]);
+		// The RPG's missile flies while the player crouches, then lands (back in the pool) and
+		// misses.
+		Assert.Contains("Missile: active", s[2]);
+		Assert.Contains(", defending", s[3]);
+		Assert.Contains("ObjectPool(Clone)/Missile: inactive", s[4]);
+		Assert.Contains("play: Playing, wave 2, hp 100/100", s[5]);
 		Assert.Equal("1", play.Pref("T_GameplayRpg"));
 	}
 
