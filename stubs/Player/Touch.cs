@@ -22,9 +22,14 @@ public static class Touch
 	/// nowhere shown (a hidden object and what is inside it take no touch); one that starts with
 	/// the name of the button a tutorial copied (main_mission/main_yellow) is made under that copy.
 	/// While the tutorial's mask is active (shown or not), only the panel is reached (see masked).
+	/// While the UI camera ignores touches (the UI lock), nothing is found or made: null.
 	/// </summary>
 	public static GameObject Find(string path)
 	{
+		if (UICamera.ignoreAllEvents)
+		{
+			return null;
+		}
 		Transform panel = tutorialPanel();
 		GameObject go = panel != null ? under(panel.gameObject, path) : null;
 		Transform copied = panel != null ? tutorialCopy(panel) : null;
@@ -72,11 +77,11 @@ public static class Touch
 	/// </summary>
 	public static void Tap(string path)
 	{
-		if (UICamera.ignoreAllEvents)
+		GameObject go = Find(path);
+		if (go == null)
 		{
 			return;
 		}
-		GameObject go = Find(path);
 		bool wired = own<UIEventListener>(go) || own<NGUIClick>(go);
 		UICamera.Tap(go);
 		Transform panel = tutorialPanel();
@@ -103,11 +108,11 @@ public static class Touch
 	/// </summary>
 	public static void Drag(string path, Vector2 delta)
 	{
-		if (UICamera.ignoreAllEvents)
+		GameObject go = Find(path);
+		if (go == null)
 		{
 			return;
 		}
-		GameObject go = Find(path);
 		UICamera.Drag(go, delta);
 		ak_NGUIState state = Shown();
 		if (!own<UIEventListener>(go) && state != null && inside(go.transform, state.go.transform))
