@@ -32,7 +32,7 @@ public static class Scenes
 	/// Parts a screen counts among a prefab's children, or shows and hides with their band, instead
 	/// of finding them by name: the blank prefab is given them as the prefab holds them (the shop's
 	/// six item slots, one per Bucks and Golds row; the stage map's start, warning and upgrade
-	/// buttons inside their bands).
+	/// buttons inside their bands; the weapon screen's buy and upgrade buttons inside their parts).
 	/// </summary>
 	static void PrefabSlots()
 	{
@@ -46,6 +46,9 @@ public static class Scenes
 		{
 			bands.Find(button);
 		}
+		Transform right = ((GameObject)Resources.Load("Prefabs/UI/WeaponPanel")).transform.Find("upgrade_right");
+		right.Find("upgrade_start/upgrade_start_yellow");
+		right.Find("upgrade_upgrade/upgrade_start_green");
 	}
 
 	public static void Build(string scene)

@@ -85,10 +85,16 @@ public class WeaponTests
 	}
 
 	[Fact]
-	public void U13_BuyingABowSpendsItsPriceUnlocksAndEquipsItAndEquipSwitchesBack()
+	public void U13_BuyingABowSpendsItsPriceUnlocksAndEquipsItOnceAndEquipSwitchesBack()
 	{
 		var play = new Play();
-		string output = Run(play, Screen, "wait 1", card(1, true), "wait 1", "tap upgrade_start_yellow", "wait 1", "show");
+		// The upgrade part is hidden on the locked bow, the buy part once it is bought: their
+		// buttons take no tap.
+		string output = Run(play, Screen, "wait 1", card(1, true), "wait 1", "tap upgrade_start_green", "tap upgrade_start_yellow", "wait 1", "show",
+			"tap upgrade_start/upgrade_start_yellow");
+		Assert.Contains("error: upgrade_start_green is hidden\n", output);
+		Assert.Contains("error: upgrade_start/upgrade_start_yellow is hidden\n", output);
+		Assert.Equal(1, play.Query("SELECT level FROM WeaponInfo WHERE id = 'P_weapon_06'"));
 		Assert.Equal(50, play.Item("item02"));
 		Assert.Equal(1, play.Item("P_weapon_06"));
 		Assert.Equal(0, play.Query("SELECT locked FROM WeaponInfo WHERE id = 'P_weapon_06'"));
