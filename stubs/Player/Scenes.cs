@@ -36,19 +36,27 @@ public static class Scenes
 	/// </summary>
 	static void PrefabSlots()
 	{
-		Transform shop = ((GameObject)Resources.Load("Prefabs/UI/ShopPanel")).transform;
+		string[] items = new string[6];
 		for (int i = 1; i <= 6; i++)
 		{
-			shop.Find("shop_items/shop_items/shop_item" + i + "/shop_di");
+			items[i - 1] = "shop_items/shop_items/shop_item" + i + "/shop_di";
 		}
-		Transform bands = ((GameObject)Resources.Load("Prefabs/UI/StageMapPanel")).transform.Find("level_missionmessage_panel/level_bunnon");
-		foreach (string button in new string[] { "level_start/level_yellow", "level_dangers/level_red", "level_upgrade/level_green" })
+		hold("ShopPanel", items);
+		hold("StageMapPanel", "level_missionmessage_panel/level_bunnon/level_start/level_yellow",
+			"level_missionmessage_panel/level_bunnon/level_dangers/level_red", "level_missionmessage_panel/level_bunnon/level_upgrade/level_green");
+		hold("WeaponPanel", "upgrade_right/upgrade_start/upgrade_start_yellow", "upgrade_right/upgrade_upgrade/upgrade_start_green");
+	}
+
+	/// <summary>
+	/// The blank UI prefab comes to hold each path (the engine stand-in's Find makes what it lacks).
+	/// </summary>
+	static void hold(string prefab, params string[] paths)
+	{
+		Transform root = ((GameObject)Resources.Load(ak_NGUIPrefabHolder.UIPREFAB_ROOT + prefab)).transform;
+		foreach (string path in paths)
 		{
-			bands.Find(button);
+			root.Find(path);
 		}
-		Transform right = ((GameObject)Resources.Load("Prefabs/UI/WeaponPanel")).transform.Find("upgrade_right");
-		right.Find("upgrade_start/upgrade_start_yellow");
-		right.Find("upgrade_upgrade/upgrade_start_green");
 	}
 
 	public static void Build(string scene)
