@@ -44,6 +44,8 @@ public class ak_AIEventsAgent : MonoBehaviour {
     [HideInInspector]
     public bool ChangeStateDirty = false;
     static int wayPointId = 0;
+    // Counts the side attack loops started; only the latest one keeps running.
+    int sideAttackLoop = 0;
     /// get attached AI component
     protected virtual void Awake() {
         entity = GetComponent<ak_BaseGameEntity>();
@@ -52,9 +54,10 @@ public class ak_AIEventsAgent : MonoBehaviour {
             triggeredAI = GetComponent<ak_TriggeredAI>();
         }
         else {
-            // With no entity on this object, the TriggeredAI is taken from the parent.
-            // generateEvent also assigns triggeredAI directly after it parents a sub agent to its
-            // owner.
+            // With no entity on this object (a sub agent), the entity and the TriggeredAI are
+            // taken from the parent. generateEvent also assigns triggeredAI directly after it
+            // parents a sub agent to its owner.
+            entity = transform.parent.GetComponent<ak_BaseGameEntity>();
             triggeredAI = transform.parent.GetComponent<ak_TriggeredAI>();
         }
     }
@@ -63,8 +66,7 @@ public class ak_AIEventsAgent : MonoBehaviour {
     /// start ai loop
     /// </summary>
     public void StartEventsLoop() {
-        // Stop first so a restart never leaves two loops running. Stopping by name only stops a
-        // coroutine that was started by the same name, so StartCoroutine also uses the string.
+        // Stop first so a restart never leaves two loops running.
         StopEventsLoop();
         finished = false;
         StartCoroutine("eventsLoop");
@@ -81,7 +83,8 @@ public class ak_AIEventsAgent : MonoBehaviour {
                 Events[i].SubAgent.StopEventsLoop();
             }
         }
-        StopCoroutine("eventsLoop");
+        // All coroutines stop, the side attack loops with the events loop.
+        StopAllCoroutines();
         if(triggeredAI != null) {
             triggeredAI.StopNavigation();
         }
@@ -191,8 +194,8 @@ public class ak_AIEventsAgent : MonoBehaviour {
 				// like a AK47 attack mode, attack facing towarding left side for a while, then attack facing towarding right side and repeat
 				triggeredAI.LookAtPlayer();
 				// p1 is 3 units to the left. The attack loop is not awaited: handleEvent returns
-				// at once, and the loop runs until death. It attacks for 3 s at p0, moves to p1,
-				// attacks for 3 s, then returns to p0.
+				// at once, and the loop runs until death, StopEventsLoop or the next side attack
+				// event. It attacks for 3 s at p0, moves to p1, attacks for 3 s, then returns to p0.
 				Vector3 p0 = transform.position;
 				Vector3 p1 = p0 - 3 * transform.right;
 				StartCoroutine(multiPointLoopAttack(new List<Vector3>{p0, p1}, 3));
@@ -246,8 +249,9 @@ public class ak_AIEventsAgent : MonoBehaviour {
             yield break;
         }
 
+        int loop = ++sideAttackLoop;
         int pIdx = 0;
-        while(!entity.IsDead()) {
+        while(!entity.IsDead() && loop == sideAttackLoop) {
             changeAIState(CharacterStateEnum.Attack);
             // attack a while
             yield return new WaitForSeconds(attackTime);
@@ -256,7 +260,7 @@ public class ak_AIEventsAgent : MonoBehaviour {
             pIdx = (pIdx == list.Count - 1 ? 0 : ++pIdx);
             Vector3 target = list[pIdx];
 
-            if (triggeredAI && !entity.IsDead()) {
+            if (triggeredAI && !entity.IsDead() && loop == sideAttackLoop) {
                 changeAIState(CharacterStateEnum.Move);
                 triggeredAI.SetMoveTarget(target);
                 yield return null;
@@ -539,10 +543,11 @@ public class ak_AIEventsAgent : MonoBehaviour {
 
         if(aiEvent.Type == EntityEventType.SubEvents) {
 			// The sub agent is a child of the owner and shares the owner's TriggeredAI. Its
-			// waypoints go into the same container as the parent's.
-			GameObject subAgent = new GameObject("subAgent"+index, new System.Type[]{typeof(ak_AIEventsAgent)});
+			// waypoints go into the same container as the parent's. It is parented before the
+			// agent is added, so its Awake finds the owner.
+			GameObject subAgent = new GameObject("subAgent"+index);
 			subAgent.transform.parent = owner;
-            aiEvent.SubAgent = subAgent.GetComponent<ak_AIEventsAgent>();
+            aiEvent.SubAgent = subAgent.AddComponent<ak_AIEventsAgent>();
             aiEvent.SubAgent.triggeredAI = owner.GetComponent<ak_TriggeredAI>();
 			aiEvent.SubAgent.Events = new ak_EntityEvent[data["subevents"].Count];
 			for(int i=0; i<aiEvent.SubAgent.Events.Length; i++) {

@@ -77,15 +77,16 @@ public class ak_ArcherController : ak_AutoCharacterAIBase
 				ChangeState(CharacterStateEnum.FlashMove);
 				break;
 			case CharacterStateEnum.FlashMove:
-				// The count is reset on each entry, so the public field only sets the value before
-				// the first run.
-				moveCount = 3;
-				while(moveCount > 0)
+				// Each entry makes moveCount moves; the public field keeps its value.
+				int movesLeft = moveCount;
+				while(movesLeft > 0)
 				{
 					Vector3 point = getTargetPoint();
 					transform.LookAt(new Vector3(point.x, transform.position.y, point.z));
 					playAni(rolePrefix + strRun1, WrapMode.Loop);
 					nav.speed = MoveSpeed;
+					// A hit stops the agent; it moves again only once resumed.
+					nav.Resume();
 					nav.SetDestination(point);
 					// Waiting one frame gives the agent time to compute a path; otherwise
 					// remainingDistance can still read zero and end the move at once.
@@ -94,7 +95,7 @@ public class ak_ArcherController : ak_AutoCharacterAIBase
 					{
 						yield return null;
 					}
-					moveCount -- ;
+					movesLeft -- ;
 				}
 				ChangeState(CharacterStateEnum.Attack);
 				break;
@@ -145,11 +146,13 @@ public class ak_ArcherController : ak_AutoCharacterAIBase
 
 	/// <summary>
 	/// Picks a random free waypoint and returns the previous one to the pool, so the archer never
-	/// picks the point it stands on twice in a row. With an empty pool Random.Range returns 0 and
-	/// the indexing throws.
+	/// picks the point it stands on twice in a row. With a single waypoint the pool is empty once
+	/// the archer stands on it, and it stays there.
 	/// </summary>
 	private Vector3 getTargetPoint()
 	{
+		if(validPoints.Count == 0)
+			return currentPoint.position;
 		int index = UnityEngine.Random.Range(0, validPoints.Count);
 		Vector3 ret = validPoints[index].transform.position;
 		Transform target = validPoints[index];

@@ -134,14 +134,16 @@ public class ak_CameraController : MonoBehaviour {
 
     public void SetDragFactor(float x, float y)
     {
+        // While focusing, drags are dropped.
         if(moveController.Focusing)
         {
             dragFactorX = dragFactorY = 0;
         }
-
-        // These assignments overwrite the zeroing above.
-        dragFactorX = x;
-        dragFactorY = y;
+        else
+        {
+            dragFactorX = x;
+            dragFactorY = y;
+        }
     }
 
     public void ShowBoss(Transform boss)

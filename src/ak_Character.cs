@@ -49,7 +49,9 @@ public class ak_Character : ak_BaseGameEntity {
         if(!string.IsNullOrEmpty(SpawnItemConfig.sight)) {
             sight = float.Parse(SpawnItemConfig.sight);
         }
-        sight = 8f;
+        else {
+            sight = 8f;
+        }
         // The squared range lets distance checks compare squared magnitudes. A sight of 8 gives
         // 64.
         sqrSight = sight * sight;

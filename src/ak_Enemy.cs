@@ -165,8 +165,10 @@ public class ak_Enemy : ak_Character
 		}
 		((ak_PlayerArrow)arrow).isHeadshot = criticalHit;
 		arrow.OnHit(this);
-		// Cleared so that a later death from non-arrow damage is not put down to this arrow.
+		// Cleared so that a later death from non-arrow damage is not put down to this arrow, nor
+		// counted as a headshot.
 		hitArrow = null;
+		isHeadShot = false;
 	}
 	
 	public bool CanKill(ak_Arrow arrow, Collider collider)

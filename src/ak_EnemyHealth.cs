@@ -43,6 +43,7 @@ public class ak_EnemyHealth : ak_Health
 		InitHp(hp);
 		SetHealthUI();
 		UpdateHealthBar();
+		inited = true;
 	}
 	
 	public void InitHp(int hp){

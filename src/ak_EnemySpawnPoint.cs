@@ -393,7 +393,10 @@ public class ak_EnemySpawnPoint : MonoBehaviour {
 		
 		// A string is the comma-separated id list written by Export. Otherwise, inline enemy
 		// entries keyed "0", "1"… are expected.
-		if(data["enemies"].IsString){
+		if(data["enemies"] == null){
+			// Export writes null for a point with no enemies.
+			spawnScript.Enemys = new ak_Enemy[0];
+		}else if(data["enemies"].IsString){
 			string[] ids = data["enemies"].ToString().Split(new char[]{','});
 			spawnScript.Enemys = new ak_Enemy[ids.Length];
 			for(int i=0; i<ids.Length; i++){

@@ -82,6 +82,7 @@ public class ak_EnemyWeapon : MonoBehaviour
 		
 		WeaponId = config.id;
 		Range = config.range;
+		sqrRange = Range * Range;
 		MaxDamage = config.max_damage;
         HitRate = config.hit_rate;
         CountDownTime = config.countdown_time;

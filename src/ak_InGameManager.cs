@@ -1051,7 +1051,8 @@ public class ak_InGameManager : SingletonScript<ak_InGameManager>  {
         {
             // StageCleared is checked before the stars are updated, so it reflects the state
             // before this run.
-            if (!curConfig.StageCleared())
+            bool firstClear = !curConfig.StageCleared();
+            if (firstClear)
             {
                 Achievements.UpdateAchievementData(AchievementType.Mission, 1);
             }
@@ -1069,7 +1070,7 @@ public class ak_InGameManager : SingletonScript<ak_InGameManager>  {
                 ltoinfo.Offer(true);
             }
 
-            if ("stage1".Equals(curConfig.id) && !curConfig.StageCleared())
+            if ("stage1".Equals(curConfig.id) && firstClear)
             {
                 Singleton<FlurryLogger>.Instance.Tutorial_End();
             }
@@ -1086,7 +1087,8 @@ public class ak_InGameManager : SingletonScript<ak_InGameManager>  {
     /// </summary>
     public void OnStageFailed(string failDescription = "")
     {
-        if (playingState == ak_PlayingStateEnum.Failed)
+        // A completed stage stays completed, even if the player dies during the result delay.
+        if (playingState == ak_PlayingStateEnum.Failed || playingState == ak_PlayingStateEnum.Completed)
         {
             Debug.Log("Already failed");
             return;

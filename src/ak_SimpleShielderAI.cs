@@ -155,7 +155,13 @@ public class ak_SimpleShielderAI : ak_SimpleSoldierAINew {
                     playAni(shieldPrefix + strRun1, WrapMode.Loop);
                     break;
                 case CharacterStateEnum.Attack:
-                    playAni(shieldPrefix + strStandAim, WrapMode.Loop);
+                    if (ShieldAlived)
+                    {
+                        playAni(shieldPrefix + strStandAim, WrapMode.Loop);
+                    }
+                    else {
+                        playAni(pistolPrefix + strStandIdle, WrapMode.Loop);
+                    }
                     break;
                 default:
                     break;

@@ -41,6 +41,8 @@ public class ak_TriggeredAI : ak_AIControllerBase<CharacterStateEnum>
     {
         // Speed is set on every call, so a walk order followed by a run order switches speed.
         nav.speed = isWalk ? WalkSpeed : MoveSpeed;
+        // StopNavigation stopped the agent after the last move; it moves again only once resumed.
+        nav.Resume();
         nav.SetDestination(target);
     }
     #region Act actions
@@ -67,7 +69,8 @@ public class ak_TriggeredAI : ak_AIControllerBase<CharacterStateEnum>
 		// event loop stops.
 		if(ShouldFightBackWhileHit == true)
 		{
-			eventAgent.StopEventsLoop();			
+			if(eventAgent != null)
+				eventAgent.StopEventsLoop();			
 			ResetState(CharacterStateEnum.Hit);
 			ChangeState(CharacterStateEnum.Attack);
 		}

@@ -46,6 +46,8 @@ public class ak_UIHpBar : MonoBehaviour {
     void ForceUpdate() {
         // Healing jumps at once; damage animates only when a follow sprite exists.
         if(mPercent >= sp.fillAmount) {
+        	// A running trail would write its older, lower target after this.
+        	StopCoroutine( "damageC" );
         	sp.fillAmount = mPercent;
 			if(spFollow != null) {
 				spFollow.fillAmount = mPercent;

@@ -118,7 +118,9 @@ public class ak_WaveManager : MonoBehaviour
         this.timer.currentTime = -1;
         this.timer.onTimerEvent -= OnTimerEvent;
         ak_EventManager.Instance.Unregister<ak_EnemyDeath>(OnEnemyDeath);
-        this.StopCurrentTriggerListening();
+        if (currentWave >= 0) {
+            this.StopCurrentTriggerListening();
+        }
     }
 
     //focus telescopview while loaded

@@ -17,13 +17,18 @@ namespace UnityEngine
 		{
 			m_Destination = target;
 			m_HasPath = true;
-			m_Stopped = false;
 			return true;
 		}
 
+		/// <summary>Halts the agent on its path until Resume; a new destination does not resume it.</summary>
 		public void Stop()
 		{
 			m_Stopped = true;
+		}
+
+		public void Resume()
+		{
+			m_Stopped = false;
 		}
 
 		/// <summary>Straight-line distance to the destination; 0 without one.</summary>

@@ -86,6 +86,35 @@ public class EnemyTests
 		Assert.Equal(hp(s[3]), hp(s[4]));
 	}
 
+	/// <summary>
+	/// g8's queue and weapon set in the saved game: a SubEvents group (a 1 s delay) runs, then the
+	/// queue goes on to its attack; a hit ends his side attack loop, fighting back in place; his
+	/// weapon's configured range (1 m) keeps the player out of reach.
+	/// </summary>
+	[Fact]
+	public void G10_ASoldiersSubEventsRunThenHisQueueGoesOnAHitEndsHisSideAttackAndHisWeaponKeepsItsRange()
+	{
+		var play = new Play();
+		play.Run("quit");
+		play.Query("UPDATE SpawnItemConfig SET ai_events = $0 WHERE id = 'g8'", "{\"events\": {\"0\": {\"type\": 10, \"duration\": 0, \"move_target\": \"\", " +
+			"\"subevents\": {\"0\": {\"type\": 0, \"duration\": 1, \"move_target\": \"\"}}, \"is_loop\": 0}, \"1\": {\"type\": 4, \"duration\": 30, \"move_target\": \"\"}}, \"is_loop\": 1}");
+		Assert.Contains("g8 Attack", ai(Play.Shows(Stage(play, 12, cmd("wait 1", "show")))[0]));
+
+		play = new Play();
+		play.Run("quit");
+		ClearBefore(play, 12);
+		play.Query("UPDATE SpawnItemConfig SET ai_events = $0, reserved = '{\"fight_back\": 1}' WHERE id = 'g8'",
+			"{\"events\": {\"0\": {\"type\": 5, \"duration\": 0, \"move_target\": \"\"}}, \"is_loop\": 0}");
+		string[] s = Play.Shows(play.Run(Start.SkipLast(1).Concat(cmd("wait 1", "drag gaming_drag 0 -0.286")).Concat(Play.Shoot.Take(4)).Concat(cmd("wait 4", "show")).ToArray()));
+		Assert.Contains("hp 10/20, up", Play.Enemy(s[0], "g8"));
+		Assert.Contains("g8 Attack", ai(s[0]));
+
+		play = new Play();
+		play.Run("quit");
+		play.Query("UPDATE EnemyWeaponConfig SET range = 1, hit_rate = 100");
+		Assert.Contains("hp 100/100", Play.Shows(Stage(play, 12, cmd("wait 6", "show")))[0]);
+	}
+
 	[Fact]
 	public void G11_TheShieldStopsNormalArrowsUntilAnExplosiveOneBreaksIt()
 	{
@@ -147,6 +176,23 @@ public class EnemyTests
 		Assert.Contains("hp 10/20, up", Play.Enemy(s[3], "ar1"));
 		Assert.Contains("hp 0/20, dead", Play.Enemy(s[5], "ar1"));
 		Assert.Contains("play: Completed", s[5]);
+	}
+
+	/// <summary>
+	/// Hit, the archer hides, then runs and shoots again; one with a single waypoint (set in the
+	/// saved game) stays on it and shoots.
+	/// </summary>
+	[Fact]
+	public void G13_AHitArcherRunsAndShootsAgainAndOneWithASingleWaypointShoots()
+	{
+		string[] s = Play.Shows(Stage(new Play(), 9, cmd("wait 3", "drag gaming_drag 0 -0.286"), Play.Shoot, cmd("show", "wait 6", "show")));
+		Assert.Contains("hp 10/20, up", Play.Enemy(s[0], "ar1"));
+		Assert.True(int.Parse(hp(s[1])) < int.Parse(hp(s[0])));
+
+		var play = new Play();
+		play.Run("quit");
+		play.Query("UPDATE SpawnItemConfig SET reserved = '{\"way_points\": {\"0\": \"V-200,0,20000\"}}' WHERE id = 'ar1'");
+		Assert.DoesNotContain("hp 100/100", Play.Shows(Stage(play, 9, cmd("wait 6", "show")))[0]);
 	}
 
 	[Fact]

@@ -79,6 +79,22 @@ public class StageTests
 		Assert.Contains("hp 0.43", Play.Enemy(s[2], "e3"));
 	}
 
+	/// <summary>
+	/// e3 lives through a head hit (0.43 left); e4, moved 1 m beside him in the saved game, takes
+	/// an explosive arrow whose blast kills e3: no headshot, the total stays at stage 1's two.
+	/// </summary>
+	[Fact]
+	public void G7_AKillByABlastAfterAHeadHitIsNoHeadshot()
+	{
+		var play = new Play();
+		play.Run("quit");
+		play.Query("UPDATE SpawnItemConfig SET spawn_position = 'V1000,0,20000' WHERE id = 'e4'");
+		string show = Play.Shows(play.Run(cmds(Stage2, new[] { "drag gaming_drag 0 2.434" }, Play.Shoot, new[] { "tap gaming_specialArrow_icon/gaming_di2", "drag gaming_drag 1.789 -2.72" },
+			Play.Shoot, new[] { "show" })))[0];
+		Assert.Contains("hp 0/30, dead", Play.Enemy(show, "e3"));
+		Assert.Equal("2", play.Pref("achv_headshot_total"));
+	}
+
 	[Fact]
 	public void G6_ASpecialArrowShootsOnceThenCoolsDown()
 	{
