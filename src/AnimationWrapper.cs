@@ -88,7 +88,7 @@ public class AnimationWrapper {
 				if(animation.GetClip(aniName) != null)
 				{
 					animation[aniName].wrapMode = wrapMode;
-					animation.Play(aniName, useTimeScale);
+					Handler.Instance.StartCoroutine(animation.Play(aniName, useTimeScale));
 				}
 			}
 		}

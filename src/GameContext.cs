@@ -678,14 +678,15 @@ public class GameContext : Singleton<GameContext>
 		var keyListeners = GetKeyListeners(key);
 		for(int i = keyListeners.Count - 1; i >= 0; i--)
 		{
-			// Failures in key listeners are swallowed here, but exceptions from typed or object
-			// listeners still propagate and stop the remaining notifications.
+			// Failures in key listeners are logged and the rest still run, but exceptions from typed or
+			// object listeners still propagate and stop the remaining notifications.
 			try
 			{
 				keyListeners[i].Invoke(key, messages);
 			}
-			catch(Exception)
+			catch(Exception e)
 			{
+				Debug.LogError(e);
 			}
 		}
 	}

@@ -497,7 +497,7 @@ public class ak_CollectionDialog : ak_NGUIDialogState
 
         Transform dest = null;
         // A target exists only on the Main scene, for item01 and item02. Otherwise the flying item
-        // is created but never animated.
+        // is destroyed at once.
         if (Application.loadedLevelName == "Main")
         {
             switch (itemId)
@@ -515,6 +515,10 @@ public class ak_CollectionDialog : ak_NGUIDialogState
         if (dest != null)
         {
             playGettingBezier(go, dest, action);
+        }
+        else
+        {
+            GameObject.Destroy(go);
         }
     }
 

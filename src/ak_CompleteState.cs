@@ -505,7 +505,7 @@ public class ak_CompleteState : ak_NGUIPanelState
 			}
 		}
 
-		panel.GetGameObject("win_win/win_home").SetActiveRecursively(true);
+		panel.GetGameObject("win_win/win_home").SetActiveRecursively(SysInfoManager.IsSysLevelHighOrMid);
 		panel.GetGameObject("win_win/win_next").SetActiveRecursively(true);
 		playFadeIn(panel.GetGameObject("win_win/win_home"), 0.5f);
 		playFadeIn(panel.GetGameObject("win_win/win_next"), 0.5f);

@@ -16,6 +16,7 @@ public class ak_MenuState : ak_NGUIPanelState
     {
         AddHolder(new ak_TopbarHolder("common_topbar", true));
         AddHolder(new ak_NGUIPrefabHolder("MenuPanel"));
+        giftOffset = GetHolderByName("MenuPanel").GetComponent<UIAnchor>("main_gift").relativeOffset;
 
         SingletonScript<Handler>.Instance.AddUpdateAction(Update);
         ak_EventManager.Instance.Register<BgTimer>(OnBgTimer);
@@ -155,7 +156,7 @@ public class ak_MenuState : ak_NGUIPanelState
         if (offeringLtoInfos.Count == 1)
         {
             // With one offer only the matching button is shown. A single type 1 offer is moved to
-            // main_gift2's position.
+            // main_gift2's position, and back to its own when two show.
             GetHolderByName("MenuPanel").GetGameObject("main_gift").SetActiveRecursively(offeringLtoInfos[0].type == 1);
             GetHolderByName("MenuPanel").GetGameObject("main_gift2").SetActiveRecursively(offeringLtoInfos[0].type == 2);
             if (offeringLtoInfos[0].type == 1){
@@ -172,6 +173,7 @@ public class ak_MenuState : ak_NGUIPanelState
         {
             GetHolderByName("MenuPanel").GetGameObject("main_gift").SetActiveRecursively(true);
             GetHolderByName("MenuPanel").GetGameObject("main_gift2").SetActiveRecursively(true);
+            GetHolderByName("MenuPanel").GetComponent<UIAnchor>("main_gift").relativeOffset = giftOffset;
             offeringLtoInfo1 = offeringLtoInfos[0];
             offeringLtoInfo1.Init();
             offeringLtoInfo2 = offeringLtoInfos[1];
@@ -199,6 +201,7 @@ public class ak_MenuState : ak_NGUIPanelState
         GetHolderByName("MenuPanel").GetComponent<UISprite>(path).enabled = active;
     }
 
+    private Vector2 giftOffset;
     private LtoInfo offeringLtoInfo1 = null;
     private UILabel specialSaleTimeLabel1 = null;
     private LtoInfo offeringLtoInfo2 = null;

@@ -80,8 +80,7 @@ public class ak_NGUIManager : AbsUIManager<ak_NGUIManager>
 
     public void Next<T>(params object[] messages)
     {
-        // Passes the manager object's name, not the name of T.
-        Next(base.name, messages);
+        Next(typeof(T).Name, messages);
     }
 
     public override void Next(string key, params object[] messages)
@@ -231,7 +230,7 @@ public class ak_NGUIManager : AbsUIManager<ak_NGUIManager>
         uiStates[nguiState.GetType().Name] = nguiState;
         nguiState.go.transform.parent = UIRoot.GetRootTransform();
         nguiState.go.transform.localScale = Vector3.one;
-        nguiState.go.transform.localPosition = Vector3.one;
+        nguiState.go.transform.localPosition = Vector3.zero;
         nguiState.Active(false);
     }
 

@@ -38,16 +38,16 @@ public class ak_NGUIPrefabHolder
                     go.name = go.name.Replace("(Clone)", string.Empty);
                 }
             }
-        }
 
-        // Every collider under the object forwards click, drag and press to this holder, so
-        // handlers switch on the object name.
-        var colliders = go.GetComponentsInChildren<Collider>();
-        foreach (var current in colliders)
-        {
-            UIEventListener.Get(current.gameObject).onClick += this.OnClick;
-            UIEventListener.Get(current.gameObject).onDrag += this.OnDrag;
-            UIEventListener.Get(current.gameObject).onPress += this.OnPress;
+            // Every collider under the object forwards click, drag and press to this holder, so
+            // handlers switch on the object name.
+            var colliders = go.GetComponentsInChildren<Collider>();
+            foreach (var current in colliders)
+            {
+                UIEventListener.Get(current.gameObject).onClick += this.OnClick;
+                UIEventListener.Get(current.gameObject).onDrag += this.OnDrag;
+                UIEventListener.Get(current.gameObject).onPress += this.OnPress;
+            }
         }
     }
 

@@ -260,9 +260,8 @@ public class ak_PlayingState :ak_NGUIPanelState{
     #endregion
 
     public void GetArrowsEffect(Vector3 source, ArrowType type,Action action){
-        // The arrow type value is used directly as a button index, so it must be 0 or 1 for this
-        // lookup.
-        Vector3 targetPos = UICamera.currentCamera.WorldToScreenPoint(arrowButtons[(int)type].transform.position);
+        // The target is the button Init bound to the arrow type, so the type must be a carried one.
+        Vector3 targetPos = UICamera.currentCamera.WorldToScreenPoint(buttonDic[type].transform.position);
         // Screen position is shifted so the screen centre becomes the origin, e.g. on 1280x720 a
         // point at (1000,500) becomes (360,140).
         Vector3 pos = targetPos-new Vector3(Screen.width/2,Screen.height/2,0);

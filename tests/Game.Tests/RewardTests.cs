@@ -37,6 +37,17 @@ public class RewardTests
 		Assert.Equal(0, play.Query("SELECT COUNT(*) FROM DailyRewardInfo WHERE claimed = 1 AND id <> 'DailyRewardInfo_01'"));
 	}
 
+	[Fact]
+	public void U15_ARewardWithNoTopBarTargetLeavesNoFlyingItemBehind()
+	{
+		var play = new Play();
+		play.Seen(Hints);
+		play.Run("quit");
+		play.Query("UPDATE DailyRewardInfo SET reward_id = 'item04' WHERE id = 'DailyRewardInfo_01'");
+		string output = play.Run("tap 7days_day1/7days_daily", "wait 1", "tap tanchuang_yellowbutton", "wait 2", "show");
+		Assert.DoesNotContain("BezierItem", After(output, "show"));
+	}
+
 	/// <summary>
 	/// D4, U16, U17: owning a second bow completes the Collector achievement and shows its
 	/// banner; on the achievement screen it is selected and claimed once, a not-done one is

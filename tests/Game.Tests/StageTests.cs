@@ -180,4 +180,14 @@ public class StageTests
 		Assert.Contains("item i1 Item0: taken", s[1]);
 		Assert.Contains("gaming_specialArrow_icon/gaming_di2/num: x5", s[1]);
 	}
+
+	[Fact]
+	public void G6_AnItemOfTheSecondCarriedArrowFliesToAndFillsTheSecondButton()
+	{
+		var play = new Play();
+		play.Run("quit");
+		play.Query("UPDATE SpawnItemConfig SET reserved = '{\"sub_type\": 3}' WHERE id = 'i1'");
+		string[] s = Play.Shows(play.Run(cmds(Play.Stage1, new[] { "drag gaming_drag 0 -4.289" }, Play.Shoot, new[] { "show" })));
+		Assert.Contains("gaming_specialArrow_icon2/gaming_di2/num: x5", s[0]);
+	}
 }

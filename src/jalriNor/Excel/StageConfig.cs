@@ -83,7 +83,7 @@ namespace jalriNor.Excel
 					continue;
 				string text = starCond.decision;
 				float starTargetValue = starCond.GetStarTargetValue();
-				float num2 = float.Parse(starCond.number);
+				float num2 = float.Parse(starCond.number, System.Globalization.CultureInfo.InvariantCulture);
 				if (!ak_OperatorHelper.PaserOperator(text, starTargetValue, num2))
 					continue;
 				// The i & 31 mask keeps the shift within the width of an int.
