@@ -351,9 +351,9 @@ public class ak_EnemySpawnPoint : MonoBehaviour {
 		}
 		
 		data["max_alive_count"] = MaxAliveCount;
-		data["start_delay"] = StartDelay.ToString("0.00");
-		data["spawn_gap"] = SpawnTime.ToString("0.00");
-		data["limited_time"] = LimitedTime.ToString("0.00");
+		data["start_delay"] = StartDelay.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
+		data["spawn_gap"] = SpawnTime.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
+		data["limited_time"] = LimitedTime.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
 		data["mode"] = (int)Mode;
 		
 		return data;
@@ -419,9 +419,9 @@ public class ak_EnemySpawnPoint : MonoBehaviour {
 			data.Keys.Contains("limited_time") && data.Keys.Contains("mode")){
 			
 			spawnScript.MaxAliveCount = int.Parse(data["max_alive_count"].ToString());
-			spawnScript.StartDelay = float.Parse(data["start_delay"].ToString());
-			spawnScript.SpawnTime = float.Parse(data["spawn_gap"].ToString());
-			spawnScript.LimitedTime = float.Parse(data["limited_time"].ToString());
+			spawnScript.StartDelay = float.Parse(data["start_delay"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
+			spawnScript.SpawnTime = float.Parse(data["spawn_gap"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
+			spawnScript.LimitedTime = float.Parse(data["limited_time"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
 			spawnScript.Mode = (SpawnMode)int.Parse(data["mode"].ToString());
 		}
 		return spawnPoint;
