@@ -105,9 +105,12 @@ public class EnemyTests
 		ClearBefore(play, 12);
 		play.Query("UPDATE SpawnItemConfig SET ai_events = $0, reserved = '{\"fight_back\": 1}' WHERE id = 'g8'",
 			"{\"events\": {\"0\": {\"type\": 5, \"duration\": 0, \"move_target\": \"\"}}, \"is_loop\": 0}");
-		string[] s = Play.Shows(play.Run(Start.SkipLast(1).Concat(cmd("wait 1", "drag gaming_drag 0 -0.286")).Concat(Play.Shoot.Take(4)).Concat(cmd("wait 4", "show")).ToArray()));
+		string[] s = Play.Shows(play.Run(Start.SkipLast(1).Concat(cmd("wait 1", "drag gaming_drag 0 -0.286")).Concat(Play.Shoot.Take(4))
+			.Concat(Enumerable.Repeat(cmd("wait 0.5", "show"), 12).SelectMany(c => c)).ToArray()));
 		Assert.Contains("hp 10/20, up", Play.Enemy(s[0], "g8"));
-		Assert.Contains("g8 Attack", ai(s[0]));
+		// Over 6 s, longer than a pass of the side loop (3 s attacking, then a 3 m move), he never moves.
+		Assert.All(s, show => Assert.DoesNotContain("g8 Move", ai(show)));
+		Assert.Contains("g8 Attack", ai(s[11]));
 
 		play = new Play();
 		play.Run("quit");
