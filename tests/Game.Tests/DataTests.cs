@@ -30,7 +30,7 @@ public class DataTests
 	}
 
 	[Fact]
-	public void D2_TheDatabaseIsSeededOnceAndItsStagesAndBowsSetTheCounters()
+	public void TheDatabaseIsSeededOnceAndItsStagesAndBowsSetTheCounters()
 	{
 		var play = new Play();
 		MenuTests.Run(play);
@@ -49,7 +49,7 @@ public class DataTests
 	}
 
 	[Fact]
-	public void D3_EnergySpentStartsTheTimerEachFiringGivesOnePointBackAndRestartsItBelowTheLimit()
+	public void EnergySpentStartsTheTimerEachFiringGivesOnePointBackAndRestartsItBelowTheLimit()
 	{
 		var play = new Play();
 		MenuTests.Run(play, "tap main_yellow", "wait 1", "tap level_yellow");

@@ -9,7 +9,7 @@ using Xunit;
 public class EditorTests
 {
 	[Fact]
-	public void E1_AnExportedStageReadsBackAsTheSameLevelAndAZoneSplitsAtItsWaveIndexes()
+	public void AnExportedStageReadsBackAsTheSameLevelAndAZoneSplitsAtItsWaveIndexes()
 	{
 		string levels = Path.Combine(AppContext.BaseDirectory, "Resources", "Levels");
 		foreach (string file in new[] { "StageLoader", "EditorStage", "EditorWhole", "EditorPart_0", "EditorPart_1", "EditorNoEnemies" })

@@ -73,7 +73,7 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void G10_ASoldierAttacksReelsFromAHitThenStopsForGoodWhenDead()
+	public void ASoldierAttacksReelsFromAHitThenStopsForGoodWhenDead()
 	{
 		string[] s = Play.Shows(Stage(new Play(), 12, cmd("show", "drag gaming_drag 0 -0.286"), Play.Shoot.Take(4), cmd("wait 0.2", "show", "wait 1.5", "show", "drag gaming_drag 0 2.72"),
 			Play.Shoot, cmd("show", "wait 15", "show")));
@@ -92,7 +92,7 @@ public class EnemyTests
 	/// weapon's configured range (1 m) keeps the player out of reach.
 	/// </summary>
 	[Fact]
-	public void G10_ASoldiersSubEventsRunThenHisQueueGoesOnAHitEndsHisSideAttackAndHisWeaponKeepsItsRange()
+	public void ASoldiersSubEventsRunThenHisQueueGoesOnAHitEndsHisSideAttackAndHisWeaponKeepsItsRange()
 	{
 		var play = new Play();
 		play.Run("quit");
@@ -119,7 +119,7 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void G11_TheShieldStopsNormalArrowsUntilAnExplosiveOneBreaksIt()
+	public void TheShieldStopsNormalArrowsUntilAnExplosiveOneBreaksIt()
 	{
 		string[] s = Play.Shows(Stage(new Play(), 7, cmd("show", "drag gaming_drag 0 -0.382"), Play.Shoot, cmd("show"), Explosive, Play.Shoot, cmd("show"), Play.Shoot, cmd("show")));
 		Assert.Contains("hp 20/20, up", Play.Enemy(s[0], "sh1"));
@@ -134,11 +134,11 @@ public class EnemyTests
 	}
 
 	/// <summary>
-	/// G12, G15, G20: the RPG warns; crouching through its first missile dodges it; the next one
+	/// The RPG warns; crouching through its first missile dodges it; the next one
 	/// hurts the player, shown on the HUD; missiles kill the player.
 	/// </summary>
 	[Fact]
-	public void G12_G15_G20_TheRpgWarnsACrouchDodgesItsMissileTheNextHurtsAndMissilesKill()
+	public void TheRpgWarnsACrouchDodgesItsMissileTheNextHurtsAndMissilesKill()
 	{
 		string[] s = Play.Shows(Stage(new Play(), 8, cmd("wait 2.5", "show", "wait 1", "tap gaming_ack_icon", "wait 2.5", "show", "wait 4.2", "show",
 			"show PlayerHpBar/sp", "show DamageEffect", "wait 20", "show")));
@@ -155,7 +155,7 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void G12_KillingTheRpgSoldierDuringItsCountdownStopsTheShot()
+	public void KillingTheRpgSoldierDuringItsCountdownStopsTheShot()
 	{
 		string[] s = Play.Shows(Stage(new Play(), 8, cmd("drag gaming_drag 0 2.434", "wait 2", "press gaming_act", "wait 1", "show", "release gaming_act", "wait 1", "show", "wait 5", "show")));
 		Assert.Contains("rpg warning", Play.Enemy(s[0], "rpg1"));
@@ -165,7 +165,7 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void G13_TheArcherRunsShootsHidesWhenHitAndDies()
+	public void TheArcherRunsShootsHidesWhenHitAndDies()
 	{
 		string output = Stage(new Play(), 9, cmd("show", "wait 3", "show", "show Archer(Clone)/Model", "drag gaming_drag 0 -0.286"), Play.Shoot,
 			cmd("show", "show Archer(Clone)/Model"), Play.Shoot, cmd("wait 3", "show"));
@@ -186,7 +186,7 @@ public class EnemyTests
 	/// saved game) stays on it and shoots.
 	/// </summary>
 	[Fact]
-	public void G13_AHitArcherRunsAndShootsAgainAndOneWithASingleWaypointShoots()
+	public void AHitArcherRunsAndShootsAgainAndOneWithASingleWaypointShoots()
 	{
 		string[] s = Play.Shows(Stage(new Play(), 9, cmd("wait 3", "drag gaming_drag 0 -0.286"), Play.Shoot, cmd("show", "wait 6", "show")));
 		Assert.Contains("hp 10/20, up", Play.Enemy(s[0], "ar1"));
@@ -199,7 +199,7 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void G14_OnlyExplosionsHurtTheJeepAndKillingItsDriverStopsIt()
+	public void OnlyExplosionsHurtTheJeepAndKillingItsDriverStopsIt()
 	{
 		string[] s = Play.Shows(Stage(new Play(), 10, cmd("show", "wait 3", "show", "drag gaming_drag 0 -0.573"), Play.Shoot, cmd("show"), Explosive, Play.Shoot, cmd("show", "drag gaming_drag 0 4.037"), Play.Shoot,
 			cmd("wait 3", "show")));
@@ -217,7 +217,7 @@ public class EnemyTests
 	/// destroy the jeep (15 HP, each blast takes 5) while its driver is hidden, never killed.
 	/// </summary>
 	[Fact]
-	public void G14_DestroyingTheJeepWinsTheStage()
+	public void DestroyingTheJeepWinsTheStage()
 	{
 		string[] blast = { "tap gaming_specialArrow_icon/gaming_di2", "wait 0.1", "press gaming_act", "wait 1", "release gaming_act", "wait 11" };
 		string show = Play.Shows(Stage(new Play(), 10, cmd("wait 4", "drag gaming_drag 0 -0.573"), blast, blast, blast, cmd("show")))[0];
@@ -227,12 +227,12 @@ public class EnemyTests
 	}
 
 	/// <summary>
-	/// G16, U22: a kill seen by the other target fails the stage (stage6, after its hint); two
+	/// A kill seen by the other target fails the stage (stage6, after its hint); two
 	/// unseen kills clear it (stage11) and count as Assassin, and their experience, from 60 (LV.2),
 	/// stays within the level: no dialog.
 	/// </summary>
 	[Fact]
-	public void G16_U22_AKillSeenByAnotherTargetFailsUnseenKillsCountAsAssassinAndNoLevelUpShows()
+	public void AKillSeenByAnotherTargetFailsUnseenKillsCountAsAssassinAndNoLevelUpShows()
 	{
 		string[] seen = Play.Shows(Stage(new Play(), 6, cmd("wait 4", "show", "drag gaming_drag -2.681 2.427"), Play.Shoot, cmd("wait 1", "show")));
 		Assert.Contains(", seen", Play.Enemy(seen[0], "sk1"));
@@ -252,7 +252,7 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void G17_AnOffscreenVipShowsItsSideIndicatorUntilInView()
+	public void AnOffscreenVipShowsItsSideIndicatorUntilInView()
 	{
 		string[] s = Play.Shows(Stage(new Play(), 12, cmd("show", "show targetIndicator1", "drag gaming_drag 37.209 -0.29", "wait 0.5", "show targetIndicator1",
 			"drag gaming_drag -37.209 0.29", "wait 0.5", "show targetIndicator0", "show targetIndicator1", "drag gaming_drag 37.209 2.468"), Play.Shoot, cmd("wait 2", "show")));
@@ -271,7 +271,7 @@ public class EnemyTests
 	/// guard after guard to the same place, and each kill counts.
 	/// </summary>
 	[Fact]
-	public void G2_G3_AWithdrawWaveBacksOffFacingTheEnemiesAndAnEndlessPointSendsGuardAfterGuard()
+	public void AWithdrawWaveBacksOffFacingTheEnemiesAndAnEndlessPointSendsGuardAfterGuard()
 	{
 		string[] s = Play.Shows(Stage(new Play(), 4, Stage4Guard, cmd("wait 1", "show", "wait 2", "drag gaming_drag -2.859 1.941"), Play.Shoot, cmd("show", "wait 0.5"), Play.Shoot, cmd("show")));
 		Assert.Contains("play: Waiting, wave 1", s[0]);
@@ -286,7 +286,7 @@ public class EnemyTests
 	/// the grenade it throws takes 15 more when it reaches the player.
 	/// </summary>
 	[Fact]
-	public void G10_G15_ASoldierRunsWalksAndCrouchesFightsBackWhenHitAndTheGrenadierHurts()
+	public void ASoldierRunsWalksAndCrouchesFightsBackWhenHitAndTheGrenadierHurts()
 	{
 		string[] s = Play.Shows(Stage(new Play(), 4, Stage4Guard, cmd("wait 1.5", "show", "wait 1.5", "show", "drag gaming_drag 0.716 -0.229", "wait 0.1", "press gaming_act", "wait 0.5", "show",
 			"release gaming_act", "wait 2", "show")));
@@ -306,7 +306,7 @@ public class EnemyTests
 	/// (drag -3.569 unfocused), give or take the metre the focus may stray.
 	/// </summary>
 	[Fact]
-	public void G2_ASnipeWaveFocusesItsTarget()
+	public void ASnipeWaveFocusesItsTarget()
 	{
 		string show = Play.Shows(Stage(new Play(), 5, cmd("wait 3", "tap gaming_ack_icon", "drag gaming_drag 0 2.434"), Play.Shoot, cmd("wait 6", "show")))[0];
 		Assert.Contains("play: Playing, wave 1", show);
@@ -318,7 +318,7 @@ public class EnemyTests
 	/// looks at the boss; the close-up's end starts play, and the boss can be shot.
 	/// </summary>
 	[Fact]
-	public void G2_ALivingBossIsShownInCloseUpThenPlayGoesOn()
+	public void ALivingBossIsShownInCloseUpThenPlayGoesOn()
 	{
 		var play = new Play();
 		play.Run("quit");

@@ -9,7 +9,7 @@ using Xunit;
 public class GameContextTests
 {
 	[Fact]
-	public void D1_DefaultsOnlyFillAbsentKeysSurviveARestartAndCountersNotify()
+	public void DefaultsOnlyFillAbsentKeysSurviveARestartAndCountersNotify()
 	{
 		var play = new Play();
 		EngineHost.Reset(play.Dir);

@@ -55,7 +55,7 @@ public class MenuTests
 	/// the weapon screen, and HOME after a later stage opens the menu.
 	/// </summary>
 	[Fact]
-	public void U1_TheFailedScreensUpgradeOpensTheWeaponScreenAndHomeAfterTheNextStageTheMenu()
+	public void TheFailedScreensUpgradeOpensTheWeaponScreenAndHomeAfterTheNextStageTheMenu()
 	{
 		var play = new Play();
 		string output = Run(play, "show LoadingPanel/loadingbar/fore",
@@ -74,7 +74,7 @@ public class MenuTests
 	/// the user's tap on the weapon screen's upgrade is held while the lock is on.
 	/// </summary>
 	[Fact]
-	public void T2_TheUpgradeTutorialsTapOverTheDailyScreenOpensTheWeaponScreenWhileTheOfferLocksTheUI()
+	public void TheUpgradeTutorialsTapOverTheDailyScreenOpensTheWeaponScreenWhileTheOfferLocksTheUI()
 	{
 		var play = new Play();
 		play.Run("quit");
@@ -91,7 +91,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void U2_BackLeadsEachScreenBackAndFromTheMenuToTheExitDialog()
+	public void BackLeadsEachScreenBackAndFromTheMenuToTheExitDialog()
 	{
 		var play = new Play();
 		string output = Run(play,
@@ -110,7 +110,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void U3_MenuButtonsOpenTheirScreensAndMoreGamesIsVisited()
+	public void MenuButtonsOpenTheirScreensAndMoreGamesIsVisited()
 	{
 		var play = new Play();
 		string output = Run(play,
@@ -130,7 +130,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void U4_TheMenuShowsItsBadgesOnEntryAndTheMoreGamesOneGoesOnceVisited()
+	public void TheMenuShowsItsBadgesOnEntryAndTheMoreGamesOneGoesOnceVisited()
 	{
 		var play = new Play();
 		string output = Run(play, "show main_new", "tap main_blue2", "show main_new");
@@ -146,7 +146,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void U5_TheTopBarShowsTheItemsAndOpensSettingsAndTheShopTabsButNotEnergyWhenFull()
+	public void TheTopBarShowsTheItemsAndOpensSettingsAndTheShopTabsButNotEnergyWhenFull()
 	{
 		var play = new Play();
 		string output = Run(play,
@@ -170,7 +170,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void U6_TheStageMapShowsTheSelectedMissionItsStarsRewardsPowerAndTheLockedChapter()
+	public void TheStageMapShowsTheSelectedMissionItsStarsRewardsPowerAndTheLockedChapter()
 	{
 		var play = new Play();
 		string output = Run(play, "tap main_yellow", "wait 1", "show", "show level_chapterSelect_after",
@@ -210,7 +210,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void U7_StartSpendsTheStageEnergyAndLoadsPlayingSceneShortOfEnergyTheDialogOpens()
+	public void StartSpendsTheStageEnergyAndLoadsPlayingSceneShortOfEnergyTheDialogOpens()
 	{
 		var play = new Play();
 		string output = Run(play, "tap main_yellow", "wait 1", "tap level_yellow", "show");
@@ -225,7 +225,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void U8_ThePowerWarningCancelsStartsOrLeadsToTheWeaponScreen()
+	public void ThePowerWarningCancelsStartsOrLeadsToTheWeaponScreen()
 	{
 		var play = new Play();
 		Run(play, "tap main_upgrade/main_blue", "wait 1");
@@ -246,7 +246,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void U9_TheEnergyDialogCountsDownAndRefillsWithGoldShortOfGoldTheShopOpensAndNothingIsSpent()
+	public void TheEnergyDialogCountsDownAndRefillsWithGoldShortOfGoldTheShopOpensAndNothingIsSpent()
 	{
 		var play = new Play();
 		Run(play, "tap main_yellow", "wait 1", "tap level_yellow", "wait 1");
@@ -274,7 +274,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void U10_TheShopTabsShowTheBucksAndGoldsRowsAndAnUnpaidPurchaseChangesNothing()
+	public void TheShopTabsShowTheBucksAndGoldsRowsAndAnUnpaidPurchaseChangesNothing()
 	{
 		var play = new Play();
 		string output = Run(play, "tap level_money", "wait 1", "show", "tap shop_item3/shop_di",
@@ -295,7 +295,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void U21_TheExitDialogOpensMoreGamesAndStaysOrQuits()
+	public void TheExitDialogOpensMoreGamesAndStaysOrQuits()
 	{
 		var play = new Play();
 		string output = Run(play, "back", "wait 1", "tap exit_moregame", "wait 1", "show",

@@ -7,7 +7,7 @@ using static MenuTests;
 public class OptionTests
 {
 	[Fact]
-	public void U19_SettingsAreSavedAndShownAgainAfterARestartAndTheCreditsOpenAndClose()
+	public void SettingsAreSavedAndShownAgainAfterARestartAndTheCreditsOpenAndClose()
 	{
 		var play = new Play();
 		string output = Run(play, "tap main_setting", "wait 1", "show",

@@ -10,7 +10,7 @@ public class PlatformTests
 	/// its own process can't be.
 	/// </summary>
 	[Fact]
-	public void P1_APaidPurchaseAddsTheGoldsRowTheBucksRowAndTheOffersRewards()
+	public void APaidPurchaseAddsTheGoldsRowTheBucksRowAndTheOffersRewards()
 	{
 		var play = new Play();
 		play.Seen(MenuTests.Hints);
@@ -59,7 +59,7 @@ public class PlatformTests
 	}
 
 	[Fact]
-	public void P2_TheServerTimeAdvancesTheDailyCountOnceADayAndOpensTheDailyRewardOverTheMenu()
+	public void TheServerTimeAdvancesTheDailyCountOnceADayAndOpensTheDailyRewardOverTheMenu()
 	{
 		var play = new Play();
 		long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
@@ -85,7 +85,7 @@ public class PlatformTests
 	}
 
 	[Fact]
-	public void P3_TheVideoButtonAddsFiveGoldWhenTheVideoCloses()
+	public void TheVideoButtonAddsFiveGoldWhenTheVideoCloses()
 	{
 		var play = new Play();
 		string output = MenuTests.Run(play, "tap video_Reward", "wait 1", "show");
@@ -95,7 +95,7 @@ public class PlatformTests
 	}
 
 	[Fact]
-	public void P4_ScreensShowAndHideAdsAndBackFirstClosesAFullScreenAd()
+	public void ScreensShowAndHideAdsAndBackFirstClosesAFullScreenAd()
 	{
 		string output = new Play().Run("show", "back", "show", "back", "wait 1", "show");
 		string[] steps = output.Split("> ");

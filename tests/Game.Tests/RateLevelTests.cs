@@ -13,7 +13,7 @@ public class RateLevelTests
 		.Concat(new[] { "wait 2" }).ToArray();
 
 	[Fact]
-	public void G18_U20_U22_AFirstClearSavesStarsPaysRewardsAsksForARatingOnceAndShowsTheLevelUp()
+	public void AFirstClearSavesStarsPaysRewardsAsksForARatingOnceAndShowsTheLevelUp()
 	{
 		var play = new Play();
 		play.Run("quit");

@@ -29,7 +29,7 @@ public class ResultTests
 	}
 
 	[Fact]
-	public void U23_ThePauseButtonAndTheBackKeyPauseInStage2OnlyAndLeavingPauseResumes()
+	public void ThePauseButtonAndTheBackKeyPauseInStage2OnlyAndLeavingPauseResumes()
 	{
 		string output = new Play().Run(Stage2.Take(6).Concat(new[] { "tap gaming_setting", "wait 1", "show" })
 			.Concat(Stage2.Skip(6)).Concat(new[]
@@ -60,7 +60,7 @@ public class ResultTests
 	}
 
 	[Fact]
-	public void U23_RestartPaysTheStageEnergyUntilItIsShortAndHomeLeavesForTheMenu()
+	public void RestartPaysTheStageEnergyUntilItIsShortAndHomeLeavesForTheMenu()
 	{
 		var play = new Play();
 		string[] restart = { "tap gaming_setting", "wait 1", "tap pause_yellowbutton", "wait 3" };
@@ -79,7 +79,7 @@ public class ResultTests
 	}
 
 	[Fact]
-	public void U24_TheCompleteScreenIgnoresTapsDuringItsRevealThenHomeLeavesForTheMenu()
+	public void TheCompleteScreenIgnoresTapsDuringItsRevealThenHomeLeavesForTheMenu()
 	{
 		string output = new Play().Run(ClearStage1.Concat(new[]
 		{
@@ -101,7 +101,7 @@ public class ResultTests
 	/// its ad once its reveal is over, though game time stands still there.
 	/// </summary>
 	[Fact]
-	public void U24_TheCompleteScreenShowsItsAdAfterTheReveal()
+	public void TheCompleteScreenShowsItsAdAfterTheReveal()
 	{
 		var play = new Play();
 		play.Run("quit");
@@ -113,7 +113,7 @@ public class ResultTests
 	}
 
 	[Fact]
-	public void U25_RetryShortOfEnergyOpensTheEnergyDialogAndSpendsNothingThenHomeLeavesForTheMenu()
+	public void RetryShortOfEnergyOpensTheEnergyDialogAndSpendsNothingThenHomeLeavesForTheMenu()
 	{
 		var play = new Play();
 		play.Run(ToMenu);

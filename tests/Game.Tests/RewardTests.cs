@@ -12,7 +12,7 @@ using static MenuTests;
 public class RewardTests
 {
 	[Fact]
-	public void U15_TheDueDayIsClaimedOnceThroughTheCollectionDialogAndAFutureDayIsRefused()
+	public void TheDueDayIsClaimedOnceThroughTheCollectionDialogAndAFutureDayIsRefused()
 	{
 		var play = new Play();
 		// A new profile past the first hints opens the daily screen over the menu on day 1.
@@ -38,7 +38,7 @@ public class RewardTests
 	}
 
 	[Fact]
-	public void U15_ARewardWithNoTopBarTargetLeavesNoFlyingItemBehind()
+	public void ARewardWithNoTopBarTargetLeavesNoFlyingItemBehind()
 	{
 		var play = new Play();
 		play.Seen(Hints);
@@ -49,12 +49,12 @@ public class RewardTests
 	}
 
 	/// <summary>
-	/// D4, U16, U17: owning a second bow completes the Collector achievement and shows its
+	/// Owning a second bow completes the Collector achievement and shows its
 	/// banner; on the achievement screen it is selected and claimed once, a not-done one is
 	/// refused.
 	/// </summary>
 	[Fact]
-	public void U16_U17_D4_ADoneAchievementShowsItsBannerAndIsClaimedOnceANotDoneOneIsRefused()
+	public void ADoneAchievementShowsItsBannerAndIsClaimedOnceANotDoneOneIsRefused()
 	{
 		var play = new Play();
 		string output = Run(play, "tap main_upgrade/main_blue", "wait 1", "tap upgrade_btn01/upgrade_bowblue/upgrade_bow1_bg", "wait 1",
@@ -102,7 +102,7 @@ public class RewardTests
 	};
 
 	[Fact]
-	public void U18_ClearingItsStageStartsTheOfferItsGiftButtonCountsDownAndItGoesWhenTheTimerRunsOut()
+	public void ClearingItsStageStartsTheOfferItsGiftButtonCountsDownAndItGoesWhenTheTimerRunsOut()
 	{
 		var play = new Play();
 		// Home, the menu's upgrade hint is followed and the day's reward claimed: then the menu
@@ -111,7 +111,7 @@ public class RewardTests
 			.Concat(Claim).Concat(new[] { "show", "tap LTO_close", "wait 1", "show" }).ToArray());
 
 		Assert.Contains("Flurry: Level_Pass stage1", output);
-		// D4: the two kills (both headshots) and the cleared stage are counted.
+		// The two kills (both headshots) and the cleared stage are counted.
 		string saved = play.Prefs();
 		Assert.Contains("\"achv_killed_total\":[\"i\",\"2\"]", saved);
 		Assert.Contains("\"achv_headshot_total\":[\"i\",\"2\"]", saved);

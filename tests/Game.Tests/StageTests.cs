@@ -25,7 +25,7 @@ public class StageTests
 
 	/// <summary>The `show` blocks printed, in order.</summary>
 	[Fact]
-	public void G1_StartingAStageBuildsItsLevelAndOpensThePlayingHud()
+	public void StartingAStageBuildsItsLevelAndOpensThePlayingHud()
 	{
 		string show = Play.Shows(new Play().Run(cmds(Play.Stage1, new[] { "show" })))[0];
 		Assert.Contains("scene: PlayingScene", show);
@@ -37,7 +37,7 @@ public class StageTests
 	}
 
 	[Fact]
-	public void G4_DraggingAimsTheReticleAtTheEnemyAndItsHeadShowsTheRedMarker()
+	public void DraggingAimsTheReticleAtTheEnemyAndItsHeadShowsTheRedMarker()
 	{
 		string[] s = Play.Shows(new Play().Run(cmds(Play.Stage1, new[] { "show" }, BodyE1,
 			new[] { "wait 0.1", "show", "show Reticle/red", "drag gaming_drag 0 2.707", "wait 0.1", "show Reticle/red" })));
@@ -50,7 +50,7 @@ public class StageTests
 	}
 
 	[Fact]
-	public void G5_G7_ABodyHitHurtsAndAHeadHitKillsAndCountsInItsGroup()
+	public void ABodyHitHurtsAndAHeadHitKillsAndCountsInItsGroup()
 	{
 		var play = new Play();
 		string[] s = Play.Shows(play.Run(cmds(Play.Stage1, BodyE1, Play.Shoot, new[] { "show" }, HeadE2From1, new[] { "drag gaming_drag 0 2.707" }, Play.Shoot, new[] { "show" })));
@@ -67,7 +67,7 @@ public class StageTests
 	}
 
 	[Fact]
-	public void G7_AHeadHitDoublesTheDamageAndAddsTheArrowsCriticalNormalAndExplosiveAlike()
+	public void AHeadHitDoublesTheDamageAndAddsTheArrowsCriticalNormalAndExplosiveAlike()
 	{
 		// With the bow and the normal arrow at level 2: normal arrow 12 x 1.1 x 2 x (1 + 0.12) =
 		// 29.568, explosive arrow 10 x 1.1 x 2 x (1 + 0) = 22.
@@ -84,7 +84,7 @@ public class StageTests
 	/// an explosive arrow whose blast kills e3: no headshot, the total stays at stage 1's two.
 	/// </summary>
 	[Fact]
-	public void G7_AKillByABlastAfterAHeadHitIsNoHeadshot()
+	public void AKillByABlastAfterAHeadHitIsNoHeadshot()
 	{
 		var play = new Play();
 		play.Run("quit");
@@ -96,7 +96,7 @@ public class StageTests
 	}
 
 	[Fact]
-	public void G6_ASpecialArrowShootsOnceThenCoolsDown()
+	public void ASpecialArrowShootsOnceThenCoolsDown()
 	{
 		string output = new Play().Run(cmds(Play.Stage1, new[] { "tap gaming_specialArrow_icon/gaming_di2", "show" }, BodyE1, Play.Shoot,
 			new[] { "show", "tap gaming_specialArrow_icon/gaming_di2", "show" }));
@@ -109,7 +109,7 @@ public class StageTests
 	}
 
 	[Fact]
-	public void G6_ASplitVolleyHitsEachEnemyInViewCountingAShotPerArrowAndItsButtonCountsSplitArrows()
+	public void ASplitVolleyHitsEachEnemyInViewCountingAShotPerArrowAndItsButtonCountsSplitArrows()
 	{
 		// stage2 carries the split arrow but never two enemies in view; here the saved stage1 row
 		// carries it on the second button, with both guards in view: one volley, one arrow each,
@@ -130,7 +130,7 @@ public class StageTests
 	/// (an undrawn one takes about half a second).
 	/// </summary>
 	[Fact]
-	public void G5_TheBowDrawsWhileTheShootingTutorialPausesPlay()
+	public void TheBowDrawsWhileTheShootingTutorialPausesPlay()
 	{
 		string[] s = Play.Shows(EnemyTests.Stage(new Play(), 3, HeadE1, new[] { "wait 1.5", "press gaming_act", "wait 1", "show", "release gaming_act", "wait 0.3", "show" }));
 		Assert.Contains("play: Paused, wave 0", s[0]);
@@ -138,7 +138,7 @@ public class StageTests
 	}
 
 	[Fact]
-	public void G8_DefendCrouchesAndBlocksShooting()
+	public void DefendCrouchesAndBlocksShooting()
 	{
 		string[] s = Play.Shows(new Play().Run(cmds(Play.Stage1, new[] { "tap gaming_ack_icon", "wait 0.5", "press gaming_act", "wait 0.5", "release gaming_act", "show", "wait 4", "show" })));
 		Assert.Contains(", defending", s[0]);
@@ -147,7 +147,7 @@ public class StageTests
 	}
 
 	[Fact]
-	public void G8_SlowMotionUsesACharge()
+	public void SlowMotionUsesACharge()
 	{
 		string[] s = Play.Shows(new Play().Run(cmds(Stage2, new[] { "show", "tap gaming_ack_icon", "wait 0.1", "show" })));
 		Assert.Contains("gaming_ack_num: x2", s[^2]);
@@ -155,7 +155,7 @@ public class StageTests
 	}
 
 	[Fact]
-	public void G2_G3_G9_EnemiesSpawnWithTheirWaveTurningReachesTheSecondPointThenTheNextWaveComes()
+	public void EnemiesSpawnWithTheirWaveTurningReachesTheSecondPointThenTheNextWaveComes()
 	{
 		string output = new Play().Run(cmds(Stage2, new[] { "show", "drag gaming_drag 0 2.434" }, Play.Shoot, Play.Shoot,
 			new[] { "tap TurnButton", "wait 2", "show" }, Play.Shoot, Play.Shoot, new[] { "wait 4", "show", "wait 20", "show" }));
@@ -175,7 +175,7 @@ public class StageTests
 	}
 
 	[Fact]
-	public void G19_RunningOutOfTimeFailsAndRetryPaysEnergy()
+	public void RunningOutOfTimeFailsAndRetryPaysEnergy()
 	{
 		var play = new Play();
 		string[] s = Play.Shows(play.Run(cmds(Play.Stage1, new[] { "wait 60", "show", "tap win_yellowbutton", "wait 3", "show" })));
@@ -188,7 +188,7 @@ public class StageTests
 	}
 
 	[Fact]
-	public void G6_ShootingAnItemAddsItsArrowsToTheSpecialArrowCount()
+	public void ShootingAnItemAddsItsArrowsToTheSpecialArrowCount()
 	{
 		// stage1's item i1 gives 2 explosive arrows on top of the 3 carried.
 		string[] s = Play.Shows(new Play().Run(cmds(Play.Stage1, new[] { "show", "drag gaming_drag 0 -4.289" }, Play.Shoot, new[] { "show" })));
@@ -198,7 +198,7 @@ public class StageTests
 	}
 
 	[Fact]
-	public void G6_AnItemOfTheSecondCarriedArrowFliesToAndFillsTheSecondButton()
+	public void AnItemOfTheSecondCarriedArrowFliesToAndFillsTheSecondButton()
 	{
 		var play = new Play();
 		play.Run("quit");

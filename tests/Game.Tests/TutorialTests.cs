@@ -4,7 +4,7 @@ using Xunit;
 public class TutorialTests
 {
 	[Fact]
-	public void T1_TheNewPlayerChainLeadsFromTheMenuIntoTheFirstStageAndIsSkippedNextTime()
+	public void TheNewPlayerChainLeadsFromTheMenuIntoTheFirstStageAndIsSkippedNextTime()
 	{
 		var play = new Play();
 		// The menu's mission button is copied above the mask; its tap ends the step and opens the map.
@@ -34,7 +34,7 @@ public class TutorialTests
 	}
 
 	[Fact]
-	public void T2_TheUpgradeChainUpgradesTheBowAndTheArrowOnceTheFirstStageIsCleared()
+	public void TheUpgradeChainUpgradesTheBowAndTheArrowOnceTheFirstStageIsCleared()
 	{
 		var play = new Play();
 		play.Run("quit");
@@ -65,7 +65,7 @@ public class TutorialTests
 	}
 
 	[Fact]
-	public void T3_ShootingBasicsDragThenHoldAndShootThenKillTheOthersAndAreSkippedNextTime()
+	public void ShootingBasicsDragThenHoldAndShootThenKillTheOthersAndAreSkippedNextTime()
 	{
 		var play = new Play();
 		string first = EnemyTests.Stage(play, 3, new[] { "show",
@@ -94,7 +94,7 @@ public class TutorialTests
 	}
 
 	[Fact]
-	public void T4_TheRpgHintPausesTheThirdWaveUntilTheDefendButtonIsTapped()
+	public void TheRpgHintPausesTheThirdWaveUntilTheDefendButtonIsTapped()
 	{
 		var play = new Play();
 		play.Seen("GameplayDrag", "GameplayShoot", "GameplayKillOthers");
@@ -123,7 +123,7 @@ public class TutorialTests
 	}
 
 	[Fact]
-	public void T5_TheExplosiveArrowSlowMotionAndSilentHintsPointAtTheirButtonsAndAreSkippedNextTime()
+	public void TheExplosiveArrowSlowMotionAndSilentHintsPointAtTheirButtonsAndAreSkippedNextTime()
 	{
 		var play = new Play();
 		string explo = EnemyTests.Stage(play, 4, new[] { "show",

@@ -16,7 +16,7 @@ public class WeaponTests
 	}
 
 	[Fact]
-	public void U11_TabsAndCardsShowEachWeaponAndThePowerItWouldGiveWithoutChangingData()
+	public void TabsAndCardsShowEachWeaponAndThePowerItWouldGiveWithoutChangingData()
 	{
 		var play = new Play();
 		string output = Run(play, Screen, "wait 1", "show",
@@ -57,7 +57,7 @@ public class WeaponTests
 	}
 
 	[Fact]
-	public void U12_UpgradesRaiseLevelAndPowerForTheirPriceNothingAtMaxLevelAndShortOfMoneyTheShop()
+	public void UpgradesRaiseLevelAndPowerForTheirPriceNothingAtMaxLevelAndShortOfMoneyTheShop()
 	{
 		var play = new Play();
 		// 500 bucks: the bow (150, then at its max level 2 nothing) and three arrows (100 each)
@@ -85,7 +85,7 @@ public class WeaponTests
 	}
 
 	[Fact]
-	public void U13_BuyingABowSpendsItsPriceUnlocksAndEquipsItOnceAndEquipSwitchesBack()
+	public void BuyingABowSpendsItsPriceUnlocksAndEquipsItOnceAndEquipSwitchesBack()
 	{
 		var play = new Play();
 		// The upgrade part is hidden on the locked bow, the buy part once it is bought: their
@@ -114,7 +114,7 @@ public class WeaponTests
 	}
 
 	[Fact]
-	public void U11_DraggingThePreviewTurnsTheModel()
+	public void DraggingThePreviewTurnsTheModel()
 	{
 		// 30 pixels at 160 dpi, 30 degrees an inch.
 		string output = Run(new Play(), Screen, "wait 1", "drag bowArrowTexture 30 0", "show BowPivot");
