@@ -107,11 +107,11 @@ public class ak_AIEventsAgent : MonoBehaviour {
                 // A death ends only the current pass. With IsEventsLoop set, the outer loop keeps
                 // yielding one frame per pass.
                 if (entity.IsDead()) break;
-                IEnumerator eventC = handleEvent(Events[i]);
+                IEnumerator eventRoutine = handleEvent(Events[i]);
                 // The event's enumerator is stepped inline, so this loop waits for each event in
                 // turn. Yielding its Current hands any WaitForSeconds on to Unity.
-                while(eventC.MoveNext()) {
-                    yield return eventC.Current;
+                while(eventRoutine.MoveNext()) {
+                    yield return eventRoutine.Current;
                 }
             }
             if(IsEventsLoop == false) {
@@ -164,17 +164,17 @@ public class ak_AIEventsAgent : MonoBehaviour {
                 break;
 			case EntityEventType.MoveToRamdomTarget:
 				// random moving, get random target from spawn point 
-				ak_EnemySpawnPoint sp = triggeredAI.transform.parent.GetComponent<ak_EnemySpawnPoint>();
+				ak_EnemySpawnPoint spawnPoint = triggeredAI.transform.parent.GetComponent<ak_EnemySpawnPoint>();
 				// This case requires the entity to be an ak_Enemy and the parent to hold an
 				// ak_EnemySpawnPoint.
-				Transform trans = sp.GetValidTarget((ak_Enemy)entity);
-				if (trans == null) { 
+				Transform randomTarget = spawnPoint.GetValidTarget((ak_Enemy)entity);
+				if (randomTarget == null) { 
 					Debug.LogError("There is no enough target point for RandomMove");
 					// yield break skips the trailing frame yield, and the queue moves straight on
 					// to the next event.
 					yield break; 
 				}	
-                target = trans.position;
+                target = randomTarget.position;
 
                 changeAIState(CharacterStateEnum.Move);
                 triggeredAI.SetMoveTarget(target);
@@ -509,7 +509,7 @@ public class ak_AIEventsAgent : MonoBehaviour {
 
         if (eventsData.Keys.Contains("events") && eventsData["events"] != null) {
             agent.Events = new ak_EntityEvent[eventsData["events"].Count];
-            var wayPoints = new GameObject(string.Format("WayPoints"));
+            var wayPoints = new GameObject("WayPoints");
             // Waypoints sit beside the enemy, not under it, so they stay fixed while it moves.
             wayPoints.transform.parent = enemy.transform.parent;
             for (int i = 0; i < agent.Events.Length; i++) {
@@ -535,10 +535,10 @@ public class ak_AIEventsAgent : MonoBehaviour {
 
         if(!data["move_target"].Equals(string.Empty)) {
             // Every waypoint gets a distinct name from the static counter: p0, p1, and so on.
-            GameObject tar = new GameObject(string.Format("p{0}", wayPointId++));
-            tar.transform.parent = spawnPoint;
-            tar.transform.position = new ak_Vector3(data["move_target"].ToString()).ToVector3();
-            aiEvent.MoveTarget = tar.transform;
+            GameObject wayPoint = new GameObject(string.Format("p{0}", wayPointId++));
+            wayPoint.transform.parent = spawnPoint;
+            wayPoint.transform.position = new ak_Vector3(data["move_target"].ToString()).ToVector3();
+            aiEvent.MoveTarget = wayPoint.transform;
         }
 
         if(aiEvent.Type == EntityEventType.SubEvents) {
