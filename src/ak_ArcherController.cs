@@ -110,12 +110,12 @@ public class ak_ArcherController : ak_AutoCharacterAIBase
 				break;
 			case CharacterStateEnum.Hide:
 				float hideTime = 1.5f;
-				hide(false);
+				setModelsVisible(false);
 				yield return new WaitForSeconds(hideTime);
 				// The archer teleports while hidden; this also counts as taking a waypoint from
 				// the free pool.
 				transform.position = getTargetPoint();
-				hide(true);
+				setModelsVisible(true);
 				ChangeState(CharacterStateEnum.FlashMove);
 				break;
 			case CharacterStateEnum.Hit:
@@ -128,9 +128,9 @@ public class ak_ArcherController : ak_AutoCharacterAIBase
 			case CharacterStateEnum.Dead:
 				playAni(rolePrefix + strStandDead, WrapMode.Once);
 				ak_AIEventsAgent[] eventAgents = GetComponentsInChildren<ak_AIEventsAgent>();
-				foreach(ak_AIEventsAgent ea in eventAgents)
+				foreach(ak_AIEventsAgent eventAgent in eventAgents)
 				{
-					ea.enabled = false;
+					eventAgent.enabled = false;
 				}
 				if(nav.enabled)
 				{
@@ -191,11 +191,11 @@ public class ak_ArcherController : ak_AutoCharacterAIBase
 	/// <summary>
 	/// Hides or shows only the animated models; the root and its agent stay active.
 	/// </summary>
-	private void hide(bool hideFlag)
+	private void setModelsVisible(bool visible)
 	{
 		for(int i =0; i < animations.Length; i++)
 		{
-			animations[i].gameObject.SetActiveRecursively(hideFlag);
+			animations[i].gameObject.SetActiveRecursively(visible);
 		}
 	}
 
