@@ -26,7 +26,7 @@ public class GameplayKillRpg : AkTutorial
         SingletonScript<AkTutorialManager>.Instance.ShowDialog(
             "Now kill the enemy to clear the mission",
             new Vector2(0.22f, 0.31f),
-            new Vector2(200, TutorialBase.ONE_LINE_LABEL_HEIGHT));
+            new Vector2(200, ONE_LINE_LABEL_HEIGHT));
 
         SingletonScript<Handler>.Instance.HandleDelay(
             message =>

@@ -21,7 +21,7 @@ public class UpgradeArrowUp : AkTutorial
 
 		ak_NGUIPrefabHolder upgradeHolder = GetState<ak_WeaponUpgradeState>().GetHolderByName("WeaponPanel");
 		GameObject arrowUpgradeButton = upgradeHolder.GetGameObject("upgrade_right/upgrade_upgrade");
-		GameObject copyArrowUpgradeButton = copy(arrowUpgradeButton);
+		copy(arrowUpgradeButton);
 
 		SingletonScript<AkTutorialManager>.Instance.ShowGuideArrow(arrowUpgradeButton, ArrowDirection.TopLeft);
 		SingletonScript<AkTutorialManager>.Instance.ShowDialog(

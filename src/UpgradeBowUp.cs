@@ -20,7 +20,7 @@ public class UpgradeBowUp : AkTutorial
 
 		ak_NGUIPrefabHolder upgradeHolder = GetState<ak_WeaponUpgradeState>().GetHolderByName("WeaponPanel");
 		GameObject bowUpgradeButton = upgradeHolder.GetGameObject("upgrade_right/upgrade_upgrade");
-		GameObject copyBowUpgradeButton = copy(bowUpgradeButton);
+		copy(bowUpgradeButton);
 
 		SingletonScript<AkTutorialManager>.Instance.ShowGuideArrow(bowUpgradeButton, ArrowDirection.TopLeft);
 		SingletonScript<AkTutorialManager>.Instance.ShowDialog(

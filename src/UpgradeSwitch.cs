@@ -23,7 +23,7 @@ public class UpgradeSwitch : AkTutorial
 
 		ak_NGUIPrefabHolder upgradeHolder = GetState<ak_WeaponUpgradeState>().GetHolderByName("WeaponPanel");
 		GameObject arrowTabButton = upgradeHolder.GetGameObject("upgrade_tabs/upgrade_arrow");
-		GameObject copyArrowTabButton = copy(arrowTabButton);
+		copy(arrowTabButton);
 
 		SingletonScript<AkTutorialManager>.Instance.ShowGuideArrow(arrowTabButton, ArrowDirection.BottomRight);
 		SingletonScript<AkTutorialManager>.Instance.ShowDialog(
