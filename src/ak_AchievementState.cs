@@ -260,9 +260,9 @@ public class ak_AchievementState : ak_NGUIPanelState
         GetComponent<UISprite>(achv.button, "achievement_di").spriteName = spriteName;
         // expression.values[1] is the target count and must parse as an int, or this throws
         // FormatException. values[0] is the pref key read in refreshRight.
-        int num = int.Parse(achv.expression.values[1]);
+        int targetCount = int.Parse(achv.expression.values[1]);
 
-        GetComponent<UILabel>(achv.button, "achievement_num").text = num.ToString("D2");
+        GetComponent<UILabel>(achv.button, "achievement_num").text = targetCount.ToString("D2");
         Color grayColor = new Color(0.447f, 0.306f, 0.149f);
         Color grayOutlineColor = new Color(0.212f, 0.243f, 0.337f);
         Color yellowColor = new Color(0.992f, 0.827f, 0.286f);
@@ -394,11 +394,11 @@ public class ak_CollectionDialog : ak_NGUIDialogState
         AddHolder(new ak_NGUIPrefabHolder("CollectionPanel"));
         AddHolder(new ak_NGUIPrefabHolder("MaskPanel"));
         var collectionPanel = GetHolderByName("CollectionPanel");
-        UIPanel mPanel = GetHolderByName("MaskPanel").go.GetComponent<UIPanel>();
+        UIPanel maskPanel = GetHolderByName("MaskPanel").go.GetComponent<UIPanel>();
 
         // Keeps the mask directly behind the collection panel so it blocks input to what lies
         // beneath.
-        mPanel.depth = collectionPanel.go.GetComponent<UIPanel>().depth - 1;
+        maskPanel.depth = collectionPanel.go.GetComponent<UIPanel>().depth - 1;
     }
 
     public override void OnClick(GameObject go, object obj)
@@ -528,8 +528,8 @@ public class ak_CollectionDialog : ak_NGUIDialogState
         // Both points are converted to offsets from the screen centre. Only the target is then
         // rescaled to panel units, so the source stays in pixels.
         var source = UICamera.currentCamera.WorldToScreenPoint(effectPanel.position) - new Vector3(Screen.width / 2, Screen.height / 2, 0);
-        var fromPosition = UICamera.currentCamera.WorldToScreenPoint(dest.position);
-        var target = fromPosition - new Vector3(Screen.width / 2, Screen.height / 2, 0);
+        var destScreenPosition = UICamera.currentCamera.WorldToScreenPoint(dest.position);
+        var target = destScreenPosition - new Vector3(Screen.width / 2, Screen.height / 2, 0);
         var panel = effectPanel.GetComponent<UIPanel>();
         // Scales from pixels to panel units; for example, x = 200 on a 1000-pixel screen with a
         // 960-wide panel gives 192.
@@ -543,10 +543,10 @@ public class ak_CollectionDialog : ak_NGUIDialogState
 
     public static void GetItemEffect(GameObject itemGo, Vector3 source, Vector3 target, Action action)
     {
-        Vector3 middle = target - source;
+        Vector3 path = target - source;
         // Both Bezier control points are a quarter of the path vector rotated -45 degrees about z,
         // which curves the flight off the straight line.
-        Vector3 off = Quaternion.AngleAxis(-45, Vector3.forward) * middle / 4;
+        Vector3 off = Quaternion.AngleAxis(-45, Vector3.forward) * path / 4;
         itemGo.transform.localPosition = source;
 
         itemGo.GetComponent<ak_UIBezierMove>().Init(source, off, off, target, action, 0.6f);
