@@ -42,15 +42,15 @@ public class TrajectoryHelper
 		}
 
 		//calc theta & time
-		float upTem = Mathf.Pow(V,4.0f) - G*(G*X*X - 2.0f*Y*V*V);
+		float discriminant = Mathf.Pow(V,4.0f) - G*(G*X*X - 2.0f*Y*V*V);
 		
-		if(upTem < 0)
+		if(discriminant < 0)
 		{
 			return Vector2.zero;
 		}
 			
-		float theta = Mathf.Atan((-V*V + Mathf.Sqrt(upTem))/(G*X));
-		float theta2 = Mathf.Atan((-V*V - Mathf.Sqrt(upTem))/(G*X));
+		float theta = Mathf.Atan((-V*V + Mathf.Sqrt(discriminant))/(G*X));
+		float theta2 = Mathf.Atan((-V*V - Mathf.Sqrt(discriminant))/(G*X));
 		if(theta > theta2)
 		    theta = theta2;
 

@@ -90,10 +90,10 @@ public class ak_BallisticObject : MonoBehaviour {
         if (distance > 0)
         {
             // Projectiles on the "Arrow" layer are excluded, so they do not hit each other.
-            LayerMask lm = ~(1 << LayerMask.NameToLayer("Arrow"));
+            LayerMask layerMask = ~(1 << LayerMask.NameToLayer("Arrow"));
             // The ray covers the full step from the last position, so a fast projectile cannot
             // skip a thin collider between frames.
-            if (Physics.Raycast(currentPos, velocity, out hit, distance, lm))
+            if (Physics.Raycast(currentPos, velocity, out hit, distance, layerMask))
             {
                 isHit = true;
                 // On a hit the projectile stops at the hit point, not past it.

@@ -17,10 +17,10 @@ public class ak_BowArrowCamera : SingletonScript<ak_BowArrowCamera>
         {
             // Drag is scaled by screen DPI so the same finger distance turns the model by the same
             // angle on any device; 30 is degrees per inch of drag.
-            Vector2 dt = delta * 30 / ScreenHelper.GetDpi();
+            Vector2 degrees = delta * 30 / ScreenHelper.GetDpi();
             Vector3 euler = target.parent.eulerAngles;
-            euler.x -= dt.y;
-            euler.y += dt.x;
+            euler.x -= degrees.y;
+            euler.y += degrees.x;
 
             // Pitch is kept within -30..30 degrees; yaw is left unbounded.
             euler.x = EulerRange(euler.x, -30, 30);
@@ -100,9 +100,9 @@ public class ak_BowArrowCamera : SingletonScript<ak_BowArrowCamera>
         {
             if (rotate)
             {
-                Vector3 rt = target.parent.localEulerAngles;
-                rt.y += velocity.y * Time.deltaTime;
-                target.parent.localEulerAngles = rt;
+                Vector3 angles = target.parent.localEulerAngles;
+                angles.y += velocity.y * Time.deltaTime;
+                target.parent.localEulerAngles = angles;
             }
 
             // Eases the camera toward the target at about 12 times per second in place of snapping
