@@ -56,10 +56,10 @@ public class ArcheryUnityHandler : MonoBehaviour
 						SingletonScript<SoundManager>.Instance.PlayEffect ("system_butCrystal", true);
 						break;
 				case UnityHandler.Message.onVideoReady:
-						ArcheryUnityHandler.videoLoaded = true;
+						videoLoaded = true;
 						break;
 				case UnityHandler.Message.onVideoStart:
-						ArcheryUnityHandler.videoLoaded = DoodlePlatform.IsVideoReady ();
+						videoLoaded = DoodlePlatform.IsVideoReady ();
 						break;
 				}
 		}

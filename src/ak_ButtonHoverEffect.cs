@@ -16,7 +16,7 @@ public class ak_ButtonHoverEffect : MonoBehaviour {
     protected void OnPress(bool pressed) {
         if (tweenTarget != null) {
             // Grows to 108% while pressed and returns to normal size in 0.12 seconds.
-            TweenScale.Begin(tweenTarget, 0.12f, pressed ? ak_ButtonHoverEffect.hover : Vector3.one);
+            TweenScale.Begin(tweenTarget, 0.12f, pressed ? hover : Vector3.one);
         }
     }
 }
