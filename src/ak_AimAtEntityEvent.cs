@@ -9,9 +9,9 @@ public class ak_AimAtEntityEvent : ak_Event {
     public ak_BaseGameEntity entity;
     public Collider hitCollider;
 
-    public ak_AimAtEntityEvent(ak_BaseGameEntity entity, Collider _collider)
+    public ak_AimAtEntityEvent(ak_BaseGameEntity entity, Collider hitCollider)
     {
         this.entity = entity;
-        this.hitCollider = _collider;
+        this.hitCollider = hitCollider;
     }
 }
