@@ -21,7 +21,7 @@ public class HeadBobber : MonoBehaviour {
         float waveslice = 0.0f;
         float horizontal = Input.GetAxis("Horizontal");
         float vertical = Input.GetAxis("Vertical");
-        Vector3 cSharpConversion = transform.localPosition;
+        Vector3 localPosition = transform.localPosition;
 
         // Dodging here is already false after the early return above.
         if (!MoveController.IsMoving() || MoveController.Jumping() || MoveController.Dodging)
@@ -47,12 +47,12 @@ public class HeadBobber : MonoBehaviour {
             float totalAxes = 0.5f;
             totalAxes = Mathf.Clamp(totalAxes, 0.0f, 1.0f);
             translateChange = totalAxes * translateChange;
-            cSharpConversion.y = midpoint + translateChange;
+            localPosition.y = midpoint + translateChange;
         }
         else
         {
-            cSharpConversion.y = midpoint;
+            localPosition.y = midpoint;
         }
-        transform.localPosition = cSharpConversion;
+        transform.localPosition = localPosition;
     }
 }
