@@ -40,11 +40,11 @@ public class ak_Enemy : ak_Character
 		isDead = false;
 		isHeadShot = false;
 		
-		meshRenderer = (SkinnedMeshRenderer)GetComponentInChildren<SkinnedMeshRenderer>();
+		meshRenderer = GetComponentInChildren<SkinnedMeshRenderer>();
 		if (meshRenderer != null)
 		{
-			ak_RenderedObject ro = meshRenderer.gameObject.AddComponent<ak_RenderedObject>();
-			ro.Parent = transform;
+			ak_RenderedObject renderedObject = meshRenderer.gameObject.AddComponent<ak_RenderedObject>();
+			renderedObject.Parent = transform;
 		}
 
 		if(SysInfoManager.IsSysLevelHighOrMid)
@@ -371,11 +371,11 @@ public class ak_Enemy : ak_Character
 	
 	public bool OthersInView(ak_Character other)
 	{
-		Vector3 vector = ((Component)other).transform.position - transform.position;
-		float value = Mathf.Abs(Vector3.Angle(transform.forward, vector));
+		Vector3 toOther = other.transform.position - transform.position;
+		float angle = Mathf.Abs(Vector3.Angle(transform.forward, toOther));
 		// In view means inside the sight distance, compared squared, and within half the sight
 		// angle on either side of forward.
-		return Vector3.SqrMagnitude(vector) <= sqrSight && value <= (sightAngle/2) ;
+		return Vector3.SqrMagnitude(toOther) <= sqrSight && angle <= (sightAngle/2) ;
 	}
 	
 	public bool IsInView()
