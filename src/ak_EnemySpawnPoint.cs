@@ -397,7 +397,7 @@ public class ak_EnemySpawnPoint : MonoBehaviour {
 			// Export writes null for a point with no enemies.
 			spawnScript.Enemys = new ak_Enemy[0];
 		}else if(data["enemies"].IsString){
-			string[] ids = data["enemies"].ToString().Split(new char[]{','});
+			string[] ids = data["enemies"].ToString().Split(',');
 			spawnScript.Enemys = new ak_Enemy[ids.Length];
 			for(int i=0; i<ids.Length; i++){
 				jalriNor.Excel.SpawnItemConfig config =  ak_GameData.Instance.GetSpawnItemInfo(ids[i]);
