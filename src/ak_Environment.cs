@@ -29,16 +29,16 @@ public class ak_Environment : ak_BaseGameEntity {
 
             GameObject effectPrefab = ak_ObjectPool.GetInstance().GetEffectPrefab(1);
             Quaternion rotation = arrow.transform.rotation;
-            GameObject go = ak_ObjectPool.GetInstance().New(effectPrefab.name, effectPrefab, arrow.transform.position, rotation);
-            go.transform.Rotate(Vector3.up * 180);
-            float _maxDistance = 400;
-            float _minDistance = 60 * 60;
-            float distance = (Vector3.SqrMagnitude(go.transform.position - SingletonScript<ak_InGameManager>.Instance.GetMainCamera().transform.position));
+            GameObject effect = ak_ObjectPool.GetInstance().New(effectPrefab.name, effectPrefab, arrow.transform.position, rotation);
+            effect.transform.Rotate(Vector3.up * 180);
+            float nearDist = 400;
+            float farDist = 60 * 60;
+            float distance = (Vector3.SqrMagnitude(effect.transform.position - SingletonScript<ak_InGameManager>.Instance.GetMainCamera().transform.position));
             // Scale uses squared camera distance: 1 + (d² − 400) / 3200. At 60 units this gives 2.
             // It is clamped to 1 at 20 units or nearer, and to 3 from about 82 units.
-            float _scale = 1 + (distance - _maxDistance) / (_minDistance - _maxDistance);
-            _scale = Mathf.Clamp(_scale, 1, 3);
-            go.GetComponent<ScaleParticles>().ScaleSize = _scale;
+            float scale = 1 + (distance - nearDist) / (farDist - nearDist);
+            scale = Mathf.Clamp(scale, 1, 3);
+            effect.GetComponent<ScaleParticles>().ScaleSize = scale;
 		}
 	}
 	
