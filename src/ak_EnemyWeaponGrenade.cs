@@ -11,7 +11,7 @@ public class ak_EnemyWeaponGrenade : ak_EnemyWeapon
 	public override void Shoot(Transform target)
 	{
 		// Spawned at the weapon position and given full MaxDamage, with no hit-rate roll.
-		GameObject pp = Instantiate(GrenadeObj, transform.position, Quaternion.identity) as GameObject;
-		pp.GetComponent<ak_Grenade>().SetDamage(MaxDamage);
+		GameObject grenade = Instantiate(GrenadeObj, transform.position, Quaternion.identity) as GameObject;
+		grenade.GetComponent<ak_Grenade>().SetDamage(MaxDamage);
 	}
 }

@@ -53,7 +53,7 @@ public class ak_EnemyWeaponRPG : ak_EnemyWeapon
 		Vector3 startPosition = transform.position + new Vector3(0, 0.8f, 0);
 		Quaternion rot = transform.rotation;
 		GameObject missileObj = ak_ObjectPool.GetInstance().New(missilePrefab.name, missilePrefab, startPosition, rot);
-		ak_Missile ak_missile = missileObj.GetComponent<ak_Missile>();
+		ak_Missile missile = missileObj.GetComponent<ak_Missile>();
 		SoundManager.Instance.PlayEffect("enemy_launchRPG");
 		// Waiting one frame lets the pooled missile settle at its spawn position before force is
 		// applied.
@@ -64,7 +64,7 @@ public class ak_EnemyWeaponRPG : ak_EnemyWeapon
 		// The aim point is raised so that a shot at speed 25 under the arrow gravity drops onto
 		// the target position.
 		Vector3 aimPoint = TrajectoryHelper.CalcAimPoint(startPosition, hitPoint, force, ak_PhysicalArrow.Gravity, 999, 1);
-		ak_missile.AddForce((aimPoint - missileObj.transform.position).normalized * force);
+		missile.AddForce((aimPoint - missileObj.transform.position).normalized * force);
 		SoundManager.Instance.PlayEffect("enemy_RPG");
 	}
 }

@@ -51,7 +51,7 @@ public class ak_Grenade : MonoBehaviour
 		void OnTriggerEnter (Collider other)
 		{
 
-				GameObject obj = Instantiate (ExplosionEffectObj, transform.position, Quaternion.identity) as GameObject;
+				Instantiate (ExplosionEffectObj, transform.position, Quaternion.identity);
 				if(other.CompareTag("Player")) {
 
 						player.GetComponent<ak_Player>().TakeDamage(damage, DamageType.Normal);
