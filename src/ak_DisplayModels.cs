@@ -22,13 +22,13 @@ public class ak_DisplayModels : jalriNor.Unity.SingletonScript<ak_DisplayModels>
         var deltaTime = RealTime.deltaTime;
         // Rotation is scaled by 8, so the inspector values are an eighth of the degrees per
         // second.
-        var c = 8 * Rotation * deltaTime;
-        transform.Rotate(c.x, c.y, c.z);
+        var angles = 8 * Rotation * deltaTime;
+        transform.Rotate(angles.x, angles.y, angles.z);
 
         if (ArrowModelsRoot != null)
         {
-            c = 8 * SelfRotation * deltaTime;
-            ArrowModelsRoot.Rotate(c.x, c.y, c.z);
+            angles = 8 * SelfRotation * deltaTime;
+            ArrowModelsRoot.Rotate(angles.x, angles.y, angles.z);
         }
     }
 
