@@ -17,8 +17,8 @@ public class ak_GameContext
 	{
 		CurrentStageZoneId = 0;
 		CurrentStageIndex = 0;
-		Dictionary<int, List<string>> dictionary = new Dictionary<int, List<string>>();
-		dictionary.Add(0, new List<string>
+		StageIdList = new Dictionary<int, List<string>>();
+		StageIdList.Add(0, new List<string>
 		{
 			"s0",
 			"s1",
@@ -26,13 +26,12 @@ public class ak_GameContext
 			"s3"
 		});
 		// Zone 1 reuses the same stage ids in a different order.
-		dictionary.Add(1, new List<string>
+		StageIdList.Add(1, new List<string>
 		{
 			"s2",
 			"s1",
 			"s3",
 			"s0"
 		});
-		StageIdList = dictionary;
 	}
 }
