@@ -67,8 +67,8 @@ public class ak_Character : ak_BaseGameEntity {
             return;
         }
 		string path = "Prefabs/FanSightIndicator";
-		GameObject o = Resources.Load(path) as GameObject;
-		GameObject indicator = Instantiate(o) as GameObject;
+		GameObject prefab = Resources.Load(path) as GameObject;
+		GameObject indicator = Instantiate(prefab) as GameObject;
 		indicator.transform.parent = transform;
         indicator.transform.localPosition = new Vector3(0, 0.02f, 0);
         indicator.transform.localEulerAngles = Vector3.zero;
@@ -78,7 +78,7 @@ public class ak_Character : ak_BaseGameEntity {
         SightIndicator.localScale = new Vector3(scale, 1, scale);
         // sharedMaterial is shared by every renderer using this material, so the angle set here
         // applies to all of them.
-        SightIndicator.GetComponent<Renderer>().sharedMaterial.SetFloat("_Angle", (float)this.sightAngle);
+        SightIndicator.GetComponent<Renderer>().sharedMaterial.SetFloat("_Angle", this.sightAngle);
 		SightIndicator.gameObject.SetActiveRecursively(false);
 	}
 
@@ -90,8 +90,8 @@ public class ak_Character : ak_BaseGameEntity {
             return;
         }
         string path = "Prefabs/WarnIndicator";
-        GameObject o = Resources.Load(path) as GameObject;
-        GameObject indicator = Instantiate(o) as GameObject;
+        GameObject prefab = Resources.Load(path) as GameObject;
+        GameObject indicator = Instantiate(prefab) as GameObject;
         indicator.transform.parent = transform;
         indicator.transform.localPosition = new Vector3(0, 2.4f, 0);
 
@@ -107,8 +107,8 @@ public class ak_Character : ak_BaseGameEntity {
             return;
         }
         string path = "Prefabs/RedWarnIndicator";
-        GameObject o = Resources.Load(path) as GameObject;
-        GameObject indicator = Instantiate(o) as GameObject;
+        GameObject prefab = Resources.Load(path) as GameObject;
+        GameObject indicator = Instantiate(prefab) as GameObject;
         indicator.transform.parent = transform;
         indicator.transform.localPosition = new Vector3(0, 2.2f, 0);
         indicator.SetActiveRecursively(false);
@@ -123,8 +123,8 @@ public class ak_Character : ak_BaseGameEntity {
             return;
         }
         string path = "Prefabs/criticalIndicator";
-        GameObject o = Resources.Load(path) as GameObject;
-        GameObject indicator = Instantiate(o) as GameObject;
+        GameObject prefab = Resources.Load(path) as GameObject;
+        GameObject indicator = Instantiate(prefab) as GameObject;
         indicator.transform.parent = transform;
         indicator.transform.localPosition = new Vector3(0, 2.2f, 0);
         indicator.SetActiveRecursively(false);
@@ -132,8 +132,8 @@ public class ak_Character : ak_BaseGameEntity {
     }
 
     public void AddVipIndicator() {
-        GameObject o = Resources.Load("Prefabs/vipIndicator") as GameObject;
-        GameObject go = Instantiate(o) as GameObject;
+        GameObject prefab = Resources.Load("Prefabs/vipIndicator") as GameObject;
+        GameObject go = Instantiate(prefab) as GameObject;
         go.transform.parent = transform;
         go.transform.localPosition = new Vector3(0, 2.2f, 0);
         go.SetActiveRecursively(true);
@@ -145,8 +145,8 @@ public class ak_Character : ak_BaseGameEntity {
     public void AddShadow() {
         // Vehicles get the car shadow, and every other character gets the plain one.
         string url = (this is ak_Vehicle) ? "Prefabs/enemyCarShadow" : "Prefabs/enemyShadow";
-        GameObject o = Resources.Load(url) as GameObject;
-        GameObject go = Instantiate(o) as GameObject;
+        GameObject prefab = Resources.Load(url) as GameObject;
+        GameObject go = Instantiate(prefab) as GameObject;
         go.transform.parent = this.transform;
         go.transform.localPosition = new Vector3(0, 0, 0.1f);
         go.transform.rotation = Quaternion.identity;
