@@ -169,11 +169,11 @@ public class ak_DailyState : ak_NGUIDialogState
 
 		// A day is claimable when its index is at most dailycount-1 and it is not yet claimed;
 		// those days get the glow, particles and rotating light.
-		bool flag = i <= canClaim && !dailys[i].claimed;
-		GetComponent<UISprite>(btn.gameObject, "7days_daily_light").enabled = flag;
+		bool claimable = i <= canClaim && !dailys[i].claimed;
+		GetComponent<UISprite>(btn.gameObject, "7days_daily_light").enabled = claimable;
 		GetComponent<UISprite>(btn.gameObject, "7days_yes").enabled = dailys[i].claimed;
 		Color color = Color.white;
-		if(flag){
+		if(claimable){
 			// Alpha is nearly zero so the button stays clickable while the glow shows through it.
 			color.a = 0.008f;
 			
@@ -228,15 +228,15 @@ public class ak_DailyState : ak_NGUIDialogState
 		if((int)tSpan.TotalDays >= 1){
 			ret = true;
 			Singleton<GameContext>.Instance.lastdailychecktime = serverTime;
-			int canClaim = Singleton<GameContext>.Instance.dailycount + 1;
-			if (canClaim > TotalDailyCount)
+			int nextCount = Singleton<GameContext>.Instance.dailycount + 1;
+			if (nextCount > TotalDailyCount)
 			{
 				Singleton<GameContext>.Instance.dailycount = 1;
 				ak_GameData.Instance.ClearDailyRewardStates();
 			}
 			else
 			{
-				Singleton<GameContext>.Instance.dailycount = canClaim;
+				Singleton<GameContext>.Instance.dailycount = nextCount;
 			}
 		}else{
 			if(ak_GameData.Instance.DailyRewardAvailable()){
