@@ -437,8 +437,8 @@ public class ak_InGameManager : SingletonScript<ak_InGameManager>  {
     private void loadArrowFactoryAndObjectPool()
     {
         // Both prefabs are instantiated once per call, so calling this twice creates duplicates.
-        GameObject gameObj = ak_ResourcesProvider.Instantiate<GameObject>("Prefabs/ArrowFactory");
-        gameObj = ak_ResourcesProvider.Instantiate<GameObject>("Prefabs/ObjectPool");
+        ak_ResourcesProvider.Instantiate<GameObject>("Prefabs/ArrowFactory");
+        ak_ResourcesProvider.Instantiate<GameObject>("Prefabs/ObjectPool");
     }
 
     IEnumerator StartC()
@@ -580,11 +580,11 @@ public class ak_InGameManager : SingletonScript<ak_InGameManager>  {
 		List <GameObject> ret = new List<GameObject>();
 		for(int i = 0; i< enemies.Count ; i ++)
 		{
-			ak_Enemy ene = enemies[i];
-			if(ene.gameObject.active && ene.IsInView() && !(ene is ak_Vehicle) &&
-				ene.SpawnItemConfig.entity_type != "Friend" && !ene.IsDead())
+			ak_Enemy enemy = enemies[i];
+			if(enemy.gameObject.active && enemy.IsInView() && !(enemy is ak_Vehicle) &&
+				enemy.SpawnItemConfig.entity_type != "Friend" && !enemy.IsDead())
 			{
-				ret.Add(ene.gameObject);
+				ret.Add(enemy.gameObject);
 			}
 		}
 
@@ -632,10 +632,9 @@ public class ak_InGameManager : SingletonScript<ak_InGameManager>  {
             ak_Enemy enemy = enemies[i];
             Vector3 diff = enemy.transform.position - center;
 
-            bool bInRange;
-            bInRange = Vector3.SqrMagnitude(diff) <= sqrDist;
+            bool inRange = Vector3.SqrMagnitude(diff) <= sqrDist;
             
-            if (enemy.gameObject.active && !enemy.IsDead() && bInRange)
+            if (enemy.gameObject.active && !enemy.IsDead() && inRange)
             {
                 resultList.Add(enemy);
             }            
@@ -661,10 +660,9 @@ public class ak_InGameManager : SingletonScript<ak_InGameManager>  {
             ak_Enemy enemy = enemies[i];            
             Vector3 diff = enemy.transform.position - center;
 
-            bool bInRange;
-            bInRange = Vector3.SqrMagnitude(diff) <= sqrDist;
+            bool inRange = Vector3.SqrMagnitude(diff) <= sqrDist;
             
-            if (enemy.gameObject.active && !enemy.IsDead() && enemy.SpawnItemConfig.entity_type.Equals("Friend") && bInRange)
+            if (enemy.gameObject.active && !enemy.IsDead() && enemy.SpawnItemConfig.entity_type.Equals("Friend") && inRange)
             {
                 resultList.Add(enemy);
             }            
