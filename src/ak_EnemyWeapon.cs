@@ -270,14 +270,14 @@ public class ak_EnemyWeapon : MonoBehaviour
 		}
         StartCoroutine(ShootC());
 
-        string name = "fx_enemyAssault_1";
+        string soundName = "fx_enemyAssault_1";
         // The int range yields 0 or 1, so the two sounds play equally often.
         int randomInt = Random.Range(0, 2);
         if (randomInt == 1)
         {
-            name = "fx_enemyAssault_2";
+            soundName = "fx_enemyAssault_2";
         }
-        SingletonScript<SoundManager>.Instance.PlayEffect(name, false);
+        SingletonScript<SoundManager>.Instance.PlayEffect(soundName, false);
     }
 
     /// <summary>
