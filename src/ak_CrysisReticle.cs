@@ -37,9 +37,9 @@ public class ak_CrysisReticle : ak_UIReticle
 	{
 		// Progress comes from time since the draw began, not from percent. It is read before the
 		// add, so the first frame is 0. Lerp clamps past 0.7 seconds.
-		float _percent = 1.0f * currentLerpTime / lerpTime;
+		float progress = 1.0f * currentLerpTime / lerpTime;
 		currentLerpTime += Time.deltaTime;
-		Circle.transform.localPosition = Vector3.Lerp(startPos, endPos, _percent);
+		Circle.transform.localPosition = Vector3.Lerp(startPos, endPos, progress);
 	}
 
 	public override void ExitDraw()

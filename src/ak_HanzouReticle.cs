@@ -63,9 +63,9 @@ public class ak_HanzouReticle : ak_UIReticle
     {
         // For example, at 0.35 seconds the scale is 0.505. Mathf.Lerp clamps, so it stays at 0.01
         // after 0.7 seconds.
-        var _percent = 1f * currentLerpTime / lerpTime;
+        var progress = 1f * currentLerpTime / lerpTime;
         currentLerpTime += IgnoreTimeScale ? RealTime.deltaTime : Time.deltaTime;
-        Circle.transform.localScale = Mathf.Lerp(maxCircleScale, minCircleScale, _percent)*startingScale;
+        Circle.transform.localScale = Mathf.Lerp(maxCircleScale, minCircleScale, progress)*startingScale;
     }
 
     public override void ExitDraw()
