@@ -24,8 +24,7 @@ public class ak_FailedState : ak_NGUIPanelState
     public override void OnClick(GameObject go, object obj)
     {
         SingletonScript<SoundManager>.Instance.PlayEffect("system_button");
-        string name = go.name;
-        switch (name)
+        switch (go.name)
         {
             case "win_bluebutton":
                 DoodleLegion.Instance.UINext<ak_LoadingState>();
@@ -41,13 +40,13 @@ public class ak_FailedState : ak_NGUIPanelState
                 DoodleLegion.Instance.SceneLoadAsync("Main", "LoadingScene");
                 break;
             case "win_yellowbutton":
-                StageConfig item = SingletonScript<ak_Global>.Instance.GetCurrStageConfig();
-                // item is dereferenced here before the null check below, so a missing stage config
+                StageConfig stage = SingletonScript<ak_Global>.Instance.GetCurrStageConfig();
+                // stage is dereferenced here before the null check below, so a missing stage config
                 // throws on this line.
-                if (ak_GameData.Instance.UseEnergy(item.energy_count))
+                if (ak_GameData.Instance.UseEnergy(stage.energy_count))
                 {
-                if(item != null)
-                    FlurryLogger.Instance.Level_Restart(item.id);
+                if(stage != null)
+                    FlurryLogger.Instance.Level_Restart(stage.id);
 
                     DoodleLegion.Instance.UINext<ak_LoadingState>();
                     DoodleLegion.Instance.SceneLoadAsync("PlayingScene", "LoadingScene");
