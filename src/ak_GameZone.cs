@@ -123,8 +123,8 @@ public class ak_GameZone : MonoBehaviour {
 	/// <param name="filename"></param>
 	public void Generate(string filename){
 		ak_EnemySpawnPoint.ResetSpawnPointId();
-		TextAsset textAss = (TextAsset)Resources.Load(filename);
-		JsonData data = JsonMapper.ToObject(textAss.text);
+		TextAsset textAsset = (TextAsset)Resources.Load(filename);
+		JsonData data = JsonMapper.ToObject(textAsset.text);
         if (data.Keys.Contains("stage_blocks"))
         {
             StageBlocks = data["stage_blocks"].ToString();
