@@ -9,7 +9,7 @@ public class ak_NGUIResHelper
 	{
 		if(!string.IsNullOrEmpty(path))
 		{
-			string atlasName = path.Split(new char[]{'.'})[0];
+			string atlasName = path.Split('.')[0];
 			GameObject go = (GameObject)Resources.Load(atlasName);
 			return go.GetComponent<UIAtlas>();
 		}
@@ -21,7 +21,7 @@ public class ak_NGUIResHelper
 	{
 		if(!string.IsNullOrEmpty(path))
 		{
-			string spriteName = path.Split(new char[]{'.'})[1];
+			string spriteName = path.Split('.')[1];
 			return spriteName;
 		}
 		
@@ -66,15 +66,15 @@ public class ak_NGUIResHelper
 			systems[i].gameObject.layer = LayerMask.NameToLayer("UIEffect");
 
 		//Find Camera View
-		Camera cam1 = NGUITools.FindCameraForLayer(particle.layer);
-		Camera cam2 = NGUITools.FindCameraForLayer(anchor.layer);
-		if (cam2 == null || cam1 == null) return;
+		Camera particleCamera = NGUITools.FindCameraForLayer(particle.layer);
+		Camera anchorCamera = NGUITools.FindCameraForLayer(anchor.layer);
+		if (anchorCamera == null || particleCamera == null) return;
 		
-		Vector3 screenPos = cam2.WorldToScreenPoint(anchor.transform.position);
+		Vector3 screenPos = anchorCamera.WorldToScreenPoint(anchor.transform.position);
 		screenPos.z = 1.0f;
 		
 		//transform the position
-		screenPos = cam1.ScreenToWorldPoint(screenPos);
+		screenPos = particleCamera.ScreenToWorldPoint(screenPos);
 		particle.transform.position = new Vector3(screenPos.x, screenPos.y, screenPos.z);
 		
 		SingletonScript<Handler>.Instance.HandleDelay(delegate (Handler.Message message) {
