@@ -39,7 +39,7 @@ public class ak_SimpleRPGAINew : ak_SimpleSoldierAINew
 		// Reset all the weapon gun fire
 		if(MainWeapon != null) {
 			
-			((ak_EnemyWeaponRPG)(object)MainWeapon).GunFire.gameObject.SetActiveRecursively(false);			
+			((ak_EnemyWeaponRPG)MainWeapon).GunFire.gameObject.SetActiveRecursively(false);			
 		}
 	}
 	
@@ -54,7 +54,7 @@ public class ak_SimpleRPGAINew : ak_SimpleSoldierAINew
 		
 		this.transform.LookAt(target);
 		
-		ak_Character mainChar = (ak_Character)(object)entity;
+		ak_Character mainChar = (ak_Character)entity;
 		
 		// The warning stays on until the weapon callback fires. The callback turns it off and
 		// starts attckingDelay with -1.

@@ -192,9 +192,9 @@ public class ak_SimpleShielderAI : ak_SimpleSoldierAINew {
 		
 		weapon.Attack(target, () => {
             playAni(rolePrefix + strStandShot, WrapMode.ClampForever);
-			ak_BaseGameEntity be = target.GetComponent<ak_BaseGameEntity>();
-			if(be != null && be.IsActive)
-				be.TakeDamage(weapon.GenDamage(), DamageType.Normal);
+			ak_BaseGameEntity targetEntity = target.GetComponent<ak_BaseGameEntity>();
+			if(targetEntity != null && targetEntity.IsActive)
+				targetEntity.TakeDamage(weapon.GenDamage(), DamageType.Normal);
             // The delay is the shot clip's own length, so aim or idle resumes right when the shot
             // clip ends.
             float delay = AnimLength(rolePrefix + strStandShot);

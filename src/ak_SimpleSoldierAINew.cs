@@ -260,9 +260,9 @@ public class ak_SimpleSoldierAINew : ak_TriggeredAI
         weapon.Attack(target, () =>
         {
             playAni(rolePrefix + strStandShot, WrapMode.ClampForever);
-            ak_BaseGameEntity be = target.GetComponent<ak_BaseGameEntity>();
-            if (be != null && be.IsActive)
-                be.TakeDamage(weapon.GenDamage(), DamageType.Normal);
+            ak_BaseGameEntity targetEntity = target.GetComponent<ak_BaseGameEntity>();
+            if (targetEntity != null && targetEntity.IsActive)
+                targetEntity.TakeDamage(weapon.GenDamage(), DamageType.Normal);
 
             // Started by name so StopWeaponAni can stop it by the same name. -1 selects the
             // default delay.
@@ -332,9 +332,9 @@ public class ak_SimpleSoldierAINew : ak_TriggeredAI
         // Disables the event agents on this object and its children, so events can no longer
         // change state.
         var eventAgents = GetComponentsInChildren<ak_AIEventsAgent>();
-        foreach (var e in eventAgents)
+        foreach (var agent in eventAgents)
 		{
-			e.enabled = false;
+			agent.enabled = false;
 		}		
 		// Unity reports an error when Stop is called on an inactive NavMeshAgent, so Stop is only
 		// called when the object and the agent are active.
