@@ -113,14 +113,14 @@ public class ak_SidestepMovement : MonoBehaviour {
         // Only enemies with squared distance below 999 (about 31.6 units) are considered; null if
         // none is in range.
         float min = 999f;
-        foreach (ak_Enemy e in ak_InGameManager.Instance.enemies)
+        foreach (ak_Enemy enemy in ak_InGameManager.Instance.enemies)
         {
-            if (!e.IsDead() && e.gameObject.active)
+            if (!enemy.IsDead() && enemy.gameObject.active)
             {
-                if ((transform.position - e.transform.position).sqrMagnitude < min)
+                if ((transform.position - enemy.transform.position).sqrMagnitude < min)
                 {
-                    min = (transform.position - e.transform.position).sqrMagnitude;
-                    target = e.transform;
+                    min = (transform.position - enemy.transform.position).sqrMagnitude;
+                    target = enemy.transform;
                 }
             }
         }

@@ -190,16 +190,16 @@ public class ak_SimpleConctrol : SingletonScript< ak_SimpleConctrol >
     }
 
     private void handleRaycastHit( RaycastHit hit ) {
-        var rev = hit.collider.GetComponent< ak_Enemy >();
-        if( rev == null ) {
+        var enemy = hit.collider.GetComponent< ak_Enemy >();
+        if( enemy == null ) {
             // Hit colliders on child parts map back to their enemy through ak_ColliderObject.
-            var co = hit.collider.GetComponent< ak_ColliderObject >();
-            if( co != null ) {
-                rev = co.parent.GetComponent< ak_Enemy >();
+            var colliderObject = hit.collider.GetComponent< ak_ColliderObject >();
+            if( colliderObject != null ) {
+                enemy = colliderObject.parent.GetComponent< ak_Enemy >();
             }
         }
-        if( rev != null ) {
-            jalriNor.Unity.SingletonScript<ak_InGameManager>.Instance.FindEnemy( true, rev );
+        if( enemy != null ) {
+            jalriNor.Unity.SingletonScript<ak_InGameManager>.Instance.FindEnemy( true, enemy );
         }
         else {
             jalriNor.Unity.SingletonScript<ak_InGameManager>.Instance.FindEnemy( false, null );
