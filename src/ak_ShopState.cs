@@ -82,28 +82,28 @@ public class ak_ShopState : ak_NGUIPanelState
 
     private void resetPage(ShopType type)
     {
-        bool flag = type == ShopType.Buck;
+        bool isBuckTab = type == ShopType.Buck;
         UISprite buckButton = GetHolderByName("ShopPanel").GetComponent<UISprite>("shop_tabs/shop_buck_tab/shop_buck_btn");
         UISprite goldButton = GetHolderByName("ShopPanel").GetComponent<UISprite>("shop_tabs/shop_gold_tab/shop_gold_btn");
         UILabel buckLabel = GetHolderByName("ShopPanel").GetComponent<UILabel>("shop_tabs/shop_buck_tab/shop_bucks");
         UILabel goldLabel = GetHolderByName("ShopPanel").GetComponent<UILabel>("shop_tabs/shop_gold_tab/shop_golds");
 
-        setButtonSprite(buckButton, flag ? "yellowbutton" : "bluebutton");
-        setButtonSprite(goldButton, flag ? "bluebutton" : "yellowbutton");
-        buckLabel.color = flag ? new Color(0.192f, 0.137f, 0.0f) : Color.white;
-        goldLabel.color = flag ? Color.white : new Color(0.192f, 0.137f, 0.0f);
+        setButtonSprite(buckButton, isBuckTab ? "yellowbutton" : "bluebutton");
+        setButtonSprite(goldButton, isBuckTab ? "bluebutton" : "yellowbutton");
+        buckLabel.color = isBuckTab ? new Color(0.192f, 0.137f, 0.0f) : Color.white;
+        goldLabel.color = isBuckTab ? Color.white : new Color(0.192f, 0.137f, 0.0f);
 
         if (type == ShopType.Buck)
         {
             Transform itemsTF = itemsRoot.transform.FindChild("shop_items");
             for (int i = 0; i < itemsTF.childCount; i++)
             {
-                GameObject o = itemsTF.GetChild(i).gameObject;
-                int index = int.Parse(o.name.Substring(9));
+                GameObject slot = itemsTF.GetChild(i).gameObject;
+                int index = int.Parse(slot.name.Substring(9));
                 // Slot number n shows row n-1, so the table needs at least as many rows as there
                 // are slots.
                 Bucks buck = bucks[index - 1];
-                resetItemView(o, buck);
+                resetItemView(slot, buck);
             }
         }
         else
@@ -111,36 +111,36 @@ public class ak_ShopState : ak_NGUIPanelState
             Transform itemsTF = itemsRoot.transform.FindChild("shop_items");
             for (int i = 0; i < itemsTF.childCount; i++)
             {
-                GameObject o = itemsTF.GetChild(i).gameObject;
-                int index = int.Parse(o.name.Substring(9));
+                GameObject slot = itemsTF.GetChild(i).gameObject;
+                int index = int.Parse(slot.name.Substring(9));
                 Golds gold = golds[index - 1];
-                resetItemView(o, gold);
+                resetItemView(slot, gold);
             }
         }
     }
 
-    private void resetItemView(GameObject obj , object info)
+    private void resetItemView(GameObject slot , object info)
     {
         if (info is Bucks)
         {
-            Bucks me = (Bucks) info;
-            GetComponent<UILabel>(obj, "shop_199").text = me.price_dollars;
-            GetComponent<UILabel>(obj, "shop_5000").text = me.count.ToString();
-            GetGameObject(obj, "shop_adfree").SetActiveRecursively(me.adfree);
-            UISprite icon = GetComponent<UISprite>(obj, "shop_item_icon");
-            ak_NGUIResHelper.SetIcon(icon, me.icon);
+            Bucks buck = (Bucks) info;
+            GetComponent<UILabel>(slot, "shop_199").text = buck.price_dollars;
+            GetComponent<UILabel>(slot, "shop_5000").text = buck.count.ToString();
+            GetGameObject(slot, "shop_adfree").SetActiveRecursively(buck.adfree);
+            UISprite icon = GetComponent<UISprite>(slot, "shop_item_icon");
+            ak_NGUIResHelper.SetIcon(icon, buck.icon);
             // Both item kinds share the same slot layout and differ only in the currency icon.
-            ak_NGUIResHelper.SetIcon(GetComponent<UISprite>(obj, "shop_money_icon"), "UI/all_01.money_icon2");
+            ak_NGUIResHelper.SetIcon(GetComponent<UISprite>(slot, "shop_money_icon"), "UI/all_01.money_icon2");
         }
         else if(info is Golds)
         {
-            Golds me = (Golds)info;
-            GetComponent<UILabel>(obj, "shop_199").text = me.price_dollars;
-            GetComponent<UILabel>(obj, "shop_5000").text = me.count.ToString();
-            GetGameObject(obj, "shop_adfree").SetActiveRecursively(me.adfree);
-            UISprite icon = GetComponent<UISprite>(obj, "shop_item_icon");
-            ak_NGUIResHelper.SetIcon(icon, me.icon);
-            ak_NGUIResHelper.SetIcon(GetComponent<UISprite>(obj, "shop_money_icon"), "UI/all_01.gold_icon2");
+            Golds gold = (Golds)info;
+            GetComponent<UILabel>(slot, "shop_199").text = gold.price_dollars;
+            GetComponent<UILabel>(slot, "shop_5000").text = gold.count.ToString();
+            GetGameObject(slot, "shop_adfree").SetActiveRecursively(gold.adfree);
+            UISprite icon = GetComponent<UISprite>(slot, "shop_item_icon");
+            ak_NGUIResHelper.SetIcon(icon, gold.icon);
+            ak_NGUIResHelper.SetIcon(GetComponent<UISprite>(slot, "shop_money_icon"), "UI/all_01.gold_icon2");
         }
     }
 
