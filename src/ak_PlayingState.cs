@@ -272,15 +272,15 @@ public class ak_PlayingState :ak_NGUIPanelState{
         Vector3 dir = target - source;
         // Perpendicular to the path at half its length, used as both Bezier control points so the
         // icon flies along an arc.
-        Vector3 v1 = Vector3.Cross(dir, -Vector3.forward) / 2;
+        Vector3 controlPoint = Vector3.Cross(dir, -Vector3.forward) / 2;
 
         Transform parent= GetHolderByName("PlayingPanel").GetComponent<Transform>("EffectPanel");
-        GameObject obj = SingletonScript<ak_PlayingUIManager>.Instance.ItemIcon;
+        GameObject iconPrefab = SingletonScript<ak_PlayingUIManager>.Instance.ItemIcon;
 
-        GameObject gameObject = UnityEngine.Object.Instantiate(obj,v1,obj.transform.rotation) as GameObject;
-        gameObject.transform.parent = parent;
-        gameObject.transform.localPosition = source;
-        gameObject.GetComponent<ak_UIBezierMove>().Init(source, v1, v1, target , action, 0.5f);
+        GameObject icon = UnityEngine.Object.Instantiate(iconPrefab,controlPoint,iconPrefab.transform.rotation) as GameObject;
+        icon.transform.parent = parent;
+        icon.transform.localPosition = source;
+        icon.GetComponent<ak_UIBezierMove>().Init(source, controlPoint, controlPoint, target , action, 0.5f);
     }
     
     public void UpdateArrowNumWithType(ArrowType type){
@@ -294,8 +294,8 @@ public class ak_PlayingState :ak_NGUIPanelState{
     public void OnEnemyDeath(ak_EnemyDeath death)
     {
         if (!death.KilledByPlayer) return;
-        UISprite skullObj=GetHolderByName("PlayingPanel").GetComponent<UISprite>("ReticlePanel/skull");
-        SingletonScript<ak_PlayingUIManager>.Instance.KillEffect(skullObj);
+        UISprite skull=GetHolderByName("PlayingPanel").GetComponent<UISprite>("ReticlePanel/skull");
+        SingletonScript<ak_PlayingUIManager>.Instance.KillEffect(skull);
     }
 
     public void AfterShoot(ak_AfterShootEvent e){
@@ -347,10 +347,10 @@ public class ak_PlayingState :ak_NGUIPanelState{
             dir.y = 0;
             Vector3 forward = player.transform.forward;
             Vector3 up = player.transform.up;
-            Vector3 rit = Vector3.Cross(forward, dir);
+            Vector3 side = Vector3.Cross(forward, dir);
 
-            targetIndicatorLeft.gameObject.SetActiveRecursively (rit.y < 0);
-            targetIndicatorRight.gameObject.SetActiveRecursively (rit.y > 0);
+            targetIndicatorLeft.gameObject.SetActiveRecursively (side.y < 0);
+            targetIndicatorRight.gameObject.SetActiveRecursively (side.y > 0);
         }
         
     }

@@ -90,7 +90,7 @@ public class ak_PlayingUIManager : jalriNor.Unity.SingletonScript< ak_PlayingUIM
             return;
         }
 
-        GameObject hpBarObj =  null;
+        GameObject hpBarPrefab =  null;
         var entityType = EntityType.Unkown;
 
         if( !string.IsNullOrEmpty( enemy.SpawnItemConfig.entity_type ) ) {
@@ -98,12 +98,12 @@ public class ak_PlayingUIManager : jalriNor.Unity.SingletonScript< ak_PlayingUIM
         }
 
         if( entityType == EntityType.Friend ) {
-            hpBarObj = Resources.Load( "Prefabs/UI/friendHpBar_small" ) as GameObject;
+            hpBarPrefab = Resources.Load( "Prefabs/UI/friendHpBar_small" ) as GameObject;
         } else {
-            hpBarObj = Resources.Load( "Prefabs/UI/enemyHpBar_small" ) as GameObject;
+            hpBarPrefab = Resources.Load( "Prefabs/UI/enemyHpBar_small" ) as GameObject;
         }
 
-        GameObject newEnemeyHpBar = Instantiate( hpBarObj ) as GameObject;
+        GameObject newEnemeyHpBar = Instantiate( hpBarPrefab ) as GameObject;
         newEnemeyHpBar.transform.parent = HpBarPanel.transform;
         // Bars start hidden; the enemy receives the bar through SetHealthBar and controls its
         // visibility from there.
@@ -124,10 +124,10 @@ public class ak_PlayingUIManager : jalriNor.Unity.SingletonScript< ak_PlayingUIM
 
         HpBarPanel.SetActiveRecursively( true );
 
-        UIFollowTarget[] fts = GetComponentsInChildren< UIFollowTarget >();
-        for( int i = 0; i < fts.Length; i++ ) {
-            if( !fts[ i ].target.gameObject.active && fts[ i ].gameObject.active ) {
-                fts[ i ].gameObject.SetActiveRecursively( false );
+        UIFollowTarget[] followTargets = GetComponentsInChildren< UIFollowTarget >();
+        for( int i = 0; i < followTargets.Length; i++ ) {
+            if( !followTargets[ i ].target.gameObject.active && followTargets[ i ].gameObject.active ) {
+                followTargets[ i ].gameObject.SetActiveRecursively( false );
             }
         }
     }
