@@ -105,7 +105,7 @@ public class ak_LtoState : ak_NGUIDialogState
         timeLabel = GetHolderByName("LtoPanel").GetComponent<UILabel>("LTO_time/LTO_time");
     }
 
-    private void setRewardInfo(string rewardId, UISprite icon, UILabel numL)
+    private void setRewardInfo(string rewardId, UISprite icon, UILabel numLabel)
     {
         RewardConfig rewardConfig = ak_GameData.Instance.GetRewardConfig(rewardId);
         if (rewardConfig == null)
@@ -113,15 +113,15 @@ public class ak_LtoState : ak_NGUIDialogState
             return;
         }
 
-        // numL must not be null, since both branches write to it.
+        // numLabel must not be null, since both branches write to it.
         if (rewardConfig.reward_type.Contains("weapon"))
-            numL.text = ak_GameData.Instance.GetWeaponInfo(rewardConfig.reward_type).name;
+            numLabel.text = ak_GameData.Instance.GetWeaponInfo(rewardConfig.reward_type).name;
         else
-            numL.text = string.Format("x{0}", rewardConfig.count);
+            numLabel.text = string.Format("x{0}", rewardConfig.count);
         if (icon != null)
         {
             // Weapons get a wider stretch than other rewards so their icons fit.
-            UnityEngine.Vector2 relativeSize = rewardConfig.reward_type.Contains("weapon") ? new Vector2(0.4f, 0.786f) : new Vector2(0.21f, 0.685f);
+            Vector2 relativeSize = rewardConfig.reward_type.Contains("weapon") ? new Vector2(0.4f, 0.786f) : new Vector2(0.21f, 0.685f);
             icon.GetComponent<UIStretch>().relativeSize = relativeSize;
             ak_NGUIResHelper.SetIcon(icon, rewardConfig.icon);
             Debug.Log(rewardConfig.icon);

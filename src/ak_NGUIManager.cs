@@ -85,8 +85,8 @@ public class ak_NGUIManager : AbsUIManager<ak_NGUIManager>
 
     public override void Next(string key, params object[] messages)
     {
-        var middle = GetState(key);
-        if (middle == null)
+        var state = GetState(key);
+        if (state == null)
         {
             Debug.Log(key);
             AddState(Activator.CreateInstance(Type.GetType(key)) as ak_NGUIState);
@@ -96,8 +96,8 @@ public class ak_NGUIManager : AbsUIManager<ak_NGUIManager>
 
     public void Next(string key, bool isParallel, params object[] messages)
     {
-        var middle = GetState(key);
-        if (middle == null)
+        var state = GetState(key);
+        if (state == null)
         {
             AddState(Activator.CreateInstance(Type.GetType(key)) as ak_NGUIState);
         }
@@ -239,14 +239,14 @@ public class ak_NGUIManager : AbsUIManager<ak_NGUIManager>
         // Keys are copied first because RemoveState changes the dictionary during the loop.
         var keys = uiStates.Keys.ToArray();
         foreach (var key in keys) {
-            var tmp = GetState(key) as ak_NGUIState;
+            var state = GetState(key) as ak_NGUIState;
 
-            if (tmp is ak_LoadingState)
+            if (state is ak_LoadingState)
             { 
                 continue;
             }
 
-            RemoveState(tmp);
+            RemoveState(state);
         }
 
     }

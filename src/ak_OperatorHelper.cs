@@ -11,27 +11,27 @@ public static class ak_OperatorHelper
 
 	public static bool PaserOperator(string op, float a, float b)
 	{
-		bool r = true;
+		bool result = true;
 
 		switch (op)
 		{
 		case "=" :
-			r = Mathf.Abs(a-b) < precision;
+			result = Mathf.Abs(a-b) < precision;
 			break;
 		case ">" :
-			r = (a > b);
+			result = (a > b);
 			break;
 		case "<" :
-			r = (a < b);
+			result = (a < b);
 			break;
 		case ">=" :
-			r = (a >= b);
+			result = (a >= b);
 			break;
 		case "<=" :
-			r = (a <= b);
+			result = (a <= b);
 			break;
 		}
 
-		return r;
+		return result;
 	}
 }

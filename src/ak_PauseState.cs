@@ -128,8 +128,8 @@ public class ak_PauseState : ak_NGUIDialogState
 			lbl.text = starCondConfig.ui_description;
 			
 			// 条件完成状态（包括本次游戏完成的以及存档中的部分）
-			int tmpStarCompleted = stageConfig.star_completed | SingletonScript<ak_InGameManager>.Instance.TmpStarNum;
-			bool isCompleted = ((tmpStarCompleted&(1<<i)) != 0);
+			int completedStars = stageConfig.star_completed | SingletonScript<ak_InGameManager>.Instance.TmpStarNum;
+			bool isCompleted = ((completedStars&(1<<i)) != 0);
 			string spName = isCompleted?"star_level":"star_icon2";
 			// 星星图标
 			path = string.Format("pause_mission/pause_mission{0}/pause_star_icon2", i+1);
