@@ -44,22 +44,21 @@ public class ak_StageLoader : SingletonScript<ak_StageLoader> {
         Debug.Log("Export data");
         string result = string.Empty;
 
-        ak_WaveManager wavemanager = WaveManager;
         JsonData stageData = new JsonData();
 
         // stage_blocks
         stageData["stage_blocks"] = StageBlocks;
 
         // max_zoom_level
-        stageData["max_zoom_level"] = wavemanager.MaxZoomLevel;
+        stageData["max_zoom_level"] = WaveManager.MaxZoomLevel;
 
         // waves
         stageData["waves"] = new JsonData();
         // Waves are keyed by their index as a string ("0", "1", ...), which is the key form
         // Generate reads back.
-        for (int waveIdx = 0; waveIdx < wavemanager.Waves.Length; ++waveIdx)
+        for (int waveIdx = 0; waveIdx < WaveManager.Waves.Length; ++waveIdx)
         {
-            stageData["waves"][waveIdx.ToString()] = ak_WaveManager.Wave2JsonData(wavemanager.Waves[waveIdx]);
+            stageData["waves"][waveIdx.ToString()] = ak_WaveManager.Wave2JsonData(WaveManager.Waves[waveIdx]);
         }
 
         // start_position, start_rotation
@@ -85,11 +84,11 @@ public class ak_StageLoader : SingletonScript<ak_StageLoader> {
     public void Generate(String filename)
     {
         ak_EnemySpawnPoint.ResetSpawnPointId();
-        TextAsset ta = Resources.Load(filename) as TextAsset;
+        TextAsset levelFile = Resources.Load(filename) as TextAsset;
 
-        // A missing file makes ta null and this line throws, so filename must name an existing
-        // TextAsset.
-        JsonData data = JsonMapper.ToObject(ta.text);
+        // A missing file makes levelFile null and this line throws, so filename must name an
+        // existing TextAsset.
+        JsonData data = JsonMapper.ToObject(levelFile.text);
 
         // stage_blocks
         if (data.Keys.Contains("stage_blocks"))
@@ -117,14 +116,12 @@ public class ak_StageLoader : SingletonScript<ak_StageLoader> {
         // start_position, start_rotation
         if (data.Keys.Contains("start_position") && data.Keys.Contains("start_rotation"))
         {
-            // This reuses the enemySpawnPoints variable, but wavemanager still holds the component
-            // on the first object.
-            enemySpawnPoints = new GameObject("startPos");
-            enemySpawnPoints.transform.parent = transform;
+            GameObject startPos = new GameObject("startPos");
+            startPos.transform.parent = transform;
             // Start position and rotation are applied only when both keys are present.
-            enemySpawnPoints.transform.position = new ak_Vector3(data["start_position"].ToString()).ToVector3();
-            enemySpawnPoints.transform.eulerAngles = new ak_Vector3(data["start_rotation"].ToString()).ToVector3();
-            wavemanager.StageStartPosition = enemySpawnPoints.transform;
+            startPos.transform.position = new ak_Vector3(data["start_position"].ToString()).ToVector3();
+            startPos.transform.eulerAngles = new ak_Vector3(data["start_rotation"].ToString()).ToVector3();
+            wavemanager.StageStartPosition = startPos.transform;
         }
 
         // max_zoom_level
