@@ -254,8 +254,8 @@ public class ak_PlayingState :ak_NGUIPanelState{
     private void refreshSkillCount(){
         int skillCount = SingletonScript<ak_InGameManager>.Instance.CurrentSkill.leftCount;
         UILabel label= GetHolderByName("PlayingPanel").GetComponent<UILabel>("gaming_ack/gaming_ack_num");
-        // A count of 999 hides the label, so an unlimited skill shows no "x" count.
-        label.text = skillCount == 999 ? string.Empty : "x" + skillCount.ToString();
+        // An unlimited skill shows an empty label, with no "x" count.
+        label.text = skillCount == ak_SkillInfo.UNLIMITED ? string.Empty : "x" + skillCount.ToString();
     }
     #endregion
 
