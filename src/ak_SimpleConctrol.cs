@@ -84,16 +84,16 @@ public class ak_SimpleConctrol : SingletonScript< ak_SimpleConctrol >
             }
             else {
                 //calc the current fov... the lower the more delicately control the camera
-                float k = target.GetComponent< Camera>().fov / 30;
-                k = Mathf.Clamp01(k);
-                int set_sens = jalriNor.Cs.Singleton<GameContext>.Instance.setting_sensitivity;
-                float after_coeff = 0.6f;
+                float fovScale = target.GetComponent< Camera>().fov / 30;
+                fovScale = Mathf.Clamp01(fovScale);
+                int sensitivity = jalriNor.Cs.Singleton<GameContext>.Instance.setting_sensitivity;
+                float minMultiplier = 0.6f;
                 // Sensitivity 0 to 100 maps onto a 0.6 to 1.0 multiplier; for example 50 gives
                 // 0.8.
-                float multi = after_coeff + (1-after_coeff)*(1.0f * set_sens/100);
+                float multiplier = minMultiplier + (1-minMultiplier)*(1.0f * sensitivity/100);
                     
-                x += delta.x * DrawingXSpeed  * 0.02f * k * multi;
-                y -= delta.y * DrawingYSpeed * 0.02f * k * multi;   
+                x += delta.x * DrawingXSpeed  * 0.02f * fovScale * multiplier;
+                y -= delta.y * DrawingYSpeed * 0.02f * fovScale * multiplier;   
             }
         }
         else
