@@ -36,9 +36,9 @@ public class ak_Missile : ak_BallisticObject
 				}
 				
 				hitFlag = true;
-				ak_PlayerCollider pcollider = other.gameObject.GetComponent<ak_PlayerCollider> ();
-				if (pcollider != null) {
-						ak_Player player = pcollider.Player;
+				ak_PlayerCollider playerCollider = other.gameObject.GetComponent<ak_PlayerCollider> ();
+				if (playerCollider != null) {
+						ak_Player player = playerCollider.Player;
 						if (player != null) {
 								player.TakeDamage (DamagePerHit, DamageType.Normal);
 								player.GetComponent<ak_Player> ().mainCamera.GetComponent<ak_CameraShakeEffect> ().enabled = true;

@@ -67,15 +67,15 @@ public class ak_NGUIManager : AbsUIManager<ak_NGUIManager>
 
     public override IUIState GetState(string key)
     {
-        var ret = base.GetState(key);
-        if (ret == null)
+        var state = base.GetState(key);
+        if (state == null)
         {
             // Missing states are made from the type name, so the key must be a class name that
             // Type.GetType can resolve and that derives from ak_NGUIState.
-            ret = Activator.CreateInstance(Type.GetType(key)) as ak_NGUIState;
-            AddState(ret as ak_NGUIState);
+            state = Activator.CreateInstance(Type.GetType(key)) as ak_NGUIState;
+            AddState(state as ak_NGUIState);
         }
-        return ret;
+        return state;
     }
 
     public void Next<T>(params object[] messages)

@@ -42,8 +42,7 @@ public class ak_PauseState : ak_NGUIDialogState
 		SingletonScript<SoundManager>.Instance.PlayEffect("system_button", false);
 		
 		base.OnClick (go, obj);
-		string name = go.name;
-		switch(name){
+		switch(go.name){
 		case "pause_bluebutton":
 			// Time scale is restored before leaving, since the scene load and loading screen would
 			// otherwise run with the game paused.
