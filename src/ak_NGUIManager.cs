@@ -67,15 +67,15 @@ public class ak_NGUIManager : AbsUIManager<ak_NGUIManager>
 
     public override IUIState GetState(string key)
     {
-        var ret = base.GetState(key);
-        if (ret == null)
+        var state = base.GetState(key);
+        if (state == null)
         {
             // Missing states are made from the type name, so the key must be a class name that
             // Type.GetType can resolve and that derives from ak_NGUIState.
-            ret = Activator.CreateInstance(Type.GetType(key)) as ak_NGUIState;
-            AddState(ret as ak_NGUIState);
+            state = Activator.CreateInstance(Type.GetType(key)) as ak_NGUIState;
+            AddState(state as ak_NGUIState);
         }
-        return ret;
+        return state;
     }
 
     public void Next<T>(params object[] messages)
@@ -85,8 +85,8 @@ public class ak_NGUIManager : AbsUIManager<ak_NGUIManager>
 
     public override void Next(string key, params object[] messages)
     {
-        var middle = GetState(key);
-        if (middle == null)
+        var state = GetState(key);
+        if (state == null)
         {
             Debug.Log(key);
             AddState(Activator.CreateInstance(Type.GetType(key)) as ak_NGUIState);
@@ -96,8 +96,8 @@ public class ak_NGUIManager : AbsUIManager<ak_NGUIManager>
 
     public void Next(string key, bool isParallel, params object[] messages)
     {
-        var middle = GetState(key);
-        if (middle == null)
+        var state = GetState(key);
+        if (state == null)
         {
             AddState(Activator.CreateInstance(Type.GetType(key)) as ak_NGUIState);
         }
@@ -239,14 +239,14 @@ public class ak_NGUIManager : AbsUIManager<ak_NGUIManager>
         // Keys are copied first because RemoveState changes the dictionary during the loop.
         var keys = uiStates.Keys.ToArray();
         foreach (var key in keys) {
-            var tmp = GetState(key) as ak_NGUIState;
+            var state = GetState(key) as ak_NGUIState;
 
-            if (tmp is ak_LoadingState)
+            if (state is ak_LoadingState)
             { 
                 continue;
             }
 
-            RemoveState(tmp);
+            RemoveState(state);
         }
 
     }
