@@ -64,16 +64,15 @@ namespace jalriNor.Excel
 		}
 
 		/// <summary>
-		/// Builds a bitmask for the stage that was just played. Bit 8 is always set, and bit i is
-		/// set when condition i in star_conds holds. For example, if the first and third goals
+		/// Builds a bitmask for the stage that was just played. Bit 3 (8) is always set, and bit i
+		/// is set when condition i in star_conds holds. For example, if the first and third goals
 		/// hold, the mask is 8|1|4 = 13.
 		/// </summary>
 		public int CalcStarNumber()
 		{
-			StageConfig stageConfig = this;
-			string[] condIds = stageConfig.star_conds.Split(new char[1] { ',' });
-			int num = 0;
-			num |= 8;
+			string[] condIds = star_conds.Split(',');
+			int starMask = 0;
+			starMask |= 8;
 			for (int i = 0; i < condIds.Length; i++)
 			{
 				StarCondConfig starCond = ak_GameData.Instance.GetStarCond(condIds[i]);
@@ -81,15 +80,14 @@ namespace jalriNor.Excel
 				// stay at their positions.
 				if (starCond == null)
 					continue;
-				string text = starCond.decision;
+				string decision = starCond.decision;
 				float starTargetValue = starCond.GetStarTargetValue();
-				float num2 = float.Parse(starCond.number, System.Globalization.CultureInfo.InvariantCulture);
-				if (!ak_OperatorHelper.PaserOperator(text, starTargetValue, num2))
+				float targetNumber = float.Parse(starCond.number, System.Globalization.CultureInfo.InvariantCulture);
+				if (!ak_OperatorHelper.PaserOperator(decision, starTargetValue, targetNumber))
 					continue;
-				// The i & 31 mask keeps the shift within the width of an int.
-				num |= 1 << (i & 31);
+				starMask |= 1 << i;
 			}
-			return num;
+			return starMask;
 		}
 
 		/// <summary>
@@ -98,7 +96,7 @@ namespace jalriNor.Excel
 		/// </summary>
 		public void HanleRewards(int starNum)
 		{
-			string[] rewardIds = reward_base.Split(new char[1] { ',' });
+			string[] rewardIds = reward_base.Split(',');
 			for (int i = 0; i < rewardIds.Length; i++)
 			{
 				RewardConfig rewardConfig = ak_GameData.Instance.GetRewardConfig(rewardIds[i]);
@@ -115,13 +113,13 @@ namespace jalriNor.Excel
 			// so the extras are paid.
 			if (((star_completed | starNum) & 7) == 7 && (star_completed & 7) != 7)
 			{
-				string[] exRewardIds = reward_ex.Split(new char[1] { ',' });
+				string[] exRewardIds = reward_ex.Split(',');
 				for (int i = 0; i < exRewardIds.Length; i++)
 				{
-					RewardConfig rewardConfig2 = ak_GameData.Instance.GetRewardConfig(exRewardIds[i]);
-					if (rewardConfig2 != null)
+					RewardConfig exRewardConfig = ak_GameData.Instance.GetRewardConfig(exRewardIds[i]);
+					if (exRewardConfig != null)
 					{
-						ak_GameData.Instance.UpdateItemConfig(rewardConfig2.reward_type, rewardConfig2.count, true);
+						ak_GameData.Instance.UpdateItemConfig(exRewardConfig.reward_type, exRewardConfig.count, true);
 					}
 				}
 			}
@@ -222,11 +220,11 @@ namespace jalriNor.Excel
 		/// </summary>
 		public static int CalcStarCount(int starNum)
 		{
-			int num = 0;
-			for (starNum &= 7; starNum != 0; starNum &= starNum - 1, num++)
+			int count = 0;
+			for (starNum &= 7; starNum != 0; starNum &= starNum - 1, count++)
 			{
 			}
-			return num;
+			return count;
 		}
 
 		public override bool Equals(object obj)
