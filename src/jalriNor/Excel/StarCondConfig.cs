@@ -46,10 +46,9 @@ namespace jalriNor.Excel
 		/// </summary>
 		public float GetStarTargetValue()
 		{
-			string info = reward_info;
 			ak_InGameManager instance = SingletonScript<ak_InGameManager>.Instance;
 			float result = 0f;
-			switch (info)
+			switch (reward_info)
 			{
 				case "remain_hp":
 					result = instance.player.GetComponent<ak_PlayerHealth>().currentHealth;
@@ -70,10 +69,10 @@ namespace jalriNor.Excel
 					result = instance.WaveManager.getEnemyAliveCount();
 					break;
 				case "allalive":
-					bool flag = instance.WaveManager.IsFriendAllAlive();
+					bool allAlive = instance.WaveManager.IsFriendAllAlive();
 					// The -1 and 999 values let a plain numeric comparison with number express the
 					// all-alive condition.
-					result = (flag ? -1 : 999);
+					result = (allAlive ? -1 : 999);
 					break;
 				case "clear":
 					result = 1f;
