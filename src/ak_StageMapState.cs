@@ -68,13 +68,13 @@ public class ak_StageMapState : ak_NGUIPanelState {
 		AddHolder(new ak_TopbarHolder("common_topbar",false));
 		AddHolder(panel);
 
-		stageButtons = new GameObject[6];
+		stageButtons = new GameObject[MAX_STAGE_BTN_NUM];
 		GameObject buttonTemplate = Resources.Load("Prefabs/UI/level_card") as GameObject;
 		Transform cardsContainer = GetHolderByName("StageMapPanel").GetComponent<Transform>("level_level/level_container");
 
 		// Cards are named level_button1..level_button6; OnClick reads the number back from
 		// character 12 on, so the name format and the 1-based start must match.
-		for (int i = 1; i <= 6; i++) {
+		for (int i = 1; i <= MAX_STAGE_BTN_NUM; i++) {
 			GameObject card = MonoBehaviour.Instantiate(buttonTemplate) as GameObject;
 			card.name = string.Format("level_button{0}", i);
 			card.transform.parent = cardsContainer;
@@ -258,8 +258,8 @@ public class ak_StageMapState : ak_NGUIPanelState {
 			}
 		}
 
-		string str = string.Format("x{0}", allStarNum);
-		holder.GetComponent<UILabel>("level_level/level_chapter/level_allstar/level_allstar_num").text = str;
+		string allStarText = string.Format("x{0}", allStarNum);
+		holder.GetComponent<UILabel>("level_level/level_chapter/level_allstar/level_allstar_num").text = allStarText;
 
 		// A chapter counts as open when its first stage is open; when closed all cards hide and
 		// the lock tip shows.
@@ -417,9 +417,9 @@ public class ak_StageMapState : ak_NGUIPanelState {
 		// dimmed to alpha 0.55.
 		for (int i = 0; i < starConds.Length; i++) {
 			StarCondConfig cond = ak_GameData.Instance.GetStarCond(starConds[i]);
-			const string desc = "level_missioninfo/level_mission{0}/level_info{1}";
+			const string starCondPathFormat = "level_missioninfo/level_mission{0}/level_info{1}";
 
-			string starCondPath = string.Format(desc, i + 1, i + 1);
+			string starCondPath = string.Format(starCondPathFormat, i + 1, i + 1);
 			UILabel label = GetComponent<UILabel>(descRoot, starCondPath);
 			
 			if (cond == null) {
@@ -435,8 +435,8 @@ public class ak_StageMapState : ak_NGUIPanelState {
 				}
 				label.color = col;
 				
-				const string borderPath = "level_missioninfo/level_mission{0}/level_star_icon2";
-				string starIconPath = string.Format(borderPath, i + 1);
+				const string starIconPathFormat = "level_missioninfo/level_mission{0}/level_star_icon2";
+				string starIconPath = string.Format(starIconPathFormat, i + 1);
 				UISprite star = GetComponent<UISprite>(descRoot, starIconPath);
 				string iconName = ((config.star_completed & (1 << i)) != 0) ? "star_level" : "star_icon2";
 				if (!star.spriteName.Equals(iconName)) {
@@ -445,9 +445,9 @@ public class ak_StageMapState : ak_NGUIPanelState {
 			}
 		}
 
-		string[] base_ = config.reward_base.Split(',');
-		for (int i = 0; i < base_.Length; i++) {
-			var reward = ak_GameData.Instance.GetRewardConfig(base_[i]);
+		string[] baseRewardIds = config.reward_base.Split(',');
+		for (int i = 0; i < baseRewardIds.Length; i++) {
+			var reward = ak_GameData.Instance.GetRewardConfig(baseRewardIds[i]);
 			if (reward == null) {
 				continue;
 			}
@@ -461,9 +461,9 @@ public class ak_StageMapState : ak_NGUIPanelState {
 			}
 		}
 
-		string[] ex_ = config.reward_ex.Split(',');
-		for (int i = 0; i < ex_.Length; i++) {
-			var reward = ak_GameData.Instance.GetRewardConfig(ex_[i]);
+		string[] exRewardIds = config.reward_ex.Split(',');
+		for (int i = 0; i < exRewardIds.Length; i++) {
+			var reward = ak_GameData.Instance.GetRewardConfig(exRewardIds[i]);
 			if (reward == null) continue;
 			var item = ak_GameData.Instance.GetItemConfig(reward.reward_type);
 			if (item.id.Equals("item02")) {
