@@ -14,8 +14,8 @@ public enum UpgradeType
 
 public class ak_WeaponUpgradeState : ak_NGUIPanelState
 {
-    private UITable uiTable1;
-    private UITable uiTable2;
+    private UITable arrowTable;
+    private UITable bowTable;
     private float scrollviewStartPosX = -146;
 
     private bool arrowButtonInited;
@@ -58,7 +58,7 @@ public class ak_WeaponUpgradeState : ak_NGUIPanelState
         ak_NGUIPrefabHolder holder = GetHolderByName("WeaponPanel");
         GameObject prototype = holder.GetComponent<Transform>("arrow_buttons/Grid/upgrade_btn0").gameObject;
         var weaponInfos = ak_GameData.Instance.SelectAll<WeaponInfo>();
-        uiTable1 = holder.GetComponent<UITable>("arrow_buttons/Grid");
+        arrowTable = holder.GetComponent<UITable>("arrow_buttons/Grid");
         GetComponent<UILabel>(prototype, "upgrade_bowname").text = weaponInfos[0].name;
         ak_NGUIResHelper.SetIcon(GetComponent<UISprite>(prototype, "upgrade_icon_bow1_pic"), weaponInfos[0].icon);
         for (int i = 1; i < 4; i++)
@@ -79,7 +79,7 @@ public class ak_WeaponUpgradeState : ak_NGUIPanelState
         }
 
 
-        uiTable2 = holder.GetComponent<UITable>("bow_buttons/Grid");
+        bowTable = holder.GetComponent<UITable>("bow_buttons/Grid");
         prototype = holder.GetComponent<Transform>("bow_buttons/Grid/upgrade_btn0").gameObject;
         GetComponent<UILabel>(prototype, "upgrade_bowname").text = weaponInfos[4].name;
         ak_NGUIResHelper.SetIcon(GetComponent<UISprite>(prototype, "upgrade_icon_bow1_pic"), weaponInfos[4].icon);
@@ -115,10 +115,10 @@ public class ak_WeaponUpgradeState : ak_NGUIPanelState
         {
             case "upgrade_bow1_bg":
             case "upgrade_bow2_bg":
-                Transform root1 = go.transform.parent.parent;
+                Transform buttonRoot = go.transform.parent.parent;
                 // The clicked background sits two levels below the button root, whose name ends in
                 // the button index.
-                int index = int.Parse(root1.name.Substring(11));
+                int index = int.Parse(buttonRoot.name.Substring(11));
                 bool isArrowPage = currentType == UpgradeType.Arrow;
                 if (isArrowPage)
                 {
@@ -154,8 +154,8 @@ public class ak_WeaponUpgradeState : ak_NGUIPanelState
                 if (bowItem.price2_count > currencyItem.count)
                 {
                     Debug.Log("bucks/golds is not enough");
-                    ShopType st = bowItem.price2.Equals("item02") ? ShopType.Bucks : ShopType.Gold;
-                    DoodleLegion.Instance.UINext<ak_ShopState>(st);
+                    ShopType shopType = bowItem.price2.Equals("item02") ? ShopType.Bucks : ShopType.Gold;
+                    DoodleLegion.Instance.UINext<ak_ShopState>(shopType);
                     break;
                 }
                 // Currency is deducted before the weapon is unlocked and equipped, and the panels
@@ -193,8 +193,8 @@ public class ak_WeaponUpgradeState : ak_NGUIPanelState
                 if (nextUpgradeConfig.cost_amount > currencyItem2.count)
                 {
                     Debug.Log("bucks/golds is not enough");
-                    ShopType st = nextUpgradeConfig.cost_type.Equals("item02") ? ShopType.Bucks : ShopType.Gold;
-                    DoodleLegion.Instance.UINext<ak_ShopState>(st);
+                    ShopType shopType = nextUpgradeConfig.cost_type.Equals("item02") ? ShopType.Bucks : ShopType.Gold;
+                    DoodleLegion.Instance.UINext<ak_ShopState>(shopType);
                     break;
                 }
                 // The level is raised and saved before the cost is deducted. The next-level config
@@ -344,12 +344,12 @@ public class ak_WeaponUpgradeState : ak_NGUIPanelState
         yield return null;
         yield return null;
         yield return null;
-        uiTable1.sorted = true;
-        uiTable1.repositionNow = true;
+        arrowTable.sorted = true;
+        arrowTable.repositionNow = true;
         yield return null;
-        uiTable1.gameObject.SetActiveRecursively(true);
+        arrowTable.gameObject.SetActiveRecursively(true);
         yield return null;
-        uiTable1.gameObject.SetActiveRecursively(true);
+        arrowTable.gameObject.SetActiveRecursively(true);
     }
 
     private IEnumerator initBowButtonsC()
@@ -357,13 +357,13 @@ public class ak_WeaponUpgradeState : ak_NGUIPanelState
         yield return null;
         yield return null;
         yield return null;
-        uiTable2.sorted = true;
+        bowTable.sorted = true;
 
-        uiTable2.repositionNow = true;
+        bowTable.repositionNow = true;
         yield return null;
-        uiTable2.gameObject.SetActiveRecursively(true);
+        bowTable.gameObject.SetActiveRecursively(true);
         yield return null;
-        uiTable2.gameObject.SetActiveRecursively(true);
+        bowTable.gameObject.SetActiveRecursively(true);
         // The start offset is derived from the panel width times the anchor's relative offset,
         // plus 4. A panel width of 1000 and an offset of 0.1 give 104. This overrides the
         // scroll-view position read on the line before.
@@ -453,14 +453,14 @@ public class ak_WeaponUpgradeState : ak_NGUIPanelState
                 seleceButton(btn, index == select_arrow_btn);
                 // The divider line is hidden on the button just before the selected one, so the
                 // highlight does not show a seam.
-                bool isPreLevelUnlocked = (select_arrow_btn != 0 && index == select_arrow_btn - 1);
-                GetComponent<UISprite>(btn.gameObject, "upgrade_LINE").enabled = !isPreLevelUnlocked;
+                bool isBeforeSelected = (select_arrow_btn != 0 && index == select_arrow_btn - 1);
+                GetComponent<UISprite>(btn.gameObject, "upgrade_LINE").enabled = !isBeforeSelected;
             }
             else
             {
                 seleceButton(btn, index == select_bow_btn);
-                bool isPreLevelUnlocked = (select_bow_btn != 0 && index == select_bow_btn - 1);
-                GetComponent<UISprite>(btn.gameObject, "upgrade_LINE").enabled = !isPreLevelUnlocked;
+                bool isBeforeSelected = (select_bow_btn != 0 && index == select_bow_btn - 1);
+                GetComponent<UISprite>(btn.gameObject, "upgrade_LINE").enabled = !isBeforeSelected;
             }
             WeaponInfo weaponInfo = ak_GameData.Instance.GetWeaponInfo(getWeaponId(upgradeType, index));
             GetComponent<UISprite>(btn.gameObject, "upgrade_new").enabled = (weaponInfo.IsUpgradeAvailable());
@@ -530,18 +530,18 @@ public class ak_WeaponUpgradeState : ak_NGUIPanelState
         ak_NGUIPrefabHolder holder = GetHolderByName("WeaponPanel");
 
         Transform startUpgradeBtn = holder.GetComponent<Transform>("upgrade_right/upgrade_start");
-        UILabel ls = holder.GetComponent<UILabel>("upgrade_right/upgrade_start/upgrade_unlock");
+        UILabel unlockLabel = holder.GetComponent<UILabel>("upgrade_right/upgrade_start/upgrade_unlock");
         // The buy or unlock button shows only for a locked bow. An unlock_level of 0 means the bow
         // is bought directly, and then the "or" label is hidden.
         startUpgradeBtn.gameObject.SetActiveRecursively((!isArrowPage && weaponInfo.locked));
         if (weaponInfo.unlock_level == 0)
         {
-            ls.text = "BUY IT NOW";
+            unlockLabel.text = "BUY IT NOW";
             holder.GetComponent<UILabel>("upgrade_right/upgrade_start/upgrade_or").gameObject.SetActiveRecursively(false);
         }
         else
         {
-            ls.text = string.Format("LV.{0} TO UNLOCK", weaponInfo.unlock_level);
+            unlockLabel.text = string.Format("LV.{0} TO UNLOCK", weaponInfo.unlock_level);
         }
 
         Transform equipBtn = holder.GetComponent<Transform>("upgrade_right/upgrade_blue");
@@ -551,9 +551,9 @@ public class ak_WeaponUpgradeState : ak_NGUIPanelState
             string spriteName = weaponInfo.equipped ? "upgrade_grye" : "upgrade_blue";
             var btn = holder.GetComponent<UISprite>("upgrade_right/upgrade_blue/upgrade_blue");
             setButtonSprite(btn, spriteName);
-            var ll = holder.GetComponent<UILabel>("upgrade_right/upgrade_blue/upgrade_equip");
-            ll.text = weaponInfo.equipped ? "EQUIPED" : "EQUIP";
-            ll.color = weaponInfo.equipped ? Color.yellow : Color.white;
+            var equipLabel = holder.GetComponent<UILabel>("upgrade_right/upgrade_blue/upgrade_equip");
+            equipLabel.text = weaponInfo.equipped ? "EQUIPED" : "EQUIP";
+            equipLabel.color = weaponInfo.equipped ? Color.yellow : Color.white;
             // The collider is disabled on the equipped bow so it cannot be equipped again.
             btn.GetComponent<Collider>().enabled = !weaponInfo.equipped;
         }
@@ -624,12 +624,12 @@ public class ak_WeaponUpgradeState : ak_NGUIPanelState
         for (int i = 0; i < bowFileds.Count; i++)
         {
             var fieldName = string.Format("upgrade_{0}", bowFileds[i]);
-            Transform go = GetComponent<Transform>(top.gameObject, fieldName);
-            if (!go.gameObject.active)
+            Transform fieldRow = GetComponent<Transform>(top.gameObject, fieldName);
+            if (!fieldRow.gameObject.active)
             {
-                go.gameObject.SetActiveRecursively(true);
+                fieldRow.gameObject.SetActiveRecursively(true);
             }
-            setProperty(go, weaponInfo, bowFileds[i]);
+            setProperty(fieldRow, weaponInfo, bowFileds[i]);
 
         }
 
@@ -639,11 +639,11 @@ public class ak_WeaponUpgradeState : ak_NGUIPanelState
         iconLabel.text = bowFileds[1].ToUpper();
 
         UISprite currencyIcon = holder.GetComponent<UISprite>("upgrade_right/upgrade_start/upgrade_start/upgrade_gold_icon");
-        UILabel ul = holder.GetComponent<UILabel>("upgrade_right/upgrade_start/upgrade_start/upgrade_num");
+        UILabel priceLabel = holder.GetComponent<UILabel>("upgrade_right/upgrade_start/upgrade_start/upgrade_num");
         var item = ak_GameData.Instance.GetItemConfig(weaponInfo.id);
         if (item != null)
         {
-            ul.text = item.price2_count.ToString();
+            priceLabel.text = item.price2_count.ToString();
             var currency = ak_GameData.Instance.GetItemConfig(item.price2);
             ak_NGUIResHelper.SetIcon(currencyIcon, currency.icon);
         }
@@ -651,21 +651,21 @@ public class ak_WeaponUpgradeState : ak_NGUIPanelState
 
     private void setProperty(Transform root, WeaponInfo weaponInfo, string fieldName)
     {
-        string AK = "upgrade_";
+        string prefix = "upgrade_";
         var curUpgradeConfig = ak_GameData.Instance.GetUpgradeInfo(ak_GameData.GetUpgradeId(weaponInfo));
-        UILabel value = root.FindChild(AK + "num").GetComponent<UILabel>();
-        UISprite progress = GetComponent<UISprite>(root.gameObject, string.Format("{0}progress/{1}bowspeed_filled", AK, AK));
+        UILabel value = root.FindChild(prefix + "num").GetComponent<UILabel>();
+        UISprite progress = GetComponent<UISprite>(root.gameObject, string.Format("{0}progress/{1}bowspeed_filled", prefix, prefix));
         float curValue = (float)ClassHelper.GetValue(curUpgradeConfig, fieldName);
         value.text = propertyFormat(fieldName, curValue);
         // Bars are normalized by propertyMaxDict. A field missing there throws
         // KeyNotFoundException, so any new field needs an entry.
         progress.fillAmount = displayValue(fieldName, curValue) / propertyMaxDict[fieldName];
-        UILabel up_value = root.FindChild(AK + "upnumber").GetComponent<UILabel>();
-        UISprite up_progress = GetComponent<UISprite>(root.gameObject, string.Format("{0}progress/{1}bowspeed_lightfilled", AK, AK));
+        UILabel up_value = root.FindChild(prefix + "upnumber").GetComponent<UILabel>();
+        UISprite up_progress = GetComponent<UISprite>(root.gameObject, string.Format("{0}progress/{1}bowspeed_lightfilled", prefix, prefix));
         bool isUpgradeAvailable = (!weaponInfo.locked) && (weaponInfo.level < weaponInfo.max_level);
         up_value.gameObject.SetActiveRecursively(isUpgradeAvailable);
         up_progress.gameObject.SetActiveRecursively(isUpgradeAvailable);
-        UISprite upnumber_icon = GetComponent<UISprite>(root.gameObject, string.Format("{0}img_up", AK));
+        UISprite upnumber_icon = GetComponent<UISprite>(root.gameObject, string.Format("{0}img_up", prefix));
         upnumber_icon.gameObject.SetActiveRecursively(isUpgradeAvailable);
         if (isUpgradeAvailable)
         {
@@ -679,8 +679,8 @@ public class ak_WeaponUpgradeState : ak_NGUIPanelState
         // next-level bars.
         var maxUpgradeConfig = ak_GameData.Instance.GetUpgradeInfo(weaponInfo.type, weaponInfo.max_level);
         curValue = (float)ClassHelper.GetValue(maxUpgradeConfig, fieldName);
-        float m = displayValue(fieldName, curValue) / propertyMaxDict[fieldName];
-        GetComponent<UISprite>(root.gameObject, "upgrade_progress/upgrade_prop_max").fillAmount = m;
+        float maxFill = displayValue(fieldName, curValue) / propertyMaxDict[fieldName];
+        GetComponent<UISprite>(root.gameObject, "upgrade_progress/upgrade_prop_max").fillAmount = maxFill;
     }
 
     private float displayValue(string fieldName, float value)
@@ -772,10 +772,10 @@ public class ak_WeaponUpgradeState : ak_NGUIPanelState
         if (body != null)
         {
             Material mat = ak_TextureFinder.Instance.GetBowMat(weaponInfo.material);
-            Renderer[] rds = body.GetComponentsInChildren<Renderer>();
-            for (int i = 0; i < rds.Length; i++)
+            Renderer[] renderers = body.GetComponentsInChildren<Renderer>();
+            for (int i = 0; i < renderers.Length; i++)
             {
-                rds[i].sharedMaterial = mat;
+                renderers[i].sharedMaterial = mat;
             }
         }
     }
