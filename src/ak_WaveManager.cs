@@ -227,9 +227,9 @@ public class ak_WaveManager : MonoBehaviour
 
     public bool IsFriendAllAlive()
     {
-        // If there are no friends, All == Alive == 0, so the result is true.
-        int All = 0;
-        int Alive = 0;
+        // If there are no friends, friendCount == aliveCount == 0, so the result is true.
+        int friendCount = 0;
+        int aliveCount = 0;
 
         Wave current = GetCurrentWave();
 
@@ -246,16 +246,16 @@ public class ak_WaveManager : MonoBehaviour
                 ak_Enemy enemy = current.SpawnPoints[i].Enemys[j];
                 if (!(enemy is ak_Vehicle) && enemy.SpawnItemConfig.entity_type.Equals("Friend"))
                 {
-                    All++;
+                    friendCount++;
                     if (!enemy.IsDead())
                     {
-                        Alive++;
+                        aliveCount++;
                     }
                 }
             }
         }
 
-        return All == Alive;
+        return friendCount == aliveCount;
     }
 
     public int getFriendAliveCount()
@@ -701,10 +701,10 @@ public class ak_WaveManager : MonoBehaviour
         if (index < 0 || index > this.maxWave)
             return;
 
-        ak_ItemManager iManager = Waves[index].ItemManager;
-        if (iManager != null)
+        ak_ItemManager itemManager = Waves[index].ItemManager;
+        if (itemManager != null)
         {
-            var items = iManager.Items;
+            var items = itemManager.Items;
 
             for (int i = 0; i < items.Count; ++i)
             {
@@ -736,10 +736,10 @@ public class ak_WaveManager : MonoBehaviour
                 {
                     // The text shows whole seconds and hundredths: 12.345 s left shows as "12:34
                     // s".
-                    float cd = (timer.targetTime - timer.currentTime);
-                    int nCD = (int)cd;
-                    string s = string.Format("{0:D2}:{1:D2}", nCD, (int)(100 * (cd - nCD)));
-                    SingletonScript<ak_PlayingUIManager>.Instance.ShowGameLeftTime(string.Format("{0} s", s));
+                    float secondsLeft = (timer.targetTime - timer.currentTime);
+                    int wholeSeconds = (int)secondsLeft;
+                    string timeText = string.Format("{0:D2}:{1:D2}", wholeSeconds, (int)(100 * (secondsLeft - wholeSeconds)));
+                    SingletonScript<ak_PlayingUIManager>.Instance.ShowGameLeftTime(string.Format("{0} s", timeText));
                 }
                 // wave_time_used is updated on every tick, even when the timer is stopped, and
                 // onLose reads it for time-up.
@@ -837,10 +837,10 @@ public class ak_WaveManager : MonoBehaviour
         Wave wave = new Wave();
 
         // Every wave needs action_position, as this reads it with no key check.
-        GameObject points = new GameObject("ationPoint");
-        points.transform.parent = playerRoute.transform;
-        points.transform.position = new ak_Vector3(data["action_position"].ToString()).ToVector3();
-        wave.ActionPosition = points.transform;
+        GameObject point = new GameObject("ationPoint");
+        point.transform.parent = playerRoute.transform;
+        point.transform.position = new ak_Vector3(data["action_position"].ToString()).ToVector3();
+        wave.ActionPosition = point.transform;
 
         if (data.Keys.Contains("wave_mode") && data["wave_mode"] != null)
         {
@@ -889,10 +889,10 @@ public class ak_WaveManager : MonoBehaviour
             {
                 if (data["defending_points"][i.ToString()] != null)
                 {
-                    points = new GameObject("defendingPoint" + i.ToString());
-                    points.transform.parent = defendingPoints.transform;
-                    points.transform.position = new ak_Vector3(data["defending_points"][i.ToString()].ToString()).ToVector3();
-                    wave.DefendingPoints[i] = points.transform;
+                    point = new GameObject("defendingPoint" + i.ToString());
+                    point.transform.parent = defendingPoints.transform;
+                    point.transform.position = new ak_Vector3(data["defending_points"][i.ToString()].ToString()).ToVector3();
+                    wave.DefendingPoints[i] = point.transform;
                 }
             }
         }
