@@ -19,7 +19,7 @@ public class ak_Vector3
 	public ak_Vector3(string fakeString)
 	{
 		fakeString = fakeString.Substring(header.Length);
-		string[] values = fakeString.Split(new char[]{','});
+		string[] values = fakeString.Split(',');
 		x = int.Parse(values[0]);
 		y = int.Parse(values[1]);
 		z = int.Parse(values[2]);
