@@ -41,8 +41,8 @@ public class ak_TopbarHolder : ak_NGUIPrefabHolder {
 
         // Level 1 counts from zero exp. With curLvlup.exp 100, next 300 and total 200, progress is
         // 0.5. Equal thresholds divide by zero.
-        int LevelStart = curLvlup.level == 1 ? 0 : curLvlup.exp;
-        float progress = 1.0f * ( totalExp - LevelStart ) / ( nextLvlup.exp - LevelStart );
+        int levelStart = curLvlup.level == 1 ? 0 : curLvlup.exp;
+        float progress = 1.0f * ( totalExp - levelStart ) / ( nextLvlup.exp - levelStart );
 
         GetComponent< UILabel >( "level_top/level_level/level_level" ).text = string.Format( "LV. {0}", curLvlup.level );
 
