@@ -302,8 +302,6 @@ public class ak_CompleteState : ak_NGUIPanelState
 	/// missions in turn, stars per cleared condition, base rewards, gold if earned, then buttons.
 	/// </summary>
 	private IEnumerator UIEffect(){
-		float start = Time.realtimeSinceStartup;
-
 		uiEffecting = true;
 
 		StageConfig currConfig = ak_Global.Instance.GetCurrStageConfig();

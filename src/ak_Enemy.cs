@@ -335,7 +335,6 @@ public class ak_Enemy : ak_Character
 	/// </summary>
 	public bool FoundByOthers()
 	{
-		Vector3 pos = transform.position;
 		List<ak_Enemy> enemies = SingletonScript<ak_InGameManager>.Instance.enemies;
 		for(int i = enemies.Count-1; i >= 0; i--)
 		{
@@ -354,7 +353,6 @@ public class ak_Enemy : ak_Character
 	/// </summary>
 	public bool FoundAnyOthers()
 	{
-		Vector3 pos = transform.position;
 		List<ak_Enemy> enemies = SingletonScript<ak_InGameManager>.Instance.enemies;
 		for(int i = enemies.Count-1; i >= 0; i--)
 		{

@@ -346,7 +346,6 @@ public class ak_PlayingState :ak_NGUIPanelState{
             // so a target straight ahead or behind (y of 0) shows neither marker.
             dir.y = 0;
             Vector3 forward = player.transform.forward;
-            Vector3 up = player.transform.up;
             Vector3 side = Vector3.Cross(forward, dir);
 
             targetIndicatorLeft.gameObject.SetActiveRecursively (side.y < 0);
